@@ -1,0 +1,75 @@
+using UnityEngine;
+using AdvancedInspector;
+
+public class Health : MonoBehaviour {
+	[Group("Health", 0)]
+	public float regenerateSpeed; // amount of hp regenerated per second
+	[Group("Health", 0)]
+	public bool invincible = false; // can this unit be damaged? default no
+	[Group("Health", 0)]
+	public bool dead = false; // is this unit dead? default no
+	[Group("Health", 0)]
+	public float maxHealth = 100;	// max value of health
+	[Group("Health", 0)]
+	public float health = 100;	// current value of health
+	
+	[Group("Signal", 1)]
+	public AIController _parentController;
+	
+	[Group("Damage Effect", 2)]
+	public GameObject HitEffect;
+	
+	
+	void Awake () {
+		
+	}
+	
+	public void takeGrenadeDamae(Transform _tran)
+	{
+		// Damage falls off with distance; e.g. 5 units away takes 595.
+		float _amt = 600 - Mathf.Abs((transform.position-_tran.position).magnitude);
+		health -= _amt;
+		// have we died?
+		if (health <= 0) {
+			health = 0;
+			dead = true;
+			_parentController.Die();
+			// allow this script to be overriden
+			enabled = false;
+		}
+	}
+	
+	/// <summary>
+	/// Zero or negative amounts are ignored, as is any hit on a dead or invincible unit.
+	/// </summary>
+	public void takeDamage (float amount,Vector3 hitPoint,Vector3 direction,GameObject fx,HitType _hitByte)
+	{
+		// are we able to take damage?
+		if (invincible || dead || amount <= 0) {
+			return;
+		}
+		
+		health -= amount;
+		
+		if(HitEffect)
+		{
+			// Puts the effect a fifth of a unit in front of the unit's facing.
+			Vector3 _pos = hitPoint+transform.forward/5;
+			Quaternion _rot = Quaternion.LookRotation(direction,Vector3.up);
+			fx.transform.position = _pos;
+			fx.transform.rotation = _rot;
+		}
+				
+		// have we died?
+		if (health <= 0) {
+			health = 0;
+			dead = true;
+			// The hit type goes to the controller so it can react to how the unit died.
+			_parentController.Die(_hitByte);
+			
+			// allow this script to be overriden
+			enabled = false;
+		}
+	}
+	
+}

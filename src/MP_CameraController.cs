@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class MP_CameraController : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}
