@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using CA;
 
 /// <summary>
 /// Behaviour depends on _type. Regular grenades explode once, explodeInterval seconds after Throw.

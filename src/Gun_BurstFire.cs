@@ -1,6 +1,5 @@
 using System.Collections;
  
-using Result;
 using UnityEngine;
 
 public class Gun_BurstFire : Gun_Physical

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
 using MovementEffects;
-using Result;
 using UnityEngine;
 using System;
 

@@ -1,5 +1,4 @@
  
-using Result;
 using UnityEngine;
 
 public class Gun_SingleShot : Gun_Physical

@@ -61,16 +61,19 @@ public class AuthManager : MonoBehaviour
 
     /// <summary>
     /// Without a TitleId the manager neither configures PlayFab nor sets Instance, so other code
-    /// reading Instance gets null.
+    /// reading Instance gets null. The first one keeps its root (the multiplayer managers) alive
+    /// across scene loads; a later copy destroys its GameObject.
     /// </summary>
     void Awake()
     {
+        if (Instance) { DestroyImmediate(gameObject); return; }
         if (TitleId == null || TitleId.Equals(string.Empty)) 
         {
             return;
         }
         PlayFabSettings.TitleId = TitleId;
         Instance = this;
+        DontDestroyOnLoad(transform.root.gameObject);
         _CustomGuid = 987654321.ToString();
     }
 

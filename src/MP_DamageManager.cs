@@ -150,7 +150,7 @@ public class MP_DamageManager : bl_PhotonHelper
     [PunRPC]
     void ProccesDeathMasterClient(PhotonPlayer _killer ,bool HeadShot, Team killerTeam)
     {
-        if (MP_GameManager.GetInstance().gameMode == MP_Gamemode.TEAM_DEATHMATCH)
+        if (MP_GameManager.GetInstance().gameMode == GameMode.TDM)
         {
             MP_GameManager.GetInstance().TDM_ProcessDeath(_killer, killerTeam, this.photonView.owner, HeadShot);
         }

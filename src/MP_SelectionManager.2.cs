@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using UnityEngine;
 using UnityEngine.UI;
-using Photon;
 using ExitGames.Client.Photon;
 
 /// <summary>

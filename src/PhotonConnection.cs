@@ -50,6 +50,7 @@ public class PhotonConnection : Photon.MonoBehaviour
 
     void Awake()
     {        
+        if (instance) { DestroyImmediate(gameObject); return; }
         instance = this;
     }
 

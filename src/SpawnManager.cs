@@ -193,7 +193,7 @@ public class SpawnManager : MonoBehaviour {
 
         deadZombie++;
 
-        if(hitType == HitType.Head)
+        if(hitType == HitType.HEAD)
         {
             headShotZombie++;
         }

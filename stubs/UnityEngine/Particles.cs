@@ -1,0 +1,35 @@
+// Stand-in for Unity (UnityEngine): ParticleSystem play state and lifetime; no particles.
+namespace UnityEngine
+{
+    public class ParticleSystem : Component
+    {
+        float? started;
+
+        public float duration { get; set; } = 5f;
+        public float startLifetime { get; set; } = 5f;
+        public bool loop { get; set; }
+        public bool enableEmission { get; set; } = true;
+
+        // Plays on its own (play on awake) from the first time it is asked; alive while looping or for duration + startLifetime.
+        public void Play(bool withChildren)
+        {
+            foreach (ParticleSystem p in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this })
+            {
+                p.started = Time.time;
+            }
+        }
+
+        public bool IsAlive(bool withChildren)
+        {
+            foreach (ParticleSystem p in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this })
+            {
+                p.started = p.started ?? Time.time;
+                if (p.loop || Time.time - p.started < p.duration + p.startLifetime)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+    }
+}
