@@ -19,7 +19,7 @@ public class AIAnimator : MonoBehaviour{
     Rigidbody _rigidBody;
     CapsuleCollider capCollider;
     bool isDead, lastHitForce;
-    int walkType, moveState;
+    int walkType, moveState, zombieType;
     float startAnimSpeed=1.0f;
     /// <summary>
     /// ZombieSkins must carry the Animator; Awake fails if it is unassigned.
@@ -169,6 +169,7 @@ public class AIAnimator : MonoBehaviour{
         }
         _animator.SetInteger("walkType",_walkType);
         walkType = _walkType;
+        zombieType = zomType;
         switch (zomType) {
             case 1:
                 _animator.SetBool("Walker",true);
@@ -221,8 +222,8 @@ public class AIAnimator : MonoBehaviour{
                 
             } else {
 
-                // Chooses by walkType, not by the class passed to SetZombieType.
-                switch (walkType) {
+                // Chooses by the class passed to SetZombieType (1 Walker .. 4 Sprinter).
+                switch (zombieType) {
                     case 1:
                         playSound(enemyAudioType.Walk);
                         break;

@@ -43,6 +43,8 @@ public class AIController : MonoBehaviour,IMoveUnits {
 
     ObscuredBool headingToSound;
     Transform _target;
+    // The running chase and sink loops, kept so they can be killed (a new iterator kills nothing).
+    IEnumerator<float> chase, sink;
 
 
     void Awake () {
@@ -223,7 +225,7 @@ public class AIController : MonoBehaviour,IMoveUnits {
         SetupZombieType(_info);
         // initialize is set only after setup so Move ignores the half-built zombie.
         initialize = true;
-        MovementEffects.Timing.RunCoroutine(HeadtoPlayer(),MovementEffects.Segment.LateUpdate);
+        chase = MovementEffects.Timing.RunCoroutine(HeadtoPlayer(),MovementEffects.Segment.LateUpdate);
     }
     void SetupZombieType(ZombieType _info) {
         _unitFacade.SetPreferredSpeed(_info.speed);
@@ -247,8 +249,7 @@ public class AIController : MonoBehaviour,IMoveUnits {
         if (isDead) {
             return;
         }
-        // Passes a new iterator object, not the running one.
-        MovementEffects.Timing.KillCoroutine(HeadtoPlayer());
+        MovementEffects.Timing.KillCoroutine(chase);
         transform.position = pos;
         nextRespawnTime = Time.time;
         isHit = false;
@@ -256,7 +257,7 @@ public class AIController : MonoBehaviour,IMoveUnits {
         initialize = true;
         shouldRespawn = false;
         lastmoveState = 0;
-        MovementEffects.Timing.RunCoroutine(HeadtoPlayer(),MovementEffects.Segment.LateUpdate);
+        chase = MovementEffects.Timing.RunCoroutine(HeadtoPlayer(),MovementEffects.Segment.LateUpdate);
     }
     /// <summary>
     /// Overload that always plays a head death but reports a body kill to SpawnManager.
@@ -321,9 +322,9 @@ public class AIController : MonoBehaviour,IMoveUnits {
     /// </summary>
     IEnumerator<float> Dead() {
         yield return MovementEffects.Timing.WaitForSeconds(2.5f);
-        MovementEffects.Timing.RunCoroutine(LowerGameObject(),MovementEffects.Segment.LateUpdate);
+        sink = MovementEffects.Timing.RunCoroutine(LowerGameObject(),MovementEffects.Segment.LateUpdate);
         yield return MovementEffects.Timing.WaitForSeconds(3.5f);
-        MovementEffects.Timing.KillCoroutine(LowerGameObject());
+        MovementEffects.Timing.KillCoroutine(sink);
         DisableZombie();
         SpawnManager.getInstance().enemyDie(gameObject);
     }
@@ -398,8 +399,8 @@ public class AIController : MonoBehaviour,IMoveUnits {
         if (!val) {
             _rigidBody.velocity = Vector3.zero;
             _rigidBody.isKinematic = true;
-            MovementEffects.Timing.KillCoroutine(HeadtoPlayer());
-            MovementEffects.Timing.KillCoroutine(LowerGameObject());
+            MovementEffects.Timing.KillCoroutine(chase);
+            MovementEffects.Timing.KillCoroutine(sink);
         }
     }
 }

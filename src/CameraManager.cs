@@ -391,9 +391,8 @@ public class CameraManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Priority is death, then aiming, then scope, then running, then normal. A multiplayer scope
-	/// reports as aiming, so Offset_inScope is used only while _isScopeEnabled is true and
-	/// isAiming() is false.
+	/// Priority is death, then scope, then aiming, then running, then normal. The scope comes before
+	/// aiming because a multiplayer scope also reports as aiming.
 	/// </summary>
 	private Vector3 getCameraOffset()
 	{
@@ -401,13 +400,13 @@ public class CameraManager : MonoBehaviour
 		{
 			return this.Offset_deathCam;
 		}
-		if (this.isAiming())
-		{
-			return this.Offset_aiming;
-		}
 		if (this._isScopeEnabled)
 		{
 			return this.Offset_inScope;
+		}
+		if (this.isAiming())
+		{
+			return this.Offset_aiming;
 		}
 		if (this.isRunning())
 		{

@@ -202,16 +202,9 @@ public class CharacterManager : MonoBehaviour {
     }
 
     public void SetCharacter (string characterName) {
-        if ( menuManager == null ) {
-            // Throws rather than returning if no object has the MenuManager tag, since
-            // GetComponent is called on the result before the null check.
-            MenuManager check = GameObject.FindGameObjectWithTag("MenuManager").GetComponent<MenuManager>();
-            if ( check != null ) {
-                menuManager = check;
-            } else {
-                return;         // this is for gameplay scene
-            }
-        }
+        // In the gameplay scene (no MenuManager) the selection is still applied and saved; only the
+        // menu preview below is skipped.
+        CheckManager();
 
         // An unknown name falls back to defaultCharacter; if that name is missing as well, this
         // recurses without end.
@@ -226,7 +219,7 @@ public class CharacterManager : MonoBehaviour {
             return;
         }
         currentCharacter                    = characterName;
-        menuManager.SetMenuCharacter(characterName);
+        if ( menuManager != null ) menuManager.SetMenuCharacter(characterName);
         PersistenceManager.GetInstance().Save();
     }
 
@@ -237,8 +230,8 @@ public class CharacterManager : MonoBehaviour {
         // An unknown weapon name makes getWeapon return null and this line throws.
         if ( getWeapon(weaponName).unlockState == false ) { return ;}
         selectedWeapon[0].weaponName        = weaponName;
-        menuManager.SetPrimaryMenuWeapon(weaponName);
-        // if play scene, then we ignore
+        // if play scene (no menu), then we ignore
+        if ( menuManager != null ) menuManager.SetPrimaryMenuWeapon(weaponName);
         PersistenceManager.GetInstance().Save();
     }
 
@@ -246,8 +239,8 @@ public class CharacterManager : MonoBehaviour {
         CheckManager();
         if ( getWeapon(weaponName).unlockState == false ) { return ;}
         selectedWeapon[1].weaponName        = weaponName;
-        menuManager.SetSecondaryMenuWeapon(weaponName);
-        // if play scene, then we ignore
+        // if play scene (no menu), then we ignore
+        if ( menuManager != null ) menuManager.SetSecondaryMenuWeapon(weaponName);
         PersistenceManager.GetInstance().Save();
     }
 
@@ -340,11 +333,13 @@ public class CharacterManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Finds and caches the tagged MenuManager; the same tag lookup is used by SetCharacter.
+    /// Finds and caches the tagged MenuManager for SetCharacter, SetWeapon and SetSecondaryWeapon. In
+    /// the gameplay scene there is none and menuManager stays null.
     /// </summary>
     void CheckManager () {
         if ( menuManager == null ) {
-            MenuManager check = GameObject.FindGameObjectWithTag("MenuManager").GetComponent<MenuManager>();
+            GameObject tagged = GameObject.FindGameObjectWithTag("MenuManager");
+            MenuManager check = tagged != null ? tagged.GetComponent<MenuManager>() : null;
             if ( check != null ) {
                 menuManager = check;
             } else {
@@ -384,10 +379,9 @@ public class CharacterManager : MonoBehaviour {
     public void ChangeWeaponNameBack () {
         for (int j = 0; j < transformHolder.Count; j++) {
             for (int i = 0; i < transformHolder[j].childCount; i++) {         // get most of attachment manually
-                int length                          = transformHolder[j].GetChild(i).name.Length;
-                // Strips the last three characters, which undoes ChangeWeaponName only for indexes
-                // 0 to 9; two-digit suffixes leave a character behind.
-                transformHolder[j].GetChild(i).name = transformHolder[j].GetChild(i).name.Substring(0, length - 3);
+                // Strips from the last "(", which undoes ChangeWeaponName for any index.
+                int length                          = transformHolder[j].GetChild(i).name.LastIndexOf('(');
+                transformHolder[j].GetChild(i).name = transformHolder[j].GetChild(i).name.Substring(0, length);
             }
         }
     }

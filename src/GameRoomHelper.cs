@@ -190,9 +190,8 @@ public class GameRoomHelper : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the last matching entry is switched on, so with a requested panel and an AlwaysOpen
-    /// entry both present, whichever comes later in the list wins and the other stays in its prior
-    /// state.
+    /// Every matching entry is switched on: the requested panel and the AlwaysOpen ones (only the
+    /// last match was, so a requested panel stayed hidden behind a later AlwaysOpen entry).
     /// </summary>
     public void ChangeGameplayWindow(GamePlayMenuType mType)
     {
@@ -203,6 +202,7 @@ public class GameRoomHelper : MonoBehaviour
                 gamePlayMenuUI[i]._menuType == GamePlayMenuType.AlwaysOpen)
             {
                 open = i;
+                SetObjectAtive(gamePlayMenuUI[i].go, true);
             }
             else
             {
@@ -511,6 +511,14 @@ public class GameRoomHelper : MonoBehaviour
         // Turned on before the kill popup so both appear in the same frame.
         headShotUI_GO.SetActive(_headshot);
         killUI_GO.SetActive(true);
+        // Hides the popup after 2 s (the hide was cancelled above but never defined nor scheduled).
+        Invoke("disableKillUI", 2f);
+    }
+
+    void disableKillUI()
+    {
+        killUI_GO.SetActive(false);
+        headShotUI_GO.SetActive(false);
     }
 
     /// <summary>

@@ -331,8 +331,9 @@ public class GameRoomManager :bl_PhotonHelper
 		friendRequest.Remove(playFabID);
 		photonView.RPC("AddMeBack",p,AuthManager.AccountInfo.TitleInfo.DisplayName);
 	}
-	public void DeclinedPlayer(){
-
+	// Declining drops the request of that player (the row passes its id).
+	public void DeclinedPlayer(string playFabID){
+		friendRequest.Remove(playFabID);
 	}
 	[PunRPC]
 	void AddMeBack(string playerName)
@@ -342,7 +343,8 @@ public class GameRoomManager :bl_PhotonHelper
 	[PunRPC]
 	void AddMe(string playerName,string playFabID,int playerPhotonID)
 	{
-		friendRequest.Add(playFabID,PhotonPlayer.Find(playerPhotonID));
+		// A repeated request from the same id replaces the first instead of throwing.
+		friendRequest[playFabID] = PhotonPlayer.Find(playerPhotonID);
 		gm_Helper.showMsgButton();
 	}
 	public void AddPlayer()
@@ -439,6 +441,7 @@ public class GameRoomManager :bl_PhotonHelper
 	{
 		gm_Helper.ChangeGameplayWindow(GamePlayMenuType.KilledMenu);
 		gm_Helper.killerName.text = playerName;
+		gm_Helper.killerWeapon.text = playerWweapon;// the weapon was dropped, leaving stale text
 		gm_Helper.killerLevelImage.sprite = gm_Helper.playerLevelSprite[(playerLevel -1) / 3];
 		gm_Helper.killerLevel.text = playerLevel.ToString();
 	}
@@ -543,7 +546,7 @@ public class GameRoomManager :bl_PhotonHelper
 			UpdateScoreBoard();
 		if(PhotonNetwork.isMasterClient)
 		{
-		MP_EventHandler.OnKillFeed(otherPlayer.name," match "," has left ",PlayerProperties.GetPlayerTeam(otherPlayer).ToString(),10);
+		MP_EventHandler.KillEvent(otherPlayer.name," match "," has left ",PlayerProperties.GetPlayerTeam(otherPlayer).ToString(),10);// the null-safe raiser
 		}
 	}
 

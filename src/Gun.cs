@@ -220,7 +220,7 @@ public class Gun : UnityEngine.MonoBehaviour
     public void changeSpread(float min, float max)
     {
         maxSpread -= max;
-        minSpread -= max;
+        minSpread -= min;
     }
     public void changeSpreadSpeed(float spreaPShot)
     {

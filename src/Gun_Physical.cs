@@ -211,7 +211,7 @@ public class Gun_Physical : Gun
     /// </summary>
     private GameObject GetBullet(Vector3 pos, Quaternion rot)
     {
-        if (bulletSpawnAmount < fxPoolAmount)
+        if (bulletSpawnAmount < bulletPoolAmount)
         {
             GameObject bullet = Instantiate(projectile, pos, rot) as GameObject;
             bulletSpawnAmount++;

@@ -339,22 +339,23 @@ public class AuthManager : MonoBehaviour
                 Debug.Log("ERROR: " + error.ErrorMessage);
                 return;
             }
-            // Codes 1000 and 1001 send the player back to username entry without clearing stored
-            // credentials.
-            if (error.HttpCode == 1001)
+            // The PlayFab error codes (not the HTTP status): an unknown account, a wrong password
+            // (1001, 1003) or bad parameters (1000) send the player back to username entry without
+            // clearing stored credentials.
+            if (error.Error == PlayFabErrorCode.AccountNotFound || error.Error == PlayFabErrorCode.InvalidUsernameOrPassword)
             {
                 MP_MenuManager.GetInstance().ActiveUserNameInput();
                 MP_MenuManager.GetInstance().ChangeWindow(menuType.Username_Menu);
                 Debug.Log("ERROR: " + error.ErrorMessage);
             }
-            else if (error.HttpCode == 1000)
+            else if (error.Error == PlayFabErrorCode.InvalidParams)
             {
                 MP_MenuManager.GetInstance().ActiveUserNameInput();
                 MP_MenuManager.GetInstance().ChangeWindow(menuType.Username_Menu);
                 Debug.Log("ERROR: " + error.ErrorMessage);
                 
             }
-            else if (error.HttpCode == 1002)
+            else if (error.Error == PlayFabErrorCode.AccountBanned)
             {
                 noConnection = true;
                 MP_MenuManager.GetInstance().ShowMessage("Your account has been BANNED! Try again Later");

@@ -90,7 +90,8 @@ public class MP_GameManager : bl_PhotonHelper
 	}
 	void OnApplicationPause(bool pauseState)
 	{
-		if (!pauseState)
+		// Pausing disconnects; coming back loads the menu (the branches were swapped).
+		if (pauseState)
 		{
 			PhotonNetwork.Disconnect();
 			Debug.Log("Game paused!, Disconnected!");
@@ -319,13 +320,11 @@ public class MP_GameManager : bl_PhotonHelper
 		{
 			gameOver = true;
 			connectedPlayerList = GetPlayerList;
+			// The winner is looked up among the players (it was indexed with the network players' index).
+			winningPlayer = connectedPlayerList.Find(p => p.ID == playerID);
 			var networkPlayers = allNetworkPlayer.Values.ToList();
 			for (int i = 0; i < networkPlayers.Count; i++)
 			{
-				if(connectedPlayerList[i] != null && playerID == connectedPlayerList[i].ID)
-				{
-					winningPlayer = connectedPlayerList[i];
-				}
 				networkPlayers[i].disbalePlayer();
 
 			}

@@ -426,17 +426,9 @@ public class MP_GamePlayer : MonoBehaviour
         PlayFabClientAPI.AddFriend(request,
             (result) =>
             {
-                if (playerFriends == null)
-                {
-                    playerFriends = new List<Friend>();
-                }
-
-                Friend playerFriend = new Friend();
-                playerFriend.name = request.FriendTitleDisplayName;
-                playerFriend.playFabID = request.FriendPlayFabId;
-
-                playerFriends.Add(playerFriend);
-
+                // The request names the friend by display name and the result carries no id (the
+                // request's FriendPlayFabId is never set): the service's list gives it.
+                LoadFriends();
             },
       (Error) =>
       {

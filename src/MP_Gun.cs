@@ -47,6 +47,7 @@ public class MP_Gun : MonoBehaviour
 	bool muzzleOn;
 	bool scopeOn;
 	protected bool breakFromReloading;
+	protected IEnumerator<float> reloading;	// the running reload, for StopReloading
 	int maxAmmoReserve;
 	float minSpread; 		//minimum spread value
 	float maxSpread;		//maximum spread amount
@@ -93,13 +94,13 @@ public class MP_Gun : MonoBehaviour
 			return;
 		}
 
-		MovementEffects.Timing.RunCoroutine (Reload ());
+		reloading = MovementEffects.Timing.RunCoroutine (Reload ());
 	}
 
 	public void StopReloading ()
 	{
-		// Kills every MEC coroutine, not only this gun's reload.
-		MovementEffects.Timing.KillAllCoroutines ();
+		// Kills only this gun's reload (it killed every MEC coroutine in the game).
+		MovementEffects.Timing.KillCoroutine (reloading);
 		isReloading = false;
 	}
 

@@ -50,7 +50,7 @@ public class MP_Gun_Physical : MP_Gun
             roundsLeft--;
             if (roundsLeft <= 0)
             {
-                Timing.RunCoroutine(Reload());
+                reloading = Timing.RunCoroutine(Reload());
             }
         }
     }

@@ -187,11 +187,11 @@ public class MP_MovementController : Photon.MonoBehaviour
                     }
                 }
                 
-                // A press only counts up jumpTimer; the jump fires on a later frame without a
-                // press once the counter has reached antiBunnyHopFactor. With the default 1, the
-                // timer reset to 0 after a jump means one new press is needed before jumping
-                // again.
-                if(Input.GetButtonDown("Jump") || TCKInput.GetButtonDown("Jump"))
+                // Each grounded frame without a press counts up jumpTimer; a press jumps once the
+                // counter has reached antiBunnyHopFactor, so after landing the player must stand
+                // that many frames before the next jump (the test was inverted: the jump fired
+                // with no press).
+                if(!(Input.GetButtonDown("Jump") || TCKInput.GetButtonDown("Jump")))
                 {
                     jumpTimer++;
                 }

@@ -1,75 +1,16 @@
-using System;
-using UnityEngine;
-using UnityEngine.Purchasing;
-
 /// <summary>
-/// Multiplayer gem store: a Unity IAP store listener. Gems are credited to the PlayFab wallet of
-/// MP_ResourceManager only when the store confirms a purchase through ProcessPurchase.
+/// Multiplayer gem store: the same Unity IAP store listener, whose confirmed purchases credit the
+/// PlayFab wallet of MP_ResourceManager.
 /// </summary>
-public class MP_PurchaseManager : MonoBehaviour, IStoreListener
+public class MP_PurchaseManager : PurchaseManager
 {
-    public static IStoreController m_StoreController;
-    static MP_PurchaseManager instance;
-
-    // Pack i is productIds[i] giving gemAmounts[i]; BuyConsumable takes the amount Menu_UI_IAP.BuyGem got.
-    static readonly string[] productIds = { "gem_50", "gem_275", "gem_600", "gems_1875", "gems_6300" };
-    static readonly int[] gemAmounts = { 50, 275, 600, 1875, 6300 };
-
-    void Awake()
+    public static new MP_PurchaseManager GetInstance()
     {
-        instance = this;
+        return instance as MP_PurchaseManager;
     }
 
-    void Start()
+    protected override void Credit(int gems)
     {
-        ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
-        foreach (string id in productIds)
-            builder.AddProduct(id, ProductType.Consumable);
-        UnityPurchasing.Initialize(this, builder);
-    }
-
-    public static MP_PurchaseManager GetInstance()
-    {
-        return instance;
-    }
-
-    public void BuyConsumable(int gems)
-    {
-        int i = Array.IndexOf(gemAmounts, gems);
-        if (m_StoreController == null || i < 0)
-        {
-            Debug.Log("BuyConsumable: store not ready or no pack of " + gems + " gems");
-            return;
-        }
-        Product product = m_StoreController.products.WithID(productIds[i]);
-        if (product.availableToPurchase)
-            m_StoreController.InitiatePurchase(product);
-        else
-            Debug.Log("BuyConsumable: " + productIds[i] + " is not available");
-    }
-
-    public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
-    {
-        m_StoreController = controller;
-    }
-
-    public void OnInitializeFailed(InitializationFailureReason error)
-    {
-        Debug.Log("Store initialisation failed: " + error);
-    }
-
-    public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)
-    {
-        int i = Array.IndexOf(productIds, args.purchasedProduct.definition.id);
-        if (i >= 0)
-            MP_ResourceManager.GetInstance().addVirtualCurrency(VirtualCurrency.GEM, gemAmounts[i], true);
-        else
-            Debug.Log("ProcessPurchase: unknown product " + args.purchasedProduct.definition.id);
-        return PurchaseProcessingResult.Complete;
-    }
-
-    public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
-    {
-        Debug.Log("Purchase of " + product.definition.id + " failed: " + reason);
+        MP_ResourceManager.GetInstance().addVirtualCurrency(VirtualCurrency.GEM, gems, true);
     }
 }

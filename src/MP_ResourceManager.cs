@@ -55,15 +55,15 @@ public class MP_ResourceManager : MonoBehaviour {
         {
 
             int value = PlayerPrefs.GetInt(VirtualCurrency.GEM);
+            // Gem holds the server's balance, so moving it by the difference leaves the pending
+            // local value both here and on the server.
             if(value < amount)
             {
-                Gem = amount - value;
                 removeVirtualCurrency(VirtualCurrency.GEM, amount - value, true);
             }
             else if(value > amount)
             {
-                Gem = amount + value;
-                addVirtualCurrency(VirtualCurrency.GEM, amount + value, true);
+                addVirtualCurrency(VirtualCurrency.GEM, value - amount, true);
             }
         }
 
@@ -79,15 +79,14 @@ public class MP_ResourceManager : MonoBehaviour {
         if (PlayerPrefs.HasKey(VirtualCurrency.Gold))
         {
             int value = PlayerPrefs.GetInt(VirtualCurrency.Gold);
+            // As for gems: Gold holds the server's balance and moves by the difference.
             if(value < amount)
             {
-                Gold = amount - value ;
                 removeVirtualCurrency(VirtualCurrency.Gold, amount - value, true);
 
             }else if(value > amount)
             {
-                Gold = amount - value ;
-                addVirtualCurrency(VirtualCurrency.Gold, amount + value, true);
+                addVirtualCurrency(VirtualCurrency.Gold, value - amount, true);
             }
         }
 

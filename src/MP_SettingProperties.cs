@@ -441,7 +441,8 @@ public class MP_SettingProperties : MonoBehaviour
     {
         if (PhotonNetwork.room != null)
         {
-            int score = ScoreExtensions.GetScore (PhotonNetwork.player);
+            // The game keeps the score under "Score" (ScoreExtensions.GetScore read "score").
+            int score = PlayerProperties.GetPlayerScore (PhotonNetwork.player);
             Score_1 = score;
 
             UI.coop_Player_Score_UI.text = Score_1.ToString ();

@@ -86,6 +86,10 @@ public class MP_WeaponManager : Photon.MonoBehaviour
 		{
             charSystem.ToggleWeapon();
 		}
+
+        // The grenade buttons, polled as WeaponManager.Update does (ThrowGrenade had no caller).
+        if (TouchControlsKit.TCKInput.GetButtonDown("Grenade")) ThrowGrenade(0);
+        if (TouchControlsKit.TCKInput.GetButtonDown("SoundGrenade")) ThrowGrenade(1);
     }
 
     private bool canThrowGrenade(int i) {
@@ -194,12 +198,13 @@ public class MP_WeaponManager : Photon.MonoBehaviour
                     }
                 }
             }
-            else
-            {
-                // Keeping nextFireTime current while firing is blocked makes the first-shot delay
-                // start again once firing is allowed.
-                nextFireTime = Time.time;
-            }
+        }
+        else
+        {
+            // Keeping nextFireTime current while firing is blocked makes the first-shot delay
+            // start again once firing is allowed (this else hung on the camera check, so the
+            // delay never applied).
+            nextFireTime = Time.time;
         }
 	}
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Finds the AIController on the collider entered; aiHit is not used afterwards.
+/// Plays the "Meleed" reaction of the zombie (AIController) whose collider was entered.
 /// </summary>
 public class MeleeTrigger : MonoBehaviour {
 
@@ -11,6 +11,7 @@ public class MeleeTrigger : MonoBehaviour {
         if (hit.transform.GetComponent<AIController>()!=null)
         {
             aiHit = hit.transform.GetComponent<AIController>();
+            aiHit.GetComponent<AIAnimator>().GetMeleed();
         }
 
     }

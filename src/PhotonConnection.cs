@@ -193,7 +193,8 @@ public class PhotonConnection : Photon.MonoBehaviour
 
     public void GetServerList ()
     {
-        currentRoom = PhotonNetwork.GetRoomList();        
+        // Only the rooms of the current mode are paged, so every page but the last is full.
+        currentRoom = System.Array.FindAll(PhotonNetwork.GetRoomList(), r => (int)r.customProperties["GameMode"] == (int)currentGameMode);
         currentIndex = 0;
         // Ceiling division: e.g. 11 rooms with 5 per page gives 3 pages, while 0 rooms gives 0.
         // maxListAmount must be above 0 or this divides by zero.
@@ -210,17 +211,12 @@ public class PhotonConnection : Photon.MonoBehaviour
         
         if (currentRoom.Length > 0)
         {  
-            // Paging slices the raw room list before filtering by mode, so a page can show fewer
-            // entries than maxListAmount, or none.
             int start = (int) currentIndex* (maxListAmount);
             int end = Mathf.Min(((currentIndex+1)* (maxListAmount)), currentRoom.Length);
             
             for (int i = start; i < end; i++)
             {
-                if ((int)currentRoom[i].customProperties["GameMode"] == (int)currentGameMode)
-                {
-                    newRoomList.Add (currentRoom[i]);
-                }
+                newRoomList.Add (currentRoom[i]);
             }
         }
 

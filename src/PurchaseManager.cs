@@ -9,7 +9,7 @@ using UnityEngine.Purchasing;
 public class PurchaseManager : MonoBehaviour, IStoreListener
 {
     public static IStoreController m_StoreController;
-    static PurchaseManager instance;
+    protected static PurchaseManager instance;
 
     // Pack i is productIds[i] giving gemAmounts[i]; BuyConsumable takes the amount Menu_UI_IAP.BuyGem got.
     static readonly string[] productIds = { "gem_50", "gem_275", "gem_600", "gems_1875", "gems_6300" };
@@ -62,10 +62,15 @@ public class PurchaseManager : MonoBehaviour, IStoreListener
     {
         int i = Array.IndexOf(productIds, args.purchasedProduct.definition.id);
         if (i >= 0)
-            ResourceManager.GetInstance().addGem(gemAmounts[i]);
+            Credit(gemAmounts[i]);
         else
             Debug.Log("ProcessPurchase: unknown product " + args.purchasedProduct.definition.id);
         return PurchaseProcessingResult.Complete;
+    }
+
+    protected virtual void Credit(int gems)
+    {
+        ResourceManager.GetInstance().addGem(gems);
     }
 
     public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)

@@ -21,7 +21,7 @@ public class ScoreboardPlayer_UI : MonoBehaviour {
 
     public void Decline()
     {
-        GameRoomManager.GetInstance().DeclinedPlayer();
+        GameRoomManager.GetInstance().DeclinedPlayer(PlayerID);
         gameObject.SetActive(false);
     }
 

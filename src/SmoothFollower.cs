@@ -35,7 +35,7 @@ public class SmoothFollower {
 		// Steers toward where the target will be after moving at its current speed for the
 		// prediction time.
 		velocity = velocity * (1-dampingMultiplier) + (targetPosition + vp * prediction - position) * dampingMultiplier;
-		position += velocity * Time.deltaTime;
+		position += velocity * deltaTime;
 		return position;
 	}
 	

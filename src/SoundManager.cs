@@ -263,8 +263,7 @@ public class SoundManager : MonoBehaviour
         soundOn = (PlayerPrefs.GetInt("SOUND_DATA_s") == 1) ? true : false;
     }
     /// <summary>
-    /// Writes to PlayerPrefs only; the save-game copy is refreshed only when something calls
-    /// getData.
+    /// Writes to PlayerPrefs and to the save game, which wins over PlayerPrefs on the next load.
     /// </summary>
     void save()
     {
@@ -273,6 +272,8 @@ public class SoundManager : MonoBehaviour
         PlayerPrefs.SetInt("SOUND_DATA_m", _musicOn);
         int _soundOn = (soundOn) ? 1 : 0;
         PlayerPrefs.SetInt("SOUND_DATA_s", _soundOn);
+        if (PersistenceManager.GetInstance() != null)
+            PersistenceManager.GetInstance().Save();
 
 
     }

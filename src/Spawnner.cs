@@ -18,12 +18,11 @@ public class Spawnner : MonoBehaviour {
 	/*Spawn point for the enemy*/
 	public Vector3 SpawnPoint() {
 
-		// The box is the object's scale, centred on its position; each half-extent is cast to int
-		// before Random.Range(int,int), whose max is exclusive, so a scale of 5 gives offsets
-		// -2..1 and any scale below 2 always gives 0.
-		Vector3 position = transform.position + new Vector3 (UnityEngine.Random.Range(-(int)(transform.localScale.x / 2), (int)(transform.localScale.x / 2)), //calculate random spawn point
+		// The box is the object's scale, centred on its position; the float Random.Range covers the
+		// whole box, edges included.
+		Vector3 position = transform.position + new Vector3 (UnityEngine.Random.Range(-transform.localScale.x / 2, transform.localScale.x / 2), //calculate random spawn point
 			0,
-			UnityEngine.Random.Range (-(int)(transform.localScale.z / 2), (int)(transform.localScale.z / 2)));
+			UnityEngine.Random.Range (-transform.localScale.z / 2, transform.localScale.z / 2));
 		// The random point is still at the spawner's own height, so it is dropped onto whatever
 		// lies below before use.
 		position = DetectGround (position);

@@ -123,9 +123,6 @@ public class UpgradeManager : MonoBehaviour {
             SoundManager.PlayUISound(UISoundTab.TabClick);
             gemStoreGO.SetActive(false);
 
-            // Only a stat upgrade made since the last tab switch is reported when closing, because
-            // switching tabs clears the flag.
-            upgraded = false;
             fadePanel.SetActive(false);
             // Off then on restarts the fade panel's enable behaviour on every switch.
             fadePanel.SetActive(true);
@@ -649,6 +646,8 @@ public class UpgradeManager : MonoBehaviour {
         {
             rayCaster.enabled = true;
             panelHolder.SetActive(true);
+            // A stat upgrade made on any tab while the menu is open is reported when it closes.
+            upgraded = false;
             OpenPanel(0);
             InitializePlayerText();
             // UI animations that run on scaled time stop too while timeScale is 0.
@@ -664,7 +663,7 @@ public class UpgradeManager : MonoBehaviour {
             currentTab = -1;
             Time.timeScale = 1;
             panelHolder.SetActive(false);
-            // Tells the player whether a stat upgrade happened on the tab open last.
+            // Tells the player whether a stat upgrade happened since the menu opened.
             _gmPlayer.UpgradePanaleClose(upgraded);
             SoundManager.PlayUISound(UISoundTab.ButtonClick);
         }

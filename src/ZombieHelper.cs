@@ -17,6 +17,7 @@ public class ZombieHelper : MonoBehaviour {
     private void Start()
     {
         cam = Camera.main;
+        _zom = anObject.GetComponent<ZombieAI>();
     }
 
     // Update is called once per frame
