@@ -155,7 +155,7 @@ public abstract class MatchScene : GameTest
         Ui.all_FFA_PlayerList = Rows(row);
         Ui.mpMenusUI = Enum.GetValues(typeof(GameMenuType)).Cast<GameMenuType>().Select(t => new GameMenu { _menuType = t, go = new GameObject(t.ToString()) }).ToList();
         Ui.gamePlayMenuUI = Enum.GetValues(typeof(GamePlayMenuType)).Cast<GamePlayMenuType>()
-            .Select(t => new GameplayMenu { _menuType = t, go = new List<GameObject> { new GameObject(t.ToString()) } }).ToList();
+            .Select(t => new GameplayMenu { _menuType = t, go = new List<GameObject> { Hidden(t.ToString()) } }).ToList();
         Ui.playerLevelSprite.Add(null);
 
         var match = new GameObject("Match");
@@ -180,6 +180,13 @@ public abstract class MatchScene : GameTest
         g.allPoints.Add(g.transform);
         g.checkLayer = 1;
         Groups.Add(g.transform);
+        return g;
+    }
+
+    static GameObject Hidden(string name)
+    {
+        var g = new GameObject(name);
+        g.SetActive(false);
         return g;
     }
 

@@ -38,7 +38,7 @@ public class MatchTests : MatchScene
         Assert.False(Panel(GameMenuType.JoinFaction_TDM).activeSelf);
         Assert.Contains("Ann</color> [ Joined ] ", Feed.killFeedUI[0]._text.text);
         Assert.Equal("100", Ui.playerHealth.text);
-        Assert.True(Exceptions.Count == 0, string.Join("\n----\n", Exceptions));
+        Assert.Empty(Exceptions);
     }
 
     // J34: Ann's player publishes her loadout and builds her fighter; the copy Bob's process holds

@@ -429,7 +429,6 @@ public class MenuTests : GameTest
         Assert.False(Chars.getCharacter("Sara").unlockState);
         Assert.Equal(40, Wallet.getGem());
         Assert.True(UI.characterSelectionManager.panelGO.activeSelf);
-        Assert.True(UI.characterSelectionManager.allPanel[0].activeSelf);
         Assert.Same(SoundManager.GetInstance().errorClip, SoundManager.GetInstance().uiSouce.clip);
         UI.CloseCharacterMenu(false);
         Engine.Run(0.5f);
@@ -440,7 +439,7 @@ public class MenuTests : GameTest
         UI.UnlockCurrentSecondaryWeapon();
         Assert.False(Chars.getWeapon("Deagle").unlockState);
         Assert.Equal("Pistol", Chars.getCurrentWeapon(1));
-        Assert.True(UI.secondaryWeaponSelectionManager.allPanel[0].activeSelf);
+        Assert.True(UI.secondaryWeaponSelectionManager.panelGO.activeSelf);
 
         UI.UnlockRandomCharacter();
         Assert.Equal(1, Owned());

@@ -91,6 +91,7 @@ public class MpMenuScene
         if (storeUsername)
         {
             PlayerPrefs.SetString("USERNAME", name);
+            PlayerPrefs.SetInt("UnlinkCustomID", 1);
         }
         return a;
     }

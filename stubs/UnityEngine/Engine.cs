@@ -263,11 +263,13 @@ namespace UnityEngine
                 pending.Add(g);
                 return;
             }
+            // Children are taken before Awake, so one that an Awake moves elsewhere still wakes.
+            Transform[] children = g.transform.children.ToArray();
             foreach (Component c in g.components.ToArray())
             {
                 WakeComponent(c);
             }
-            foreach (Transform t in g.transform.children.ToArray())
+            foreach (Transform t in children)
             {
                 Wake(t.go);
             }
