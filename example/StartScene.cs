@@ -207,12 +207,12 @@ public static class StartScene
         return slider;
     }
 
-    static Text Label(string name, Transform parent)
+    public static Text Label(string name, Transform parent)
     {
         return Go(name, parent).AddComponent<Text>();
     }
 
-    static GameObject Go(string name, Transform parent, bool active = true)
+    public static GameObject Go(string name, Transform parent, bool active = true)
     {
         var go = new GameObject(name);
         go.transform.SetParent(parent, false);

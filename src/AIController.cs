@@ -43,7 +43,7 @@ public class AIController : MonoBehaviour,IMoveUnits {
 
     ObscuredBool headingToSound;
     Transform _target;
-    // The running chase and sink loops, kept so they can be killed (a new iterator kills nothing).
+    // The running chase and sink loops, kept so they can be killed.
     IEnumerator<float> chase, sink;
 
 

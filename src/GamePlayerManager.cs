@@ -94,7 +94,7 @@ public class GamePlayerManager : MonoBehaviour {
                 MenuManagerUI.Instance.OpenGiftPanel(false, gameData.giftActivity.RemainingTime);
                 gameData.giftCount ++;            // give a bonus on 5th time
             }
-            PersistenceManager.GetInstance().Save();    // the count changes after the gift's own saves
+            PersistenceManager.GetInstance().Save();    // the count changed after the gift's own saves
         }
     }
 

@@ -190,8 +190,7 @@ public class GameRoomHelper : MonoBehaviour
     }
 
     /// <summary>
-    /// Every matching entry is switched on: the requested panel and the AlwaysOpen ones (only the
-    /// last match was, so a requested panel stayed hidden behind a later AlwaysOpen entry).
+    /// Every matching entry is switched on: the requested panel and the AlwaysOpen ones.
     /// </summary>
     public void ChangeGameplayWindow(GamePlayMenuType mType)
     {
@@ -511,7 +510,7 @@ public class GameRoomHelper : MonoBehaviour
         // Turned on before the kill popup so both appear in the same frame.
         headShotUI_GO.SetActive(_headshot);
         killUI_GO.SetActive(true);
-        // Hides the popup after 2 s (the hide was cancelled above but never defined nor scheduled).
+        // Hides the popup after 2 s.
         Invoke("disableKillUI", 2f);
     }
 

@@ -441,7 +441,7 @@ public class GameRoomManager :bl_PhotonHelper
 	{
 		gm_Helper.ChangeGameplayWindow(GamePlayMenuType.KilledMenu);
 		gm_Helper.killerName.text = playerName;
-		gm_Helper.killerWeapon.text = playerWweapon;// the weapon was dropped, leaving stale text
+		gm_Helper.killerWeapon.text = playerWweapon;
 		gm_Helper.killerLevelImage.sprite = gm_Helper.playerLevelSprite[(playerLevel -1) / 3];
 		gm_Helper.killerLevel.text = playerLevel.ToString();
 	}
@@ -546,7 +546,7 @@ public class GameRoomManager :bl_PhotonHelper
 			UpdateScoreBoard();
 		if(PhotonNetwork.isMasterClient)
 		{
-		MP_EventHandler.KillEvent(otherPlayer.name," match "," has left ",PlayerProperties.GetPlayerTeam(otherPlayer).ToString(),10);// the null-safe raiser
+		MP_EventHandler.KillEvent(otherPlayer.name," match "," has left ",PlayerProperties.GetPlayerTeam(otherPlayer).ToString(),10);
 		}
 	}
 

@@ -195,7 +195,6 @@ public class MP_DamageManager : bl_PhotonHelper
                 PhotonPlayer killerPlayer = PhotonHelper.GetPlayer(killer_ID);
                 photonView.RPC("ProccesDeathScore", killerPlayer , HeadShot);
                 killerLevel = PlayerProperties.GetPlayerLevel(killerPlayer);
-                // KillEvent: the null-safe raiser (OnKillFeed was called directly).
                 MP_EventHandler.KillEvent(killerPlayer.name, this.photonView.owner.name, "  Killed [ " + Killerweapon + " ]  " , PlayerProperties.GetPlayerTeam(killerPlayer).ToString() , 10);
             }
             else

@@ -90,7 +90,7 @@ public class MP_GameManager : bl_PhotonHelper
 	}
 	void OnApplicationPause(bool pauseState)
 	{
-		// Pausing disconnects; coming back loads the menu (the branches were swapped).
+		// Pausing disconnects; coming back loads the menu.
 		if (pauseState)
 		{
 			PhotonNetwork.Disconnect();
@@ -320,7 +320,6 @@ public class MP_GameManager : bl_PhotonHelper
 		{
 			gameOver = true;
 			connectedPlayerList = GetPlayerList;
-			// The winner is looked up among the players (it was indexed with the network players' index).
 			winningPlayer = connectedPlayerList.Find(p => p.ID == playerID);
 			var networkPlayers = allNetworkPlayer.Values.ToList();
 			for (int i = 0; i < networkPlayers.Count; i++)

@@ -426,8 +426,8 @@ public class MP_GamePlayer : MonoBehaviour
         PlayFabClientAPI.AddFriend(request,
             (result) =>
             {
-                // The request names the friend by display name and the result carries no id (the
-                // request's FriendPlayFabId is never set): the service's list gives it.
+                // The request names the friend by display name and the result carries no id: the
+                // service's list gives it.
                 LoadFriends();
             },
       (Error) =>

@@ -99,7 +99,6 @@ public class MP_Gun : MonoBehaviour
 
 	public void StopReloading ()
 	{
-		// Kills only this gun's reload (it killed every MEC coroutine in the game).
 		MovementEffects.Timing.KillCoroutine (reloading);
 		isReloading = false;
 	}

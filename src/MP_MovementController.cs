@@ -189,8 +189,7 @@ public class MP_MovementController : Photon.MonoBehaviour
                 
                 // Each grounded frame without a press counts up jumpTimer; a press jumps once the
                 // counter has reached antiBunnyHopFactor, so after landing the player must stand
-                // that many frames before the next jump (the test was inverted: the jump fired
-                // with no press).
+                // that many frames before the next jump.
                 if(!(Input.GetButtonDown("Jump") || TCKInput.GetButtonDown("Jump")))
                 {
                     jumpTimer++;

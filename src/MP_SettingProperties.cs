@@ -441,7 +441,6 @@ public class MP_SettingProperties : MonoBehaviour
     {
         if (PhotonNetwork.room != null)
         {
-            // The game keeps the score under "Score" (ScoreExtensions.GetScore read "score").
             int score = PlayerProperties.GetPlayerScore (PhotonNetwork.player);
             Score_1 = score;
 

@@ -87,7 +87,7 @@ public class MP_WeaponManager : Photon.MonoBehaviour
             charSystem.ToggleWeapon();
 		}
 
-        // The grenade buttons, polled as WeaponManager.Update does (ThrowGrenade had no caller).
+        // The grenade buttons, polled as WeaponManager.Update does.
         if (TouchControlsKit.TCKInput.GetButtonDown("Grenade")) ThrowGrenade(0);
         if (TouchControlsKit.TCKInput.GetButtonDown("SoundGrenade")) ThrowGrenade(1);
     }
@@ -202,8 +202,7 @@ public class MP_WeaponManager : Photon.MonoBehaviour
         else
         {
             // Keeping nextFireTime current while firing is blocked makes the first-shot delay
-            // start again once firing is allowed (this else hung on the camera check, so the
-            // delay never applied).
+            // start again once firing is allowed.
             nextFireTime = Time.time;
         }
 	}

@@ -202,7 +202,7 @@ public class SelectionManager : MonoBehaviour
     {
         WeaponInfo info = CharacterManager.GetInstance().getWeapon(name).weaponInfo;
         selectedName = name;
-        damageStat.value = (float)info.infoDamageAmount; // the menu's value, as updateStats shows (was DamageAmount)
+        damageStat.value = (float)info.infoDamageAmount;
         rangeStat.value = info.range;
         accuracyStat.value = info.infoAccuracy;
         fireRateStat.value = info.fireRate;

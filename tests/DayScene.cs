@@ -407,14 +407,11 @@ public static class DayScene
 
     static Text Label(string name, Transform parent)
     {
-        return Go(name, parent).AddComponent<Text>();
+        return StartScene.Label(name, parent);
     }
 
     static GameObject Go(string name, Transform parent, bool active = true)
     {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        go.SetActive(active);
-        return go;
+        return StartScene.Go(name, parent, active);
     }
 }

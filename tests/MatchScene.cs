@@ -230,8 +230,7 @@ public abstract class MatchScene : GameTest
 
     static GameObject Child(GameObject parent, string name, float y = 0)
     {
-        var g = new GameObject(name);
-        g.transform.SetParent(parent.transform, false);
+        var g = StartScene.Go(name, parent.transform);
         g.transform.localPosition = new Vector3(0, y, 0);
         return g;
     }

@@ -229,9 +229,7 @@ public class MpMenuScene
 
     static GameObject Child(GameObject parent, string name)
     {
-        var g = new GameObject(name);
-        g.transform.SetParent(parent.transform, false);
-        return g;
+        return StartScene.Go(name, parent.transform);
     }
 
     static void Ui(Component c, params string[] fields)
