@@ -23,8 +23,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredFloat(float v) { return new ObscuredFloat { value = v }; }
         public static implicit operator float(ObscuredFloat o) { return o.value; }
-        public static ObscuredFloat operator ++(ObscuredFloat o) { return o.value + 1f; }
-        public static ObscuredFloat operator --(ObscuredFloat o) { return o.value - 1f; }
         public override string ToString() { return value.ToString(); }
     }
 
@@ -44,7 +42,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public Vector3 value;
 
         public static implicit operator ObscuredVector3(Vector3 v) { return new ObscuredVector3 { value = v }; }
-        public static implicit operator Vector3(ObscuredVector3 o) { return o.value; }
         public static Vector3 operator *(ObscuredVector3 o, float d) { return o.value * d; }
         public override string ToString() { return value.ToString(); }
     }

@@ -22,11 +22,6 @@ public static class PhotonNetwork
     public static Room room { get; internal set; }
     public static List<FriendInfo> Friends { get; internal set; }
 
-    public static bool inRoom
-    {
-        get { return room != null; }
-    }
-
     public static PhotonPlayer[] playerList
     {
         get { return room == null ? new PhotonPlayer[0] : room.players.OrderBy(p => p.ID).ToArray(); }
@@ -68,7 +63,7 @@ public static class PhotonNetwork
     {
         if (connected)
         {
-            PhotonServer.Disconnect(null);
+            PhotonServer.Disconnect();
         }
     }
 

@@ -16,9 +16,8 @@ public static class PhotonServer
     internal static readonly List<Room> rooms = new List<Room>();
     static readonly List<PhotonView> views = new List<PhotonView>();
     static readonly List<GameObject> spawned = new List<GameObject>();
-    static readonly Dictionary<string, FriendInfo> friends = new Dictionary<string, FriendInfo>();
     static readonly List<Action> pending = new List<Action>();
-    static bool scheduled, online = true;
+    static bool scheduled;
     static int nextSceneView, nextSubId;
     static float sendClock;
 
@@ -35,25 +34,6 @@ public static class PhotonServer
 
     internal static void Touch()
     {
-    }
-
-    public static IReadOnlyList<Room> Rooms
-    {
-        get { return rooms; }
-    }
-
-    // Offline: connecting fails with OnFailedToConnectToPhoton; going offline while connected drops the connection.
-    public static bool Online
-    {
-        get { return online; }
-        set
-        {
-            online = value;
-            if (!value)
-            {
-                Drop(DisconnectCause.DisconnectByClientTimeout);
-            }
-        }
     }
 
     // A room of remote players; every property given is listed in the lobby.
@@ -92,55 +72,6 @@ public static class PhotonServer
         return p;
     }
 
-    // A remote player leaves: its objects go, the lowest id left becomes master if it was master.
-    public static void RemovePlayer(PhotonPlayer player)
-    {
-        var r = rooms.First(x => x.players.Contains(player));
-        bool wasMaster = r.masterId == player.ID;
-        r.players.Remove(player);
-        if (r.players.Count == 0)
-        {
-            rooms.Remove(r);
-        }
-        else if (wasMaster)
-        {
-            r.masterId = r.players.Min(x => x.ID);
-        }
-        if (r != PhotonNetwork.room)
-        {
-            RoomListChanged();
-            return;
-        }
-        DestroyWhere(v => v.ownerId == player.ID || v.client == player);
-        Later(() => Broadcast("OnPhotonPlayerDisconnected", player));
-        if (wasMaster)
-        {
-            var m = PhotonNetwork.masterClient;
-            Later(() => Broadcast("OnMasterClientSwitched", m));
-        }
-    }
-
-    public static void SetMaster(PhotonPlayer player)
-    {
-        PhotonNetwork.room.masterId = player.ID;
-        Later(() => Broadcast("OnMasterClientSwitched", player));
-    }
-
-    // What FindFriends answers for a user id (players in rooms are found by their UserId anyway).
-    public static void SetFriend(string userId, bool isOnline, string room = null)
-    {
-        friends[userId] = new FriendInfo { Name = userId, IsOnline = isOnline, Room = room ?? string.Empty };
-    }
-
-    // The connection is lost: OnConnectionFail(cause) and OnDisconnectedFromPhoton follow.
-    public static void Drop(DisconnectCause cause = DisconnectCause.DisconnectByServerTimeout)
-    {
-        if (PhotonNetwork.connected)
-        {
-            Disconnect(cause);
-        }
-    }
-
     // A networked object owned by `owner` (a remote player), as this process sees it.
     public static GameObject Instantiate(PhotonPlayer owner, string prefabName, Vector3 position, Quaternion rotation, object[] data = null)
     {
@@ -170,11 +101,9 @@ public static class PhotonServer
         rooms.Clear();
         views.Clear();
         spawned.Clear();
-        friends.Clear();
         pending.Clear();
         Rpcs.Clear();
         scheduled = false;
-        online = true;
         nextSceneView = nextSubId = 0;
         sendClock = 0;
         Authenticate = null;
@@ -228,11 +157,6 @@ public static class PhotonServer
         {
             return;
         }
-        if (!online)
-        {
-            Broadcast("OnFailedToConnectToPhoton", DisconnectCause.ExceptionOnConnect);
-            return;
-        }
         if (Authenticate != null && !Authenticate(PhotonNetwork.AuthValues))
         {
             Broadcast("OnCustomAuthenticationFailed", "Custom authentication failed");
@@ -255,7 +179,7 @@ public static class PhotonServer
     }
 
     // Leaves the room (its networked objects are destroyed here) and the server.
-    internal static void Disconnect(DisconnectCause? cause)
+    internal static void Disconnect()
     {
         var r = PhotonNetwork.room;
         if (r != null)
@@ -274,14 +198,7 @@ public static class PhotonServer
             PhotonNetwork.player.ID = -1;
         }
         PhotonNetwork.connected = PhotonNetwork.insideLobby = false;
-        Later(() =>
-        {
-            if (cause != null)
-            {
-                Broadcast("OnConnectionFail", cause.Value);
-            }
-            Broadcast("OnDisconnectedFromPhoton");
-        });
+        Later(() => Broadcast("OnDisconnectedFromPhoton"));
     }
 
     internal static bool Ready(string operation)
@@ -340,12 +257,7 @@ public static class PhotonServer
     internal static FriendInfo Friend(string userId)
     {
         var r = rooms.FirstOrDefault(x => x.players.Any(p => p.UserId == userId && p != PhotonNetwork.player));
-        FriendInfo f;
-        if (r != null)
-        {
-            return new FriendInfo { Name = userId, IsOnline = true, Room = r.name };
-        }
-        return friends.TryGetValue(userId, out f) ? new FriendInfo { Name = userId, IsOnline = f.IsOnline, Room = f.Room } : new FriendInfo { Name = userId };
+        return r != null ? new FriendInfo { Name = userId, IsOnline = true, Room = r.name } : new FriendInfo { Name = userId };
     }
 
     // ---- views, instantiation, RPCs, serialization ----

@@ -3,15 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using ExitGames.Client.Photon;
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
+public enum PhotonTargets { All, Others, MasterClient, OthersBuffered }
 
-public enum DisconnectCause { ExceptionOnConnect, DisconnectByServerTimeout, DisconnectByClientTimeout, DisconnectByServerLogic, Exception, InvalidAuthentication, MaxCcuReached }
+public enum DisconnectCause { ExceptionOnConnect }
 
 public enum CloudRegionCode { eu, us, asia, jp, au }
 
 public enum CustomAuthenticationType { Custom, None }
 
-public enum ViewSynchronization { Off, ReliableDeltaCompressed, Unreliable, UnreliableOnChange }
+public enum ViewSynchronization { Off, Unreliable }
 
 public class PunRPC : System.Attribute
 {
@@ -147,15 +147,5 @@ public class Room : RoomInfo
             }
         }
         return new RoomInfo { name = name, maxPlayers = maxPlayers, open = open, visible = visible, customProperties = h, count = players.Count };
-    }
-}
-
-// PUN's ScoreExtensions over the player property "score".
-public static class ScoreExtensions
-{
-    public static int GetScore(this PhotonPlayer player)
-    {
-        object s = player.customProperties["score"];
-        return s is int ? (int)s : 0;
     }
 }

@@ -35,11 +35,6 @@ namespace PlayFab
         public string HttpStatus;
         public PlayFabErrorCode Error;
         public string ErrorMessage;
-
-        public string GenerateErrorReport()
-        {
-            return Error + " (" + HttpCode + " " + HttpStatus + "): " + ErrorMessage;
-        }
     }
 
     // Every call is answered on the next frame: the result callback or the error callback.

@@ -80,10 +80,6 @@ namespace UnityEngine
         public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) { ikRotation[(int)goal] = goalRotation; }
         public void SetIKPositionWeight(AvatarIKGoal goal, float value) { ikPositionWeight[(int)goal] = value; }
         public void SetIKRotationWeight(AvatarIKGoal goal, float value) { ikRotationWeight[(int)goal] = value; }
-        public Vector3 GetIKPosition(AvatarIKGoal goal) { return ikPosition[(int)goal]; }
-        public Quaternion GetIKRotation(AvatarIKGoal goal) { return ikRotation[(int)goal]; }
-        public float GetIKPositionWeight(AvatarIKGoal goal) { return ikPositionWeight[(int)goal]; }
-        public float GetIKRotationWeight(AvatarIKGoal goal) { return ikRotationWeight[(int)goal]; }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {

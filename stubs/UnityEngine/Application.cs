@@ -1,4 +1,4 @@
-// Stand-in for Unity (UnityEngine): Application, Debug, Screen and Cursor.
+// Stand-in for Unity (UnityEngine): Application, Debug and Screen.
 using System;
 
 namespace UnityEngine
@@ -11,12 +11,9 @@ namespace UnityEngine
 
         public static string persistentDataPath { get { return Engine.DataPath; } }
         public static bool isEditor { get { return false; } }
-        public static int loadedLevel { get { return Engine.activeScene.buildIndex; } }
-        public static string loadedLevelName { get { return Engine.activeScene.name; } }
         public static string lastOpenedURL { get; internal set; }
 
         public static void OpenURL(string url) { lastOpenedURL = url; }
-        public static void Quit() { Engine.BroadcastAll("OnApplicationQuit", null, false); }
 
         internal static void Log(string condition, string stackTrace, LogType type) { logMessageReceived?.Invoke(condition, stackTrace, type); }
     }
@@ -33,11 +30,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Write(message, LogType.Log); }
-        public static void Log(object message, Object context) { Write(message, LogType.Log); }
         public static void LogWarning(object message) { Write(message, LogType.Warning); }
-        public static void LogWarning(object message, Object context) { Write(message, LogType.Warning); }
         public static void LogError(object message) { Write(message, LogType.Error); }
-        public static void LogError(object message, Object context) { Write(message, LogType.Error); }
 
         public static void LogException(Exception exception)
         {
@@ -45,9 +39,7 @@ namespace UnityEngine
             Application.Log(exception.GetType().Name + ": " + exception.Message, exception.StackTrace, LogType.Exception);
         }
 
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 
         static void Write(object message, LogType type)
         {
@@ -64,10 +56,5 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
-    }
-
-    public static class Cursor
-    {
-        public static bool visible { get; set; } = true;
     }
 }

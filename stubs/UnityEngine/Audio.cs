@@ -32,13 +32,12 @@ namespace UnityEngine
             playing = isActiveAndEnabled;
             started = Time.unscaledTime;
         }
-
-        public void Stop() { playing = false; }
     }
 }
 
 namespace UnityEngine.Audio
 {
+    // src only imports this namespace (SoundManager); no AudioMixerGroup member is used.
     public class AudioMixerGroup : Object
     {
     }

@@ -442,17 +442,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void BroadcastAll(string message, object arg, bool withArg)
-        {
-            foreach (Behaviour b in behaviours.ToArray())
-            {
-                if (b.live && !b.destroyed)
-                {
-                    Call(b, message, arg, withArg);
-                }
-            }
-        }
-
         internal static MethodInfo FindMethod(Type type, string name, bool withArg)
         {
             if (methods.TryGetValue((type, name, withArg), out MethodInfo found))

@@ -6,7 +6,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     [Serializable]
     public abstract class UnityEventBase
@@ -18,20 +17,10 @@ namespace UnityEngine.Events
             calls.Add(call);
         }
 
-        protected void Remove(Delegate call)
-        {
-            calls.RemoveAll(c => c.Equals(call));
-        }
-
         // A copy, so listeners may add or remove listeners while the event runs.
         protected Delegate[] Calls()
         {
             return calls.ToArray();
-        }
-
-        public void RemoveAllListeners()
-        {
-            calls.Clear();
         }
     }
 
@@ -39,7 +28,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
 
         public void Invoke()
         {
@@ -51,26 +39,10 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
-
         public void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> call in Calls())
                 call(arg0);
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { Remove(call); }
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (UnityAction<T0, T1> call in Calls())
-                call(arg0, arg1);
         }
     }
 }

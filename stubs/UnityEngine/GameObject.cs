@@ -42,7 +42,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return tr; } }
-        public GameObject gameObject { get { return this; } }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public bool activeSelf { get { return activeSelfFlag; } }
@@ -82,8 +81,6 @@ namespace UnityEngine
                 Engine.Wake(this);
             }
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         internal Component AddComponentRaw(Type type)
         {
@@ -192,7 +189,6 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
@@ -203,9 +199,7 @@ namespace UnityEngine
             return Descendants(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => (object)c != null);
         }
 
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
-        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
 
         public Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
@@ -215,7 +209,6 @@ namespace UnityEngine
             }
             return Descendants(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
         }
-
 
         public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 
@@ -231,7 +224,6 @@ namespace UnityEngine
             }
             return null;
         }
-
 
         internal IEnumerable<GameObject> Descendants(bool includeInactive)
         {
@@ -257,18 +249,7 @@ namespace UnityEngine
             Engine.Deliver(new[] { this }, methodName, value, options);
         }
 
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-        {
-            Engine.Deliver(Descendants(false).ToArray(), methodName, value, options);
-        }
-
         public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
 
         public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
         {
@@ -301,9 +282,7 @@ namespace UnityEngine
             return Engine.ActiveSceneObjects().FirstOrDefault(g => g.objName == name);
         }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag) { return Engine.ActiveSceneObjects().FirstOrDefault(g => g.tag == tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.ActiveSceneObjects().Where(g => g.tag == tag).ToArray(); }
     }
 
     public enum SendMessageOptions

@@ -1,4 +1,4 @@
-// Stand-in for Unity (UnityEngine): Mathf, Random, Color, Color32, Rect, Bounds, Ray, Plane, LayerMask, Matrix4x4.
+// Stand-in for Unity (UnityEngine): Mathf, Random, Color, Rect, Bounds, Ray, Plane, LayerMask, Matrix4x4.
 using System;
 
 namespace UnityEngine
@@ -7,13 +7,10 @@ namespace UnityEngine
     {
         public const float PI = (float)Math.PI;
         public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public const float Epsilon = float.Epsilon;
 
         public static float Abs(float f) { return Math.Abs(f); }
-        public static int Abs(int i) { return Math.Abs(i); }
         public static float Min(float a, float b) { return a < b ? a : b; }
         public static int Min(int a, int b) { return a < b ? a : b; }
         public static float Min(params float[] v) { float m = v[0]; foreach (float f in v) m = Math.Min(m, f); return m; }
@@ -27,7 +24,6 @@ namespace UnityEngine
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Tan(float f) { return (float)Math.Tan(f); }
         public static float Atan(float f) { return (float)Math.Atan(f); }
-        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
         public static float Floor(float f) { return (float)Math.Floor(f); }
         public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
@@ -51,14 +47,12 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float InverseLerp(float a, float b, float v) { return a != b ? Clamp01((v - a) / (b - a)) : 0f; }
         public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
-
     }
 
     public static class Random
     {
         static System.Random rng = new System.Random();
 
-        public static void InitState(int seed) { rng = new System.Random(seed); }
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
         public static float Range(float min, float max) { return min + (max - min) * (float)(rng.Next(0, 1 << 24) / (double)((1 << 24) - 1)); }
 
@@ -73,7 +67,6 @@ namespace UnityEngine
                 }
             }
         }
-
     }
 
     [Serializable]
@@ -96,46 +89,14 @@ namespace UnityEngine
 
         public static Color red { get { return new Color(1, 0, 0); } }
         public static Color green { get { return new Color(0, 1, 0); } }
-        public static Color blue { get { return new Color(0, 0, 1); } }
         public static Color white { get { return new Color(1, 1, 1); } }
-        public static Color black { get { return new Color(0, 0, 0); } }
-        public static Color yellow { get { return new Color(1, 0.92156863f, 0.015686275f); } }
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
 
-        public static Color operator *(Color x, float d) { return new Color(x.r * d, x.g * d, x.b * d, x.a * d); }
-        public static Color operator *(Color x, Color y) { return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a); }
-        public static Color operator +(Color x, Color y) { return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a); }
         public static bool operator ==(Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
         public static bool operator !=(Color x, Color y) { return !(x == y); }
         public static implicit operator Color(Vector4 v) { return new Color(v.x, v.y, v.z, v.w); }
         public override bool Equals(object o) { return o is Color c && c == this; }
         public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
         public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
-    }
-
-    [Serializable]
-    public struct Color32
-    {
-        public byte r;
-        public byte g;
-        public byte b;
-        public byte a;
-
-        public Color32(byte r, byte g, byte b, byte a)
-        {
-            this.r = r;
-            this.g = g;
-            this.b = b;
-            this.a = a;
-        }
-
-        public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
-
-        public static implicit operator Color32(Color c)
-        {
-            return new Color32((byte)Math.Round(Mathf.Clamp01(c.r) * 255f), (byte)Math.Round(Mathf.Clamp01(c.g) * 255f),
-                (byte)Math.Round(Mathf.Clamp01(c.b) * 255f), (byte)Math.Round(Mathf.Clamp01(c.a) * 255f));
-        }
     }
 
     [Serializable]
@@ -153,10 +114,6 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
         }
-
-        public Vector2 position { get { return new Vector2(x, y); } }
-        public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }
-        public bool Contains(Vector2 p) { return p.x >= x && p.x < x + width && p.y >= y && p.y < y + height; }
     }
 
     [Serializable]
@@ -171,15 +128,8 @@ namespace UnityEngine
             extents = size * 0.5f;
         }
 
-        public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
         public Vector3 min { get { return center - extents; } }
         public Vector3 max { get { return center + extents; } }
-
-        public bool Contains(Vector3 p)
-        {
-            Vector3 lo = min, hi = max;
-            return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-        }
 
         public Vector3 ClosestPoint(Vector3 p) { return Vector3.Max(min, Vector3.Min(max, p)); }
 
@@ -190,7 +140,6 @@ namespace UnityEngine
         }
 
         public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
-        public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
 
         public void SetMinMax(Vector3 lo, Vector3 hi)
         {
@@ -211,7 +160,6 @@ namespace UnityEngine
 
         public Vector3 origin;
         public Vector3 direction { get { return dir; } set { dir = value.normalized; } }
-        public Vector3 GetPoint(float distance) { return origin + dir * distance; }
     }
 
     public struct Plane
@@ -225,72 +173,23 @@ namespace UnityEngine
             distance = -Vector3.Dot(n, inPoint);
         }
 
-        public Plane(Vector3 inNormal, float d)
-        {
-            n = inNormal.normalized;
-            distance = d;
-        }
-
         public Vector3 normal { get { return n; } set { n = value; } }
         public float GetDistanceToPoint(Vector3 p) { return Vector3.Dot(n, p) + distance; }
-
-        public bool Raycast(Ray ray, out float enter)
-        {
-            float vd = Vector3.Dot(ray.direction, n);
-            float nd = -Vector3.Dot(ray.origin, n) - distance;
-            if (Math.Abs(vd) < 1e-8f)
-            {
-                enter = 0f;
-                return false;
-            }
-            enter = nd / vd;
-            return enter > 0f;
-        }
     }
 
     [Serializable]
     public struct LayerMask
     {
-        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        static readonly System.Collections.Generic.Dictionary<string, int> extra = new System.Collections.Generic.Dictionary<string, int>();
-
         public int value;
 
         public static implicit operator int(LayerMask m) { return m.value; }
         public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
-
-        public static int NameToLayer(string name)
-        {
-            int i = Array.IndexOf(names, name);
-            if (i >= 0 && name != "") return i;
-            if (string.IsNullOrEmpty(name)) return -1;
-            if (!extra.TryGetValue(name, out i))
-            {
-                i = 8 + extra.Count;
-                if (i > 31) return -1;
-                extra[name] = i;
-            }
-            return i;
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (string n in layerNames)
-            {
-                int l = NameToLayer(n);
-                if (l >= 0) m |= 1 << l;
-            }
-            return m;
-        }
     }
 
     [Serializable]
     public struct Matrix4x4
     {
         public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
-
-        public static Matrix4x4 identity { get { return new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 }; } }
 
         public static Matrix4x4 TRS(Vector3 t, Quaternion q, Vector3 s)
         {

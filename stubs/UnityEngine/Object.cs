@@ -51,9 +51,7 @@ namespace UnityEngine
         }
 
         public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-        public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -64,21 +62,12 @@ namespace UnityEngine
             }
         }
 
-        public static Object Instantiate(Object original) { return Clone(original, null, false, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, null); }
-        public static Object Instantiate(Object original, Transform parent, bool worldStays) { return Clone(original, parent, worldStays, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, true, (position, rotation)); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Clone(original, parent, true, (position, rotation)); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, null); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldStays) where T : Object { return (T)Clone(original, parent, worldStays, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, true, (position, rotation)); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Clone(original, parent, true, (position, rotation)); }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static Object FindObjectOfType(Type type) { return Engine.SceneObjects(type).FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object { return Engine.SceneObjects(typeof(T)).Cast<T>().ToArray(); }
-        public static Object[] FindObjectsOfType(Type type) { return Engine.SceneObjects(type).ToArray(); }
 
         static Object Clone(Object original, Transform parent, bool worldStays, (Vector3 p, Quaternion r)? pose)
         {

@@ -56,12 +56,6 @@ namespace UnityEngine
             Save();
         }
 
-        public static void DeleteAll()
-        {
-            Store.Clear();
-            Save();
-        }
-
         public static void Save()
         {
             Directory.CreateDirectory(Engine.DataPath);

@@ -5,15 +5,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum ProductType { Consumable }
+    public enum PurchaseProcessingResult { Complete }
+    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable }
 
-    public enum PurchaseFailureReason
-    {
-        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid,
-        UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown
-    }
+    public enum PurchaseFailureReason { PurchasingUnavailable, ProductUnavailable, PaymentDeclined }
 
     public interface IStoreListener
     {
@@ -27,7 +23,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
     }
 
     public interface IExtensionProvider
@@ -102,8 +97,6 @@ namespace UnityEngine.Purchasing
             this.products = products;
         }
 
-        public Product[] all { get { return products.ToArray(); } }
-
         public Product WithID(string id)
         {
             return products.Find(p => p.definition.id == id);
@@ -163,11 +156,6 @@ namespace UnityEngine.Purchasing
             }
 
             public ProductCollection products { get; }
-
-            public void InitiatePurchase(string productId)
-            {
-                InitiatePurchase(products.WithID(productId) ?? new Product(new ProductDefinition(productId, ProductType.Consumable), false));
-            }
 
             // Decided at the call, answered on the next frame.
             public void InitiatePurchase(Product product)

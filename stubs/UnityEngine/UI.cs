@@ -12,8 +12,6 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1f;
-        public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 
     public sealed class CanvasRenderer : Component
@@ -53,18 +51,13 @@ namespace UnityEngine.UI
             get { return m_Text; }
             set { m_Text = value ?? string.Empty; }
         }
-
-        public int fontSize { get; set; } = 14;
     }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-
         float m_FillAmount = 1f;
 
         public Sprite sprite { get; set; }
-        public Type type { get; set; }
 
         public float fillAmount
         {
@@ -79,12 +72,5 @@ namespace UnityEngine.UI
 
     public class GraphicRaycaster : BaseRaycaster
     {
-    }
-
-    public class ScrollRect : UIBehaviour
-    {
-        public RectTransform content;
-        public float verticalNormalizedPosition { get; set; }
-        public float horizontalNormalizedPosition { get; set; }
     }
 }

@@ -58,7 +58,6 @@ namespace UnityEngine.UI
 
         public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value); } }
 
         public virtual float value
         {
@@ -90,7 +89,6 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text;
-            public Sprite image;
 
             public OptionData() { }
             public OptionData(string text) { this.text = text; }
@@ -131,19 +129,6 @@ namespace UnityEngine.UI
         {
             foreach (string text in texts)
                 options.Add(new OptionData(text));
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<OptionData> data)
-        {
-            options.AddRange(data);
-            RefreshShownValue();
-        }
-
-        public void ClearOptions()
-        {
-            options.Clear();
-            m_Value = 0;
             RefreshShownValue();
         }
     }
