@@ -1,4 +1,4 @@
-// Stand-in for bl_PhotonHelper (Lovatto's Photon helper base): a PunBehaviour with the local player's name.
+// Stand-in for bl_PhotonHelper: a PunBehaviour with the local player's name.
 public class bl_PhotonHelper : Photon.PunBehaviour
 {
     protected virtual void Awake()
