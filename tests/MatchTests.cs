@@ -382,4 +382,36 @@ public class MatchTests : MatchScene
         Assert.Equal(9, (int)ak.roundsLeft);
         Assert.Equal(100, PlayerProperties.GetHealth(bob));
     }
+
+    // A remote player leaves: it goes from the connected players and the join list, the kill feed
+    // tells, and as it was the master Ann takes over and sets up the next map.
+    [Fact]
+    public void ALeavingMasterIsDroppedAnnouncedAndReplaced()
+    {
+        var others = Join(GameMode.FFA, Team.Free, Team.Free);
+        Remote(others[0], 5);
+        Remote(others[1], -5);
+        Set(PhotonNetwork.room, "masterId", others[0].ID);
+        PhotonNetwork.room.customProperties.Remove("NextScene");
+
+        PhotonServer.RemovePlayer(others[0]);
+        Engine.Run(0.1f);
+
+        Assert.Equal(new[] { others[1].ID }, GM.allPlayerGO.Keys);
+        Assert.Equal(new[] { "Ann", "Cid" }, Ui._PlayerList.Where(n => n.activeSelf).Select(n => n.GetComponent<Text>().text));
+        Assert.Equal("Bob has left  match ", Feed.killFeedUI[0]._text.text);
+        Assert.True(PhotonNetwork.isMasterClient);
+        Assert.Equal("Map2", PlayerProperties.GetNextSceneName(PhotonNetwork.room));
+    }
+
+    // A lost connection in a match takes the player back to the multiplayer menu.
+    [Fact]
+    public void ALostConnectionQuitsToTheMenu()
+    {
+        Join(GameMode.FFA);
+        PhotonServer.Drop();
+        Engine.Step();
+        Assert.True(GM.m_RoomCamera.gameObject.activeSelf);
+        Assert.Equal(("MP_Main_Menu", "Loading"), (GameSceneManager.GetInstance().currentLevelToLoad, SceneManager.GetActiveScene().name));
+    }
 }

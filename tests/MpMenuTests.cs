@@ -526,4 +526,24 @@ public class MpMenuTests : GameTest
         Assert.Contains(PhotonServer.Rpcs, r => r.method == "AddMeBack" && r.target == rivalPlayer);
         Assert.Empty(Exceptions);
     }
+
+    // J29's error paths: Photon cannot be reached, or the connection drops in the lobby; either way the
+    // player is told and sent back to the main window.
+    [Fact]
+    public void PhotonUnreachableOrDropped_TellsThePlayer_AndGoesBackToTheMainWindow()
+    {
+        MpMenuScene.Setup(1500);
+        MpMenuScene.Returning();
+        S = MpMenuScene.Open();
+        PhotonServer.Online = false;
+        Connect();
+        Assert.Equal((menuType.Main_Menu, "Could Not Connect, Try again!", false), (S.Window, S.Helper.messageText.text, PhotonNetwork.connected));
+        PhotonServer.Online = true;
+        Connect();
+        Assert.Equal(menuType.Net_GameChoice, S.Window);
+        PhotonServer.Drop();
+        Engine.Step();
+        Assert.Equal((menuType.Main_Menu, "Lost Connection!", true), (S.Window, S.Helper.messageText.text, S.Helper.messagePanelGO.activeSelf));
+        Assert.Empty(Exceptions);
+    }
 }

@@ -63,7 +63,7 @@ public static class PhotonNetwork
     {
         if (connected)
         {
-            PhotonServer.Disconnect();
+            PhotonServer.Disconnect(null);
         }
     }
 

@@ -17,7 +17,7 @@ public static class PhotonServer
     static readonly List<PhotonView> views = new List<PhotonView>();
     static readonly List<GameObject> spawned = new List<GameObject>();
     static readonly List<Action> pending = new List<Action>();
-    static bool scheduled;
+    static bool scheduled, online = true;
     static int nextSceneView, nextSubId;
     static float sendClock;
 
@@ -34,6 +34,20 @@ public static class PhotonServer
 
     internal static void Touch()
     {
+    }
+
+    // Offline: connecting fails with OnFailedToConnectToPhoton; going offline while connected drops the connection.
+    public static bool Online
+    {
+        get { return online; }
+        set
+        {
+            online = value;
+            if (!value)
+            {
+                Drop(DisconnectCause.DisconnectByClientTimeout);
+            }
+        }
     }
 
     // A room of remote players; every property given is listed in the lobby.
@@ -72,6 +86,43 @@ public static class PhotonServer
         return p;
     }
 
+    // A remote player leaves: its objects go, the lowest id left becomes master if it was master.
+    public static void RemovePlayer(PhotonPlayer player)
+    {
+        var r = rooms.First(x => x.players.Contains(player));
+        bool wasMaster = r.masterId == player.ID;
+        r.players.Remove(player);
+        if (r.players.Count == 0)
+        {
+            rooms.Remove(r);
+        }
+        else if (wasMaster)
+        {
+            r.masterId = r.players.Min(x => x.ID);
+        }
+        if (r != PhotonNetwork.room)
+        {
+            RoomListChanged();
+            return;
+        }
+        DestroyWhere(v => v.ownerId == player.ID || v.client == player);
+        Later(() => Broadcast("OnPhotonPlayerDisconnected", player));
+        if (wasMaster)
+        {
+            var m = PhotonNetwork.masterClient;
+            Later(() => Broadcast("OnMasterClientSwitched", m));
+        }
+    }
+
+    // The connection is lost: OnConnectionFail(cause) and OnDisconnectedFromPhoton follow.
+    public static void Drop(DisconnectCause cause = DisconnectCause.DisconnectByServerTimeout)
+    {
+        if (PhotonNetwork.connected)
+        {
+            Disconnect(cause);
+        }
+    }
+
     // A networked object owned by `owner` (a remote player), as this process sees it.
     public static GameObject Instantiate(PhotonPlayer owner, string prefabName, Vector3 position, Quaternion rotation, object[] data = null)
     {
@@ -104,6 +155,7 @@ public static class PhotonServer
         pending.Clear();
         Rpcs.Clear();
         scheduled = false;
+        online = true;
         nextSceneView = nextSubId = 0;
         sendClock = 0;
         Authenticate = null;
@@ -157,6 +209,11 @@ public static class PhotonServer
         {
             return;
         }
+        if (!online)
+        {
+            Broadcast("OnFailedToConnectToPhoton", DisconnectCause.ExceptionOnConnect);
+            return;
+        }
         if (Authenticate != null && !Authenticate(PhotonNetwork.AuthValues))
         {
             Broadcast("OnCustomAuthenticationFailed", "Custom authentication failed");
@@ -179,7 +236,7 @@ public static class PhotonServer
     }
 
     // Leaves the room (its networked objects are destroyed here) and the server.
-    internal static void Disconnect()
+    internal static void Disconnect(DisconnectCause? cause)
     {
         var r = PhotonNetwork.room;
         if (r != null)
@@ -198,7 +255,14 @@ public static class PhotonServer
             PhotonNetwork.player.ID = -1;
         }
         PhotonNetwork.connected = PhotonNetwork.insideLobby = false;
-        Later(() => Broadcast("OnDisconnectedFromPhoton"));
+        Later(() =>
+        {
+            if (cause != null)
+            {
+                Broadcast("OnConnectionFail", cause.Value);
+            }
+            Broadcast("OnDisconnectedFromPhoton");
+        });
     }
 
     internal static bool Ready(string operation)

@@ -5,7 +5,7 @@ using ExitGames.Client.Photon;
 
 public enum PhotonTargets { All, Others, MasterClient, OthersBuffered }
 
-public enum DisconnectCause { ExceptionOnConnect }
+public enum DisconnectCause { ExceptionOnConnect, DisconnectByServerTimeout, DisconnectByClientTimeout }
 
 public enum CloudRegionCode { eu, us, asia, jp, au }
 
