@@ -53,8 +53,13 @@ public class GameSceneManager : MonoBehaviour
         LoadGameLevel(SceneType.MainMenu);
     }
 
+    /// <summary>
+    /// Leaves a day for the main menu; the zombies' MEC coroutines belong to no object, so they are
+    /// stopped here with the level.
+    /// </summary>
     public void QuitGame()
     {
+        MovementEffects.Timing.KillAllCoroutines();
         GotoMainMenu();
     }
 

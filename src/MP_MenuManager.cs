@@ -144,6 +144,7 @@ public class MP_MenuManager : MonoBehaviour {
 
     public void ActiveUserNameInput()
     {
+        errorObject.userName.interactable = true;
         errorObject.userName.ActivateInputField();
     }
 

@@ -191,12 +191,12 @@ public class ComponentTests : GameTest
     [Fact]
     public void EnemyAI_WalksToItsTargetThenStopsAndTurnsToIt()
     {
-        GameObject target = Go("Target", new Vector3(0f, 0f, 10f));
+        GameObject target = Go("Target", new Vector3(6f, 0f, -8f));
         EnemyAI enemy = null;
         Engine.Build(() =>
         {
             GameObject go = Go("Enemy", Vector3.zero, typeof(NavMeshAgent), typeof(Animator));
-            go.GetComponent<NavMeshAgent>().stoppingDistance = 1f;
+            go.GetComponent<NavMeshAgent>().stoppingDistance = 2f;
             enemy = go.AddComponent<EnemyAI>();
             enemy.Target = target;
         });
@@ -204,7 +204,9 @@ public class ComponentTests : GameTest
         Engine.Step();
         Assert.True(anim.GetBool("Move"));
         Engine.Run(5f);
-        Assert.Equal(1f, Vector3.Distance(enemy.transform.position, target.transform.position), 3);
+        Assert.InRange(Vector3.Distance(enemy.transform.position, target.transform.position), 1.9f, 2f);
+        Assert.False(anim.GetBool("Move"));
+        Near(new Vector3(0.6f, 0f, -0.8f), enemy.transform.forward);
         target.transform.position = enemy.transform.position + new Vector3(0.5f, 0f, 0f);
         Engine.Run(2f);
         Assert.False(anim.GetBool("Move"));
@@ -242,10 +244,11 @@ public class ComponentTests : GameTest
         Assert.Equal(ZombieAI.MoveState.Walking, zombie.moveState);
         Assert.False(zombie.inRange);
         Engine.Run(4f);
-        Assert.Equal(1f, zombie.distanceFromTarget, 1);
+        Assert.InRange(zombie.distanceFromTarget, 0.9f, 1f);
         Assert.True(zombie.inRange);
         Assert.True(zombie.nextHitTime > 0f);
-        Assert.Equal(1, skin.GetInteger("MoveState"));
+        Assert.Equal(ZombieAI.MoveState.Idle, zombie.moveState);
+        Assert.Equal(0, skin.GetInteger("MoveState"));
         player.position = zombie.transform.position + new Vector3(0.5f, 0f, 0f);
         Engine.Run(2f);
         Assert.Equal(ZombieAI.MoveState.Idle, zombie.moveState);
@@ -337,25 +340,34 @@ public class ComponentTests : GameTest
 
     // ---- J40 asset pieces ----
 
-    static GameObject Effect(bool onlyDeactivate)
+    static ParticleSystem Effect(string name, float duration, float lifetime)
     {
-        GameObject go = new GameObject("Effect", typeof(ParticleSystem));
-        go.GetComponent<ParticleSystem>().duration = 1f;
-        go.GetComponent<ParticleSystem>().startLifetime = 1f;
-        go.AddComponent<CFX_AutoDestructShuriken>().OnlyDeactivate = onlyDeactivate;
-        return go;
+        ParticleSystem system = new GameObject(name, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+        system.duration = duration;
+        system.startLifetime = lifetime;
+        return system;
     }
 
+    // Play-on-awake systems, children included, start when their object becomes active.
     [Fact]
-    public void CartoonFx_ShurikenEffectIsDestroyedOrDeactivatedOnceItsParticlesDie()
+    public void CartoonFx_ShurikenEffectIsDestroyedOrDeactivatedOnceItsParticlesDie_AndLivesAgainWhenReactivated()
     {
-        GameObject destroyed = Effect(false), deactivated = Effect(true);
-        Engine.Run(1.5f);
+        GameObject destroyed = Effect("Effect", 0.7f, 0.4f).gameObject, deactivated = Effect("Pooled", 0.7f, 0.4f).gameObject;
+        Effect("Child", 2f, 1f).transform.SetParent(deactivated.transform);
+        destroyed.AddComponent<CFX_AutoDestructShuriken>();
+        deactivated.AddComponent<CFX_AutoDestructShuriken>().OnlyDeactivate = true;
+        Engine.Run(1f);
         Assert.True(destroyed != null);
-        Assert.True(deactivated.activeSelf);
-        Engine.Run(1.5f);
+        Engine.Run(0.6f);
         Assert.True(destroyed == null);
+        Assert.True(deactivated.activeSelf);
+        Engine.Run(2f);
         Assert.True(deactivated != null);
+        Assert.False(deactivated.activeSelf);
+        deactivated.SetActive(true);
+        Engine.Run(2.8f);
+        Assert.True(deactivated.activeSelf);
+        Engine.Run(0.8f);
         Assert.False(deactivated.activeSelf);
     }
 

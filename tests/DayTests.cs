@@ -580,11 +580,14 @@ public class DayTests : GameTest
     [Fact]
     public void J24_Quit_TalliesTheRunIntoGold_DoublesByAd_SavesTheBestDay_GoHomeReturnsToTheMenu()
     {
-        Play();
-        Engine.Run(1.3f);
-        Spawns.enemyDied(HitType.HEAD);
-        Spawns.enemyDied(HitType.BODY);
-        Spawns.enemyDied(HitType.BODY);
+        // Three zombies die just before the quit and a fourth is still chasing.
+        DayScene.Days[0] = DayScene.Day(1, 4, 100, 30);
+        Play().invincible = true;
+        Engine.Run(7.5f);
+        Assert.Equal(4, Chases());
+        Spawns.enemiesController[0].Die(HitType.HEAD);
+        Spawns.enemiesController[1].Die(HitType.BODY);
+        Spawns.enemiesController[2].Die(HitType.BODY);
         Hud.Quit();
         Hud.Quit();
         Assert.Equal(208, Wallet.getGold());
@@ -603,7 +606,8 @@ public class DayTests : GameTest
         {
             Engine.Step();
         }
-        Engine.Run(0.7f);
+        Engine.Run(10f);
+        Assert.Equal(0, Chases());
         Assert.Equal("1", MenuManagerUI.Instance.bestDay.text);
         SaveGameData save = PersistenceManager.GetInstance().Load();
         Assert.Equal(1, save.playerData.bestDay);

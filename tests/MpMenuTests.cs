@@ -75,8 +75,15 @@ public class MpMenuTests : GameTest
     {
         Launch(1500);
         Assert.Equal(menuType.Username_Menu, S.Window);
-        S.Menu.errorObject.userName.text = "Rookie";
-        S.Preview.EnterName(S.Menu.errorObject.userName);
+        // A taken name is refused and the same field takes another one.
+        PlayFabServer.AddAccount("Tobias", "pw-tobias-1", "Tobias");
+        InputField field = S.Menu.errorObject.userName;
+        field.text = "Tobias";
+        S.Preview.EnterName(field);
+        Engine.Run(0.5f);
+        Assert.Equal((menuType.Username_Menu, true, true, true), (S.Window, S.Menu.errorObject.registerError.activeSelf, field.interactable, field.isFocused));
+        field.text = "Rookie";
+        S.Preview.EnterName(field);
         Engine.Run(0.5f);
         var me = PlayFabServer.Accounts.Single(a => a.Username == "Rookie");
         Assert.Equal(menuType.Main_Menu, S.Window);

@@ -300,6 +300,10 @@ namespace UnityEngine
                     return;
                 }
             }
+            if (c is ParticleSystem p)
+            {
+                p.Play(false);
+            }
             if (c is Behaviour b && b.enabled && !b.live)
             {
                 Enable(b);

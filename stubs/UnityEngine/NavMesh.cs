@@ -57,11 +57,11 @@ namespace UnityEngine
 
         public void Resume() { stopped = false; }
 
-        // After the Update messages: up to speed * deltaTime along the straight line, stopping stoppingDistance short.
+        // After the Update messages: up to speed * deltaTime along the straight line, until it is within stoppingDistance.
         void Move(float dt)
         {
             Vector3 want = desiredVelocity;
-            float step = Mathf.Min(speed * dt, remainingDistance - stoppingDistance);
+            float step = Mathf.Min(speed * dt, remainingDistance);
             velocity = want;
             if (want == Vector3.zero || !updatePosition)
             {

@@ -10,7 +10,7 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool enableEmission { get; set; } = true;
 
-        // Plays on its own (play on awake) from the first time it is asked; alive while looping or for duration + startLifetime.
+        // Plays on awake: the engine plays it each time its object becomes active; alive while looping or for duration + startLifetime.
         public void Play(bool withChildren)
         {
             foreach (ParticleSystem p in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this })
@@ -23,8 +23,7 @@ namespace UnityEngine
         {
             foreach (ParticleSystem p in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this })
             {
-                p.started = p.started ?? Time.time;
-                if (p.loop || Time.time - p.started < p.duration + p.startLifetime)
+                if (p.loop || p.started != null && Time.time - p.started < p.duration + p.startLifetime)
                 {
                     return true;
                 }

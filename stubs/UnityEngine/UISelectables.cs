@@ -164,8 +164,11 @@ namespace UnityEngine.UI
             }
         }
 
+        // As Unity: a field that is not interactable or not active is not focused.
         public void ActivateInputField()
         {
+            if (!interactable || !isActiveAndEnabled)
+                return;
             isFocused = true;
         }
 
