@@ -202,9 +202,10 @@ public class CharacterManager : MonoBehaviour {
     }
 
     public void SetCharacter (string characterName) {
-        // In the gameplay scene (no MenuManager) the selection is still applied and saved; only the
-        // menu preview below is skipped.
         CheckManager();
+        if ( menuManager == null ) {
+            return;         // this is for gameplay scene
+        }
 
         // An unknown name falls back to defaultCharacter; if that name is missing as well, this
         // recurses without end.
@@ -219,7 +220,7 @@ public class CharacterManager : MonoBehaviour {
             return;
         }
         currentCharacter                    = characterName;
-        if ( menuManager != null ) menuManager.SetMenuCharacter(characterName);
+        menuManager.SetMenuCharacter(characterName);
         PersistenceManager.GetInstance().Save();
     }
 
@@ -230,8 +231,10 @@ public class CharacterManager : MonoBehaviour {
         // An unknown weapon name makes getWeapon return null and this line throws.
         if ( getWeapon(weaponName).unlockState == false ) { return ;}
         selectedWeapon[0].weaponName        = weaponName;
-        // if play scene (no menu), then we ignore
-        if ( menuManager != null ) menuManager.SetPrimaryMenuWeapon(weaponName);
+        if ( menuManager != null ) {
+            menuManager.SetPrimaryMenuWeapon(weaponName);
+        }
+        // if play scene, then we ignore
         PersistenceManager.GetInstance().Save();
     }
 
@@ -239,8 +242,10 @@ public class CharacterManager : MonoBehaviour {
         CheckManager();
         if ( getWeapon(weaponName).unlockState == false ) { return ;}
         selectedWeapon[1].weaponName        = weaponName;
-        // if play scene (no menu), then we ignore
-        if ( menuManager != null ) menuManager.SetSecondaryMenuWeapon(weaponName);
+        if ( menuManager != null ) {
+            menuManager.SetSecondaryMenuWeapon(weaponName);
+        }
+        // if play scene, then we ignore
         PersistenceManager.GetInstance().Save();
     }
 
@@ -333,8 +338,7 @@ public class CharacterManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Finds and caches the tagged MenuManager for SetCharacter, SetWeapon and SetSecondaryWeapon. In
-    /// the gameplay scene there is none and menuManager stays null.
+    /// Finds and caches the tagged MenuManager; the same tag lookup is used by SetCharacter.
     /// </summary>
     void CheckManager () {
         if ( menuManager == null ) {

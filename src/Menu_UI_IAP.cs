@@ -320,7 +320,8 @@ public class Menu_UI_IAP : MonoBehaviour {
 	bool hasInit = false;
 	void InitGemCost() {
 		
-		// The store answers OnInitialized a frame after it starts; until then hasInit stays false and OpenGem retries.
+		// The store answers OnInitialized a frame after it starts; until then hasInit stays
+		// false and OpenGem retries.
 		if (gem50 != null && (isMultiplayer ? MP_PurchaseManager.m_StoreController : PurchaseManager.m_StoreController) != null) {
 		if (isMultiplayer) {
 				// Product ids must match the store catalogue exactly; note the last two use the

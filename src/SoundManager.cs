@@ -273,7 +273,9 @@ public class SoundManager : MonoBehaviour
         int _soundOn = (soundOn) ? 1 : 0;
         PlayerPrefs.SetInt("SOUND_DATA_s", _soundOn);
         if (PersistenceManager.GetInstance() != null)
+        {
             PersistenceManager.GetInstance().Save();
+        }
 
 
     }

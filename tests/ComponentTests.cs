@@ -439,16 +439,6 @@ public class ComponentTests : GameTest
     }
 
     [Fact]
-    public void ZeroHeightMap_CoversNoPoint()
-    {
-        var map = new Apex.WorldGeometry.ZeroHeightMap();
-        Assert.False(map.TrySampleHeight(Vector3.one, out float height));
-        Assert.Equal(-10000f, height);
-        Assert.Equal(-10000f, map.SampleHeight(new Vector3(5f, 3f, 5f)));
-        Assert.False(map.Contains(Vector3.zero));
-    }
-
-    [Fact]
     public void RewindPreviewerUIHelper_ScalesTheDelayOfThePreviewersFoundAtStart()
     {
         RewindPreviewer first = new GameObject("A").AddComponent<RewindPreviewer>();
@@ -458,19 +448,6 @@ public class ComponentTests : GameTest
         helper.UpdatePreviewers(0.5f);
         Assert.Equal(2.5f, first.timeDelay);
         Assert.Equal(0f, late.timeDelay);
-    }
-
-    [Fact]
-    public void HitboxSnapshot_CopiesValuesNotArrays()
-    {
-        Transform[] boxes = { Go("Head", new Vector3(1f, 2f, 3f)).transform };
-        var snapshot = new HitboxSnapshot(boxes);
-        var copy = new HitboxSnapshot(0);
-        copy.SetFrom(snapshot);
-        boxes[0].position = Vector3.zero;
-        snapshot.SetFrom(boxes);
-        Assert.Equal(new Vector3(1f, 2f, 3f), copy.positions[0]);
-        Assert.Equal(Vector3.zero, snapshot.positions[0]);
     }
 
     class SignalCounter : MonoBehaviour

@@ -23,17 +23,15 @@ public class DayTests : GameTest
     static Gun_Physical Gun { get { return (Gun_Physical)Weapons.currentGun; } }
     static ResourceManager Wallet { get { return ResourceManager.GetInstance(); } }
 
-    // The manager root and the level built into the game scene itself (no menu there), Start run;
+    // The game started in the menu, then the level loaded with the kept manager root, Start run;
     // the tutorial is closed with its own button unless a test wants it.
     static GamePlayer Play(bool tutorial = false)
     {
-        StartScene.Register();
+        StartScene.Start();
         Engine.RegisterScene("Loading", DayScene.BuildLoading);
-        Engine.RegisterScene(DayScene.Level, () =>
-        {
-            DayScene.Configure(StartScene.BuildRoot());
-            DayScene.BuildLevel();
-        });
+        Engine.RegisterScene(DayScene.Level, DayScene.BuildLevel);
+        Engine.Step();
+        DayScene.Configure(CharacterManager.GetInstance().gameObject);
         SceneManager.LoadScene(DayScene.Level);
         Engine.Run(3 / 60f);
         if (!tutorial)

@@ -286,7 +286,11 @@ public abstract class MatchScene : GameTest
         damage.healthGO = Child(body, "Vignette");
         damage.healthGO.AddComponent<MeshRenderer>();
         damage.damageIndicatorTexture = new Texture2D(8, 8);
-        view.ObservedComponents.Add(body.AddComponent<MP_NetworkPlayer>());
+        var net = body.AddComponent<MP_NetworkPlayer>();
+        // The prefab switches position and rotation synchronisation on.
+        Set(net, "m_PositionModel", new PhotonTransformViewPositionModel { SynchronizeEnabled = true });
+        Set(net, "m_RotationModel", new PhotonTransformViewRotationModel { SynchronizeEnabled = true });
+        view.ObservedComponents.Add(net);
 
         var cam = Child(body, "Camera", 1.4f);
         cam.tag = "MainCamera";

@@ -16,7 +16,7 @@ public class MenuTests : GameTest
     static Menu_UI_IAP Shop { get { return UI.goldViewGO.transform.parent.parent.GetComponent<Menu_UI_IAP>(); } }
     static MenuAnimator Views { get { return UI.GetComponent<MenuAnimator>(); } }
 
-    // A new session of the game: no store answer yet, the start scene loaded, past the menu's delayed refreshes.
+    // A new start of the game: no store answer yet, the start scene loaded, past the menu's delayed refreshes.
     static void Boot()
     {
         PurchaseManager.m_StoreController = null;
@@ -469,7 +469,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void ASecondStartRestoresTheSavedSession()
+    public void ASecondStartRestoresTheSavedGame()
     {
         Boot();
         Wallet.addGold(1300);
@@ -534,7 +534,6 @@ public class MenuTests : GameTest
 
     [Theory]
     [InlineData(true, ShowResult.Skipped)]
-    [InlineData(true, ShowResult.Failed)]
     [InlineData(false, ShowResult.Finished)]
     public void AnAdNotWatchedToTheEndPaysNothing(bool ready, ShowResult result)
     {

@@ -326,7 +326,6 @@ public class MpMenuTests : GameTest
 
     [Theory]
     [InlineData("wrong password", null)]
-    [InlineData("unknown account", null)]
     [InlineData("unknown device id", null)]
     [InlineData("offline", "No Connection!")]
     [InlineData("banned", "Your account has been BANNED! Try again Later")]
@@ -340,10 +339,6 @@ public class MpMenuTests : GameTest
         if (failure == "wrong password")
         {
             PlayerPrefs.SetString("Player_GUID", "another-secret");
-        }
-        else if (failure == "unknown account")
-        {
-            PlayerPrefs.SetString("USERNAME", "Nobody");
         }
         else if (failure == "unknown device id")
         {

@@ -4,8 +4,7 @@ using UnityEngine;
 [System.Serializable]
 public class PhotonTransformViewPositionModel
 {
-    // The game's prefabs switch synchronisation on.
-    public bool SynchronizeEnabled = true;
+    public bool SynchronizeEnabled;
     public float TeleportIfDistanceGreaterThan = 3f;
     public float InterpolateLerpSpeed = 10f;
 }
@@ -13,7 +12,7 @@ public class PhotonTransformViewPositionModel
 [System.Serializable]
 public class PhotonTransformViewRotationModel
 {
-    public bool SynchronizeEnabled = true;
+    public bool SynchronizeEnabled;
     public float InterpolateLerpSpeed = 10f;
 }
 

@@ -52,8 +52,6 @@ namespace PlayFab
             Online = true;
             TitleData.Clear();
             Currencies.Clear();
-            Currencies["CO"] = 0;
-            Currencies["GM"] = 0;
             Accounts.Clear();
             PhotonTokens.Clear();
             Current = null;

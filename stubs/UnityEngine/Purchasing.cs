@@ -122,7 +122,7 @@ namespace UnityEngine.Purchasing
             Engine.Resetting += paid.Clear;
         }
 
-        // HOST ONLY (not Unity IAP API; for tests / the example): the next purchase of productId is paid.
+        // HOST ONLY (not Unity IAP API; for tests): the next purchase of productId is paid.
         // Each call pays for one purchase; without it every purchase fails with PaymentDeclined.
         public static void MarkNextPurchasePaid(string productId)
         {
