@@ -53,7 +53,7 @@ public class MenuUI : MonoBehaviour {
 
 	public void rephreshName() {
 		characterName.text = CharacterManager.GetInstance().currentCharacter;
-		weaponName.text = string.Empty;
+		weaponName.text = CharacterManager.GetInstance().getCurrentWeapon(0);
 	}
 
 	[Tab(TabEnum.Third), Inspect]

@@ -86,9 +86,9 @@ public class ThirdPersonCam : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Inside FixedUpdate, Time.deltaTime equals the fixed timestep.
+	/// Runs once per frame, so each frame's mouse delta is applied once, scaled by the frame time.
 	/// </summary>
-	private void FixedUpdate()
+	private void LateUpdate()
 	{
 		if (this.viewTarget != null)
 		{
@@ -98,7 +98,7 @@ public class ThirdPersonCam : MonoBehaviour
 			this.v = this.ClampAngle(this.v, this.minVerticalAngle, this.maxVerticalAngle);
 			this.newRotation = Quaternion.Euler(this.v, this.h, 0f);
 			// rotationDampening 0.75 gives speed 133.3. TimeSignature then returns about 0.15, the
-			// slerp fraction per fixed step.
+			// slerp fraction per frame.
 			this.smoothRotation = Quaternion.Slerp(this.smoothRotation, this.newRotation, this.TimeSignature(1f / this.rotationDampening * 100f));
 			this.newPosition = this.viewTarget.position;
 			this.newPosition += this.smoothRotation * new Vector3(this.offset, this.height, -this.distance);
@@ -110,7 +110,7 @@ public class ThirdPersonCam : MonoBehaviour
 		}
 		else
 		{
-			// Keeps searching for the Player tag every fixed step until a target is found.
+			// Keeps searching for the Player tag every frame until a target is found.
 			GameObject gameObject = GameObject.FindGameObjectWithTag("Player");
 			if (gameObject)
 			{

@@ -78,7 +78,7 @@ public class ZombieAI : MonoBehaviour {
 
             if(agent.desiredVelocity != Vector3.zero)
             {
-                Quaternion desiredRotation = Quaternion.LookRotation(agent.desiredVelocity - agent.velocity);
+                Quaternion desiredRotation = Quaternion.LookRotation(agent.desiredVelocity);
                 // Turning is capped at the agent's angularSpeed degrees per second.
                 transform.rotation = Quaternion.RotateTowards(transform.rotation, desiredRotation, agent.angularSpeed * Time.deltaTime);
             }
@@ -363,6 +363,7 @@ public class ZombieAI : MonoBehaviour {
     {
         if (distanceFromTarget < 5)
         {
+            visible = true;
             Renderer[] _rend = GetComponentsInChildren<Renderer>();
             foreach (var item in _rend)
             {
@@ -605,7 +606,7 @@ public class ZombieAI : MonoBehaviour {
 
         StartCoroutine("Dead");
 
-        SpawnManager.getInstance().enemyDied( HitType.BODY ) ;
+        SpawnManager.getInstance().enemyDied( lastHitType ) ;
     }
 
 

@@ -313,6 +313,13 @@ public class ComponentTests : GameTest
         Engine.Step();
         Assert.False(zombie.visible);
         Assert.False(zombie.ZombieSkins[7].GetComponent<Animator>().enabled);
+
+        // Within 5 units it is shown and counts as seen even off camera, so its attack is not cut short.
+        player.position = new Vector3(0f, 0f, 17f);
+        Engine.Step();
+        Engine.Step();
+        Assert.True(zombie.visible);
+        Assert.True(zombie.ZombieSkins[7].GetComponent<Animator>().enabled);
         Assert.Empty(Exceptions);
     }
 

@@ -232,6 +232,13 @@ public class MenuTests : GameTest
         Assert.Equal("AK47", Body("Sara").GetComponent<Animator>().runtimeAnimatorController.name);
         Assert.Equal("AK47", UI.weaponNames[0].text);
         Assert.Equal("Deagle", UI.weaponNames[1].text);
+        // The older label set (MenuManager._UI) names the character and the equipped primary.
+        MenuUI labels = Menu._UI = UI.gameObject.AddComponent<MenuUI>();
+        labels.characterName = StartScene.Label("Name", labels.transform);
+        labels.weaponName = StartScene.Label("Weapon", labels.transform);
+        labels.rephreshName();
+        Assert.Equal("Sara", labels.characterName.text);
+        Assert.Equal("AK47", labels.weaponName.text);
 
         SaveGameData save = Saved();
         Assert.Equal("Sara", save.charactersData.currentCharacter);
