@@ -466,6 +466,7 @@ public class MP_GamePlayer : MonoBehaviour
             },
         (Error) =>
         {
+            LoadFriends();
             Debug.Log(Error.ErrorMessage);
         });
     }

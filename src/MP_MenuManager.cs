@@ -131,7 +131,7 @@ public class MP_MenuManager : MonoBehaviour {
 
     void OnApplicationFocus(bool pause)
     {
-        mIsAppLeft = pause;
+        mIsAppLeft = !pause;
     }
     #endregion
 

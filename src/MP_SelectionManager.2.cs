@@ -179,13 +179,13 @@ public class MP_SelectionManager : MonoBehaviour {
 
 			// Scales within 0.1 of the target stop easing, so items do not keep lerping forever by
 			// tiny amounts.
-			if (Mathf.Abs (temp.magnitude) > 0.1f) {
+			if (i != selectedCharacter && Mathf.Abs (temp.magnitude) > 0.1f) {
 
 				rt.localScale = Vector3.Lerp (rt.localScale, Vector3.one, Time.deltaTime * 5f);
 			}
 		}
 
-		// Every item shrinks back toward 1 first, then the selected one grows toward resizeWeight;
+		// Every other item shrinks back toward 1 while the selected one grows toward resizeWeight;
 		// with the default of 2 it ends about twice normal size.
 		Vector3 resize = Vector3.one * resizeWeight;
 		RectTransform rt1 = m_Characters[selectedCharacter].GetComponent<RectTransform> ();

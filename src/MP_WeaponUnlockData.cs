@@ -40,7 +40,7 @@ public class MP_Weapon {
     public bool canSelectAttachment(MP_attachmentType attType)
     {
         
-        return (getAttachment(attType).unlocked && !getAttachment(attType).isSelected);
+        return (hasUnlockedAttachment(attType) && !getAttachment(attType).isSelected);
     }
 
     public MP_WeaponAttachment getAttachment(MP_attachmentType attType)

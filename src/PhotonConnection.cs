@@ -395,9 +395,9 @@ public class PhotonConnection : Photon.MonoBehaviour
         };
         PlayFabClientAPI.GetUserData(user, result =>
         {
-            // Throws if the friend has no "PlayerStatData" key; the PlayFab error callback does
-            // not catch exceptions raised here.
-            PlayerStatData playerStat = JsonUtility.FromJson<PlayerStatData>(result.Data["PlayerStatData"].Value);
+            // A friend who never saved stats is shown as a new player (level 1, nothing counted).
+            UserDataRecord record;
+            PlayerStatData playerStat = result.Data.TryGetValue("PlayerStatData", out record) ? JsonUtility.FromJson<PlayerStatData>(record.Value) : new PlayerStatData { Level = 1 };
             l_Helper.showPlayerDetails (playerStat, playername, playerID, isOnline (playerID));
         }, error =>
         {

@@ -2,6 +2,7 @@ using System.Linq;
 using PlayFab;
 using PlayFab.ClientModels;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -129,6 +130,16 @@ public class MpMenuTests : GameTest
         S.Menu.RemoveMessage();
         Assert.False(h.messagePanelGO.activeSelf);
 
+        // A social link tries the native app: with none, the app keeps its focus and the web page opens.
+        S.Menu.SendMessage("OnApplicationFocus", true);
+        S.Menu.OpenFacebookPage();
+        Engine.Run(1.1f);
+        Assert.Equal("http://www.facebook.com/ExampleStudio", Application.lastOpenedURL);
+        S.Menu.OpenTwitterPage();
+        S.Menu.SendMessage("OnApplicationFocus", false);
+        Engine.Run(1.1f);
+        Assert.Equal("twitter:///user?screen_name=ExampleStudio", Application.lastOpenedURL);
+
         S.Menu.OpenSettings(true);
         Assert.Equal((true, 1f, 2, "ON", "ON"), (S.Menu.settingsGameobject.activeSelf, h.cam_Slider.value, h.cam_Effect.value, h.SoundText.text, h.MusicText.text));
         h.cam_Slider.value = 0.25f;
@@ -151,6 +162,8 @@ public class MpMenuTests : GameTest
         Browse("CHA", S.Fighters, 1);
         Assert.Equal(("Ranger", "Ranger"), (S.Menu.selectedCharacter, S.Fighters.m_SelectionNameText.text));
         Assert.True(S.Fighters.selectButton[0].activeSelf);
+        Engine.Run(2f);
+        Assert.InRange(S.Fighters.m_Characters[1].transform.localScale.x, 1.9f, 2f);
         S.Menu.SelectCharacter();
         Browse("Rifles", S.Primaries, 1);
         S.Menu.SelectPrimaryWeapon();
@@ -319,6 +332,14 @@ public class MpMenuTests : GameTest
         info.DoubleCoin();
         Engine.Run(0.1f);
         Assert.Equal((222, "+122", false), (me.Currency["CO"], info.CoinsText.text, info.doubleCoinGO.activeSelf));
+        // A skipped XP ad pays nothing, nor does the panel's own ad when it opens again.
+        Advertisement.HostResult = ShowResult.Skipped;
+        info.DoubleXP();
+        Engine.Run(0.1f);
+        Advertisement.HostResult = ShowResult.Finished;
+        info.ShowInfoPanel();
+        Engine.Run(0.1f);
+        Assert.Equal((222, 1400), (me.Currency["CO"], me.Statistics["XP"]));
         info.ShowPlayerInfoPanel();
         Assert.Equal((true, "Veteran", me.PlayFabId), (info.holder.activeSelf, info.userName.text, info.playFabID.text));
         Assert.Empty(Exceptions);
@@ -420,6 +441,7 @@ public class MpMenuTests : GameTest
         }
         Assert.Equal((2, "2"), (weapons.getSelectedAttachmentAmount("AK47"), S.Selection.selectorAttachment.selectedAmount.text));
         Assert.False(weapons.getAttachment("AK47", MP_attachmentType.ExtendedMag).isSelected);
+        Assert.False(weapons.canSelectAttachment("Pistol", MP_attachmentType.Grip));
         Assert.Empty(Exceptions);
     }
 
@@ -480,6 +502,31 @@ public class MpMenuTests : GameTest
         Engine.Step();
         Assert.Equal(new[] { "f1", "f2" }, Rows(S.Lobby.RoomListPanel));
         Assert.Equal(("1", false), (S.Lobby.maxServerIndex.text, S.Lobby.serverIndexSwitchGO.activeSelf));
+    }
+
+    // J31: a friend with no deaths shows kills as the ratio; one who never saved stats shows as a new player.
+    [Fact]
+    public void FriendDetails_WithNoDeaths_OrNoSavedStats_AreShown()
+    {
+        MpMenuScene.Setup(1500);
+        var me = MpMenuScene.Returning();
+        var ace = PlayFabServer.AddAccount("Ace", "pw-ace-1", "Ace");
+        var stats = new PlayerStatData { Level = 2, XP = 2600, Kills = 7 };
+        ace.Data["PlayerStatData"] = new UserDataRecord { Value = JsonUtility.ToJson(stats), Permission = UserDataPermission.Public };
+        var newbie = PlayFabServer.AddAccount("Newbie", "pw-newbie-1", "Newbie");
+        me.Friends.AddRange(new[] { ace.PlayFabId, newbie.PlayFabId });
+        S = MpMenuScene.Open();
+        Connect();
+        S.Lobby.showFriendList();
+        var panel = S.Lobby.friendPanel;
+        foreach (var (row, shown) in new[] { (0, ("Ace", "2", "7", "7")), (1, ("Newbie", "1", "0", "0")) })
+        {
+            S.Lobby.playerListPanel.GetChild(row).GetComponent<MP_RoomInfo>().button.onClick.Invoke();
+            Engine.Run(0.1f);
+            Assert.True(S.Lobby.friendDetailGO.activeSelf);
+            Assert.Equal(shown, (panel.userName.text, panel.LevelText.text, panel.KillText.text, panel.DeathsText.text));
+        }
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
