@@ -265,7 +265,8 @@ public class GameRoomManager :bl_PhotonHelper
 		}
 		else
 		{
-			return 0;
+			// A player without kills yet counts as 0, so the order stays consistent.
+			return PlayerProperties.GetKills(player2) - PlayerProperties.GetKills(player1);
 		}
 	}
 	public void CloseScoreBoard()
@@ -368,6 +369,7 @@ public class GameRoomManager :bl_PhotonHelper
 		var playerList = GetPlayerList;
 		playerToAdd_ID = playerID;
 		playerToAdd_userName = playerName;
+		playerToAdd_photon = null;
 
 		for (int i = 0; i < playerList.Count; i++)
 		{
@@ -402,7 +404,9 @@ public class GameRoomManager :bl_PhotonHelper
 	#endregion
 	public void  EnablePlayerControl(bool val)
 	{
-		charSystem.EnablePlayerControl(val);
+		// Nothing to enable before the player has spawned.
+		if (charSystem != null)
+			charSystem.EnablePlayerControl(val);
 	}
 
 	public void  UpdateHealthUI(MP_DamageManager dmgM)

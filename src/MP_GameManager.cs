@@ -248,7 +248,8 @@ public class MP_GameManager : bl_PhotonHelper
 				networkPlayers[i].disbalePlayer();
 			}
 
-			moveController.DisablePlayer();
+			if (moveController != null)
+				moveController.DisablePlayer();
 			if(PlayerProperties.GetPlayerTeam(PhotonNetwork.player) == Team)
 			{
 				gmRoomManager.GameOver(true);
@@ -327,7 +328,8 @@ public class MP_GameManager : bl_PhotonHelper
 				networkPlayers[i].disbalePlayer();
 
 			}
-			moveController.DisablePlayer();
+			if (moveController != null)
+				moveController.DisablePlayer();
 			if(playerID == PhotonNetwork.player.ID)
 			{
 				gmRoomManager.GameOver(true);
@@ -336,7 +338,8 @@ public class MP_GameManager : bl_PhotonHelper
 				gmRoomManager.GameOver(false);
 			Invoke("SetCameraActive",2);
 			Invoke("LoadNewScene",5);
-			Debug.Log(winningPlayer.name + "WON!!");
+			if (winningPlayer != null)
+				Debug.Log(winningPlayer.name + "WON!!");
 		}
 	}
 

@@ -112,8 +112,12 @@ public class MP_KillFeed : bl_PhotonHelper
             }
             else
             {
-                killFeedUI[i].GetGameObject().SetActive(false);
+                // The later entries move up a slot: the highest slot goes off and the rest take
+                // their new text, starting with the entry now at i.
+                killFeedUI[m_KillFeed.Count - 1].GetGameObject().SetActive(false);
                 m_KillFeed.RemoveAt(i);
+                k_Rephresh = true;
+                i--;
             }
         }
         if (k_Rephresh)

@@ -85,6 +85,10 @@ public class MP_SpawnPos : MonoBehaviour {
             }
         }
 
+        if (validIndex.Count == 0)
+        {
+            return Vector3.zero;
+        }
         int idx = UnityEngine.Random.Range(0,validIndex.Count);
         return allSpawnPoints[validIndex[idx]].transform.position;
 	}
@@ -100,6 +104,10 @@ public class MP_SpawnPos : MonoBehaviour {
             }
         }
 
+        if (validIndex.Count == 0)
+        {
+            return GetFrom_All();
+        }
         int idx = UnityEngine.Random.Range(0, validIndex.Count);
         return DeltaSpawnPoint[validIndex[idx]].transform.position;
 	}
@@ -114,6 +122,10 @@ public class MP_SpawnPos : MonoBehaviour {
             }
         }
 
+        if (validIndex.Count == 0)
+        {
+            return GetFrom_All();
+        }
         int idx = UnityEngine.Random.Range(0, validIndex.Count);
         return ReconSpawnPoint[validIndex[idx]].transform.position;
 	}

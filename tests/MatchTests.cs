@@ -41,6 +41,25 @@ public class MatchTests : MatchScene
         Assert.Empty(Exceptions);
     }
 
+    // J33: with every point of her team's groups blocked Ann spawns at everyone's group; with every
+    // point of that one blocked too, at the origin.
+    [Theory]
+    [InlineData(GameMode.TDM, Team.Recon, 1)]
+    [InlineData(GameMode.TDM, Team.Delta, 3)]
+    [InlineData(GameMode.FFA, Team.Free, 0)]
+    public void BlockedSpawnGroupsFallBack(GameMode mode, Team other, int blocked)
+    {
+        Join(mode, other);
+        Groups[0].position = new Vector3(-5, 0, 0);
+        new GameObject("Roof").AddComponent<BoxCollider>().transform.position = Groups[blocked].position + Vector3.up * 5;
+
+        Room.SpawnPlayer();
+        Engine.Step();
+
+        Assert.Equal(blocked == 0 ? Vector3.zero : Groups[0].position, GM.OurPlayer.transform.position);
+        Assert.Empty(Exceptions);
+    }
+
     // J34: Ann's player publishes her loadout and builds her fighter; the copy Bob's process holds
     // builds from those properties and follows her walk and turn through OnPhotonSerializeView; a
     // double tap sprints and drains the stamina the HUD shows.
@@ -183,6 +202,21 @@ public class MatchTests : MatchScene
         Assert.Empty(Exceptions);
     }
 
+    // J36: two kills in one frame leave the feed together 10 s later: no slot stays on.
+    [Fact]
+    public void KillFeedEntriesThatExpireTogetherAllLeave()
+    {
+        Join(GameMode.FFA, Team.Free, Team.Free);
+        MP_EventHandler.KillEvent("Bob", "Cid", "  Killed [ AK ]  ", "Free", 10);
+        MP_EventHandler.KillEvent("Cid", "Bob", "  Killed [ AK ]  ", "Free", 10);
+        Engine.Step();
+        Assert.Equal("Cid  Killed [ AK ]  Bob", Feed.killFeedUI[0]._text.text);
+        Assert.Equal("Bob  Killed [ AK ]  Cid", Feed.killFeedUI[1]._text.text);
+
+        Engine.Run(10.5f);
+        Assert.False(Feed.killFeedUI[0].GetGameObject().activeSelf || Feed.killFeedUI[1].GetGameObject().activeSelf);
+    }
+
     // J37: the chat goes to Ann's team's feed; in TDM each kill adds to the killer's team score and the
     // kill that reaches the max score ends the match: game-over window with the scoreboard, room scores
     // reset, the player goes 2 s later and the next map loads 5 s later.
@@ -289,6 +323,34 @@ public class MatchTests : MatchScene
         Assert.Equal(new[] { "Cid", "30" }, new[] { Ui.all_FFA_PlayerList[0].playerName.text, Ui.all_FFA_PlayerList[0].kills.text });
         Assert.Equal(new[] { "30", "Losing!" }, new[] { Settings.UI.top_player_Score_UI.text, Settings.UI.FFA_winningGO.text });
         Assert.Empty(Exceptions);
+    }
+
+    // J37: players without a kill count yet (just joined) sort as 0 kills, so the one with kills
+    // tops the scoreboard.
+    [Fact]
+    public void PlayersWithoutKillsYetSortBelowOnesWithKills()
+    {
+        var others = Join(GameMode.FFA, Team.Free, Team.Free, Team.Free);
+        Spawn();
+        others[2].customProperties["Kills"] = 3;
+
+        Room.ShowScoreBoard();
+
+        Assert.Equal("Dan", Ui.all_FFA_PlayerList[0].playerName.text);
+    }
+
+    // J37: a win that arrives before Ann has spawned still ends the match and loads the next map.
+    [Fact]
+    public void AWinBeforeSpawningStillEndsTheMatch()
+    {
+        var bob = Join(GameMode.FFA, Team.Free)[0];
+
+        PhotonServer.RPC(bob, GM.photonView, "FFA_CheckForWin", PhotonTargets.Others, 30, bob.ID);
+
+        Assert.True(GM.gameOver);
+        Assert.Equal("Defeat!", Ui.FFA_gameOverStatus.text);
+        Engine.Run(5.1f);
+        Assert.Equal("Loading", SceneManager.GetActiveScene().name);
     }
 
     // Coop: everyone is in team All, the score label reads the player's Score, and team mates cannot
