@@ -84,8 +84,12 @@ public class MP_KillFeed : bl_PhotonHelper
             }
             else
             {
-                chatFeedUI[i].GetGameObject().SetActive(false);
+                // The later entries move up a slot: the highest slot goes off and the rest take
+                // their new text, starting with the entry now at i.
+                chatFeedUI[m_chatFeed.Count - 1].GetGameObject().SetActive(false);
                 m_chatFeed.RemoveAt(i);
+                c_Rephresh = true;
+                i--;
             }
         }
         // Cleared after one full pass, so every slot has taken its shifted entry's text once.

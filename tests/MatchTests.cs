@@ -202,19 +202,27 @@ public class MatchTests : MatchScene
         Assert.Empty(Exceptions);
     }
 
-    // J36: two kills in one frame leave the feed together 10 s later: no slot stays on.
+    // J36/J37: two kills, or two chat lines, in one frame leave their feed together 10 s later: no
+    // slot stays on.
     [Fact]
-    public void KillFeedEntriesThatExpireTogetherAllLeave()
+    public void FeedEntriesThatExpireTogetherAllLeave()
     {
         Join(GameMode.FFA, Team.Free, Team.Free);
+        Spawn();
         MP_EventHandler.KillEvent("Bob", "Cid", "  Killed [ AK ]  ", "Free", 10);
         MP_EventHandler.KillEvent("Cid", "Bob", "  Killed [ AK ]  ", "Free", 10);
+        Ui.inputField.text = "gg";
+        Room.SendChat();
+        Ui.inputField.text = "go";
+        Room.SendChat();
         Engine.Step();
         Assert.Equal("Cid  Killed [ AK ]  Bob", Feed.killFeedUI[0]._text.text);
         Assert.Equal("Bob  Killed [ AK ]  Cid", Feed.killFeedUI[1]._text.text);
+        Assert.True(Feed.chatFeedUI[1].GetGameObject().activeSelf);
 
         Engine.Run(10.5f);
         Assert.False(Feed.killFeedUI[0].GetGameObject().activeSelf || Feed.killFeedUI[1].GetGameObject().activeSelf);
+        Assert.False(Feed.chatFeedUI[0].GetGameObject().activeSelf || Feed.chatFeedUI[1].GetGameObject().activeSelf);
     }
 
     // J37: the chat goes to Ann's team's feed; in TDM each kill adds to the killer's team score and the
@@ -351,6 +359,7 @@ public class MatchTests : MatchScene
         Assert.Equal("Defeat!", Ui.FFA_gameOverStatus.text);
         Engine.Run(5.1f);
         Assert.Equal("Loading", SceneManager.GetActiveScene().name);
+        Assert.Empty(Exceptions);
     }
 
     // Coop: everyone is in team All, the score label reads the player's Score, and team mates cannot

@@ -162,6 +162,11 @@ public static class PhotonNetwork
     // Destroys the object here and every other copy of it in this process.
     public static void Destroy(GameObject targetGo)
     {
+        if (targetGo == null)
+        {
+            Debug.LogError("Failed to 'network-remove' GameObject because it's null.");
+            return;
+        }
         var view = targetGo.GetComponent<PhotonView>();
         if (view != null)
         {
