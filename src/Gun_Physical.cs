@@ -75,10 +75,14 @@ public class Gun_Physical : Gun
 
             CrosshairController.Instance.Spread(spreadPerShot);
             
+            // With every pooled bullet still out the shot fires without one; the raycast still hits.
             GameObject bullet = GetBullet(position, rotation);
-            bullet.name = projectile.name;
-            bullet.GetComponent<Projectile>().SetUp(bulletInfo);
-            FireBullet(bullet.GetComponent<Projectile>());
+            if (bullet != null)
+            {
+                bullet.name = projectile.name;
+                bullet.GetComponent<Projectile>().SetUp(bulletInfo);
+            }
+            FireBullet(bullet != null ? bullet.GetComponent<Projectile>() : null);
 
             if (!infinteAmmo)
             {
@@ -159,7 +163,10 @@ public class Gun_Physical : Gun
         {
             // A miss keeps the bullet visible for 0.5 s before it returns to the pool.
             yield return Timing.WaitForSeconds(0.5f);
-            freeBullet(_bullet.gameObject);
+            if (_bullet != null)
+            {
+                freeBullet(_bullet.gameObject);
+            }
             yield break;
         }
 

@@ -26,6 +26,9 @@ public class Health : MonoBehaviour {
 	
 	public void takeGrenadeDamae(Transform _tran)
 	{
+		if (invincible || dead) {
+			return;
+		}
 		// Damage falls off with distance; e.g. 5 units away takes 595.
 		float _amt = 600 - Mathf.Abs((transform.position-_tran.position).magnitude);
 		health -= _amt;
@@ -51,7 +54,8 @@ public class Health : MonoBehaviour {
 		
 		health -= amount;
 		
-		if(HitEffect)
+		// fx is null when the gun's blood effect pool is used up.
+		if(HitEffect && fx != null)
 		{
 			// Puts the effect a fifth of a unit in front of the unit's facing.
 			Vector3 _pos = hitPoint+transform.forward/5;

@@ -65,6 +65,7 @@ public class ResultPanel : MonoBehaviour {
 		zombieKilled.text = _allZom.ToString();
 		headShot.text = _allHead.ToString ();
 		CoinAmount.text = _allCoin.ToString();
+		newGO.SetActive (newBest);
 		ShowRewardedAd ();
 	}
 		
@@ -94,7 +95,8 @@ public class ResultPanel : MonoBehaviour {
 			yield return null;
 		}
 
-		// The new-best badge appears only after the day count finishes.
+		// The new-best badge appears after the day count finishes, or at once when doublePoints
+		// cuts the tally short.
 		newGO.SetActive (newBest);
 
 		yield return new WaitForSeconds (0.5f);

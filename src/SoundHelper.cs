@@ -46,8 +46,12 @@ public class SoundHelper : MonoBehaviour
         for (int i = 0; i < soundHolder.childCount; i++)
         {
             // Rebuilds the pool from direct children of soundHolder; a child without an
-            // AudioSource adds a null entry.
-            _allSource.Add(soundHolder.GetChild(i).GetComponent<AudioSource>());
+            // AudioSource is skipped.
+            AudioSource _source = soundHolder.GetChild(i).GetComponent<AudioSource>();
+            if (_source != null)
+            {
+                _allSource.Add(_source);
+            }
         }
     }
 }

@@ -110,6 +110,7 @@ public class SpawnPool : MonoBehaviour {
         {
             availableZombies = new List<GameObject>();
         }
+        int first = allZombies.Count;
         for (int i = 0; i < amount; i++)
         {
             GameObject go = Instantiate(zombiePrefab, zombieHolder.position, Quaternion.identity) as GameObject;
@@ -117,9 +118,8 @@ public class SpawnPool : MonoBehaviour {
             allZombies.Add(go);
             go.transform.parent = availableHolder;
         }
-        // Every zombie in allZombies is appended, including any created by earlier calls. Calling
-        // this twice lists earlier zombies twice.
-        availableZombies.AddRange(allZombies);
+        // Only the zombies this call created are appended, so earlier ones are not listed twice.
+        availableZombies.AddRange(allZombies.GetRange(first, allZombies.Count - first));
     }
     /// <summary>
     /// Sets a zombie active/simulating or inactive

@@ -314,6 +314,26 @@ public class DayTests : GameTest
     }
 
     [Fact]
+    public void FastFire_PastTheBulletAndBloodPools_StillCountsRoundsAndKills()
+    {
+        DayScene.Days[0] = DayScene.Day(1, 1, 500, 30);
+        Play();
+        Engine.Run(1.3f);
+        Gun.bulletPoolAmount = 2;
+        Gun.fxPoolAmount = 1;
+        Gun.fireRate = 0.1f;
+        // Misses over the head keep their bullets out 0.5 s; each hit takes the blood effect for 2 s.
+        Health health = Target(6, 3f).GetComponent<Health>();
+        health.HitEffect = Gun.bloodHitParticle;
+        Shoot(1.2f);
+        Assert.Equal("24", Hud.currentAmmo.text);
+        Target(6, 1.76f);
+        Shoot(1.2f);
+        Assert.True(health.dead);
+        Assert.Empty(Exceptions);
+    }
+
+    [Fact]
     public void J18_Reload_RefillsTheClipFromTheReserve()
     {
         Play();
@@ -392,8 +412,12 @@ public class DayTests : GameTest
         Assert.Equal("2", Hud.grenadeAmount[0].text);
         Engine.Run(2.4f);
         ai.transform.position = new Vector3(0, 0, 2.5f);
+        Health shielded = Spawns.enemiesController[1].GetComponent<Health>();
+        shielded.invincible = true;
+        shielded.transform.position = new Vector3(0, 0, 4);
         Engine.Run(0.5f);
         Assert.True(ai.GetComponent<Health>().dead);
+        Assert.Equal(100f, shielded.health);
         Assert.Equal(1, Spawns.getAllDeadZombie());
         Assert.Equal("30", Hud.currentHealthText.text);
 
