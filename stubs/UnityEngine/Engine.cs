@@ -74,6 +74,8 @@ namespace UnityEngine
             resources.Clear();
             activeScene = new Scene("", 0);
             Time.Reset();
+            // Every reset draws the same random numbers, so a test runs the same way each time.
+            Random.InitState(0);
             PlayerPrefs.Unload();
             Input.Clear();
             Application.lastOpenedURL = null;

@@ -53,6 +53,8 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random();
 
+        public static void InitState(int seed) { rng = new System.Random(seed); }
+
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
         public static float Range(float min, float max) { return min + (max - min) * (float)(rng.Next(0, 1 << 24) / (double)((1 << 24) - 1)); }
 
