@@ -81,8 +81,12 @@ public class Gun_Physical : Gun
             {
                 bullet.name = projectile.name;
                 bullet.GetComponent<Projectile>().SetUp(bulletInfo);
+                FireBullet(bullet.GetComponent<Projectile>());
             }
-            FireBullet(bullet != null ? bullet.GetComponent<Projectile>() : null);
+            else
+            {
+                FireBullet(null);
+            }
 
             if (!infinteAmmo)
             {
