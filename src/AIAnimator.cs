@@ -68,9 +68,9 @@ public class AIAnimator : MonoBehaviour{
         }
         // Head hits pick their reaction by the "Head" flag; known body directions pass the
         // direction enum as "Rand".
-        bool _h2 = hitType == HitType.HEAD ? true : false;
-        _animator.SetBool("Head",_h2);
-        if (_h2 == false  && dir!=HitDir.UNKNOWN) {
+        bool headHit = hitType == HitType.HEAD ? true : false;
+        _animator.SetBool("Head",headHit);
+        if (headHit == false  && dir!=HitDir.UNKNOWN) {
             _animator.SetInteger("Rand",(int)dir);
         } else {
             // Integer Random.Range excludes the upper bound, so this always yields 0.
@@ -84,13 +84,13 @@ public class AIAnimator : MonoBehaviour{
         }
 
         // Force comes from the most recent TakeHit, not from the killing call.
-        int _f = lastHitForce ? 1 : 0;
-        bool _h2 = _hitType == HitType.HEAD ? true : false;
+        int force = lastHitForce ? 1 : 0;
+        bool headHit = _hitType == HitType.HEAD ? true : false;
         isDead = true;
-        _animator.SetInteger("Force",_f);
-        _animator.SetBool("Head",_h2);
+        _animator.SetInteger("Force",force);
+        _animator.SetBool("Head",headHit);
         // Head deaths choose among Rand 0..1, body deaths among 0..3.
-        if (_h2) {
+        if (headHit) {
             int _r = UnityEngine.Random.Range(0,2);
             _animator.SetInteger("Rand",_r);
             _animator.SetTrigger("Die");

@@ -56,10 +56,10 @@ public class AnimationIK : MonoBehaviour
 		}
 		for (int i = 0; i < current.childCount; i++)
 		{
-			Transform transform = this.SearchHierarchyForBone(current.GetChild(i), name);
-			if (transform != null)
+			Transform found = this.SearchHierarchyForBone(current.GetChild(i), name);
+			if (found != null)
 			{
-				return transform;
+				return found;
 			}
 		}
 		return null;

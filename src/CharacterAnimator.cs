@@ -68,11 +68,11 @@ public class CharacterAnimator : MonoBehaviour
 	{
 		// Projects velocity onto the character's own axes. Facing +X with velocity (0,0,1) gives
 		// Vertical 0 and Horizontal -1.
-		float num = Vector3.Dot(base.transform.forward, this.velocity);
-		float num2 = Vector3.Dot(base.transform.right, this.velocity);
+		float forwardSpeed = Vector3.Dot(base.transform.forward, this.velocity);
+		float sideSpeed = Vector3.Dot(base.transform.right, this.velocity);
 		this.animator.SetFloat("Speed", this.velocity.magnitude);
-		this.animator.SetFloat("Vertical", num);
-		this.animator.SetFloat("Horizontal", num2);
+		this.animator.SetFloat("Vertical", forwardSpeed);
+		this.animator.SetFloat("Horizontal", sideSpeed);
 		this.animator.SetBool("Running", (bool)this._moveController.isRunning);
 	}
 
@@ -139,10 +139,10 @@ public class CharacterAnimator : MonoBehaviour
 		}
 		for (int i = 0; i < current.childCount; i++)
 		{
-			Transform transform = this.SearchHierarchyForBone(current.GetChild(i), name);
-			if (transform != null)
+			Transform found = this.SearchHierarchyForBone(current.GetChild(i), name);
+			if (found != null)
 			{
-				return transform;
+				return found;
 			}
 		}
 		return null;
