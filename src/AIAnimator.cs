@@ -91,12 +91,10 @@ public class AIAnimator : MonoBehaviour{
         _animator.SetBool("Head",headHit);
         // Head deaths choose among Rand 0..1, body deaths among 0..3.
         if (headHit) {
-            int _r = UnityEngine.Random.Range(0,2);
-            _animator.SetInteger("Rand",_r);
+            _animator.SetInteger("Rand",UnityEngine.Random.Range(0,2));
             _animator.SetTrigger("Die");
         } else {
-            int _r = UnityEngine.Random.Range(0,4);
-            _animator.SetInteger("Rand",_r);
+            _animator.SetInteger("Rand",UnityEngine.Random.Range(0,4));
             _animator.SetTrigger("Die");
         }
         for (int i = 0; i < _hitBox.Length; i++) {
@@ -120,8 +118,7 @@ public class AIAnimator : MonoBehaviour{
     public void Attack() {
        
         // Rand for attacks ranges 1..5.
-        int _r = UnityEngine.Random.Range(1,6);
-        _animator.SetInteger("Rand", _r);
+        _animator.SetInteger("Rand", UnityEngine.Random.Range(1,6));
         _animator.SetTrigger("Attack");
         playSound(enemyAudioType.Attack);
     }
@@ -211,8 +208,7 @@ public class AIAnimator : MonoBehaviour{
     /// </summary>
     void playMovementSound() { 
             
-            float _sTime = UnityEngine.Random.Range(3f, 6f);
-            Invoke("playMovementSound", _sTime);
+            Invoke("playMovementSound", UnityEngine.Random.Range(3f, 6f));
             if (isAttacking()) {
                 return;
             }

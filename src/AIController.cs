@@ -117,11 +117,7 @@ public class AIController : MonoBehaviour,IMoveUnits {
         var x = _rigidBody.velocity.x > velocity.x? velocity.x/4.0f: _rigidBody.velocity.x;
         var y = _rigidBody.velocity.y > velocity.y? velocity.y/4.0f: _rigidBody.velocity.y;
         var z = _rigidBody.velocity.z > velocity.z? velocity.z/4.0f: _rigidBody.velocity.z;
-
-        
-
-        var vel = new Vector3(x,y,z);
-        _rigidBody.velocity = vel;
+        _rigidBody.velocity = new Vector3(x,y,z);
     }
     void GotoPlayer() {
         if (Target == null || isDead==true) {

@@ -386,8 +386,7 @@ public class CameraManager : MonoBehaviour
 		// Pitch is always taken from the clamped V_LookAngle.
 		this.y = this.V_LookAngle;
 		this.camController.desiredVector = this.getCameraOffset();
-		Quaternion quaternion = Quaternion.Euler(this.y, this.x, 0f);
-		base.transform.rotation = quaternion;
+		base.transform.rotation = Quaternion.Euler(this.y, this.x, 0f);
 	}
 
 	/// <summary>

@@ -190,10 +190,9 @@ public class CharacterManager : MonoBehaviour {
 
     //.... Play Time
     public void LoadPlayer () {
-        Vector3 _vec                    = Vector3.zero;
         // The player is spawned at the origin and then given the current character and both weapon
         // names.
-        var clone                       = Instantiate(GamePlayer, _vec, Quaternion.identity) as GameObject;
+        var clone                       = Instantiate(GamePlayer, Vector3.zero, Quaternion.identity) as GameObject;
         // ensure your player GamePlay > Character > Character_Setter
         clone.GetComponent<CharacterSystem>().SetCharacter(currentCharacter , getCurrentWeaponNames());
         SpawnManager.getInstance().setTarget(clone.transform);
@@ -278,8 +277,7 @@ public class CharacterManager : MonoBehaviour {
     }
 
     public void UnlockCharacter (string name) {
-        Character temp      = getCharacter(name);
-        temp.unlockState    = true;
+        getCharacter(name).unlockState = true;
         refreshLockedCharacters();
         PersistenceManager.GetInstance().Save();
     }
@@ -288,21 +286,18 @@ public class CharacterManager : MonoBehaviour {
     /// Unlike UnlockCharacter, this saves only through SetCharacter.
     /// </summary>
     public void UnlockCharacterAndSet (string name) {
-        Character temp      = getCharacter(name);
-        temp.unlockState    = true;
+        getCharacter(name).unlockState = true;
         SetCharacter(name);
         refreshLockedCharacters();
     }
 
     public void UnlockWeaponAndSet (string name) {
-        Weapon temp         = getWeapon(name);
-        temp.unlockState    = true;
+        getWeapon(name).unlockState = true;
         SetWeapon(name);
     }
 
     public void UnlockSecondaryWeaponAndSet (string name) {
-        Weapon temp         = getWeapon(name);
-        temp.unlockState    = true;
+        getWeapon(name).unlockState = true;
         SetSecondaryWeapon(name);
     }
 

@@ -16,8 +16,7 @@ public class CharacterModelUI : MonoBehaviour {
 	[Inspect, Tab(TabEnum.Four)]
 	public void getChar(){
 		allCharacters.Clear();
-		List<Character> chars = new List<Character>();
-		chars = _manager.allCharacters;
+		List<Character> chars = _manager.allCharacters;
 		for (int i  = 0 ; i < chars.Count ; i ++){
 			for (int j = 0 ; j < allcharGO.childCount ; j ++){
 				if (chars[i].name == allcharGO.GetChild(j).name){

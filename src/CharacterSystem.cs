@@ -52,10 +52,9 @@ public class CharacterSystem : MonoBehaviour {
 				characterTemp.Add(allCharacters[i]);
 			} else
             {
-				GameObject _goDel = allCharacters[i].playerGO;
 				// Destroy takes effect at the end of the frame, so the other models still exist
 				// for the rest of this call.
-				Destroy(_goDel);
+				Destroy(allCharacters[i].playerGO);
             }
 		}
 		allCharacters.Clear();
@@ -127,8 +126,7 @@ public class CharacterSystem : MonoBehaviour {
 		if (!CanSwitchWeapon())
             return;
 
-		Gun newGun = null;
-		newGun = wepHolder.SetWeapon(index);
+		Gun newGun = wepHolder.SetWeapon(index);
 		currentGun = newGun;
 
 		bool usingGrip = index == 0 ? _gmPlayer.p_usesAttachment(0) : _gmPlayer.s_usesAttachment(0);
@@ -259,8 +257,7 @@ public class CharacterSystem : MonoBehaviour {
 		// Pairs each manager character with the same-named child of allcharGO. Unmatched
 		// characters are skipped, and only the first match is kept.
 		allCharacters.Clear();
-		List<Character> chars = new List<Character>();
-		chars = charManager.allCharacters;
+		List<Character> chars = charManager.allCharacters;
 		for (int i  = 0 ; i < chars.Count ; i ++){
 			for (int j = 0 ; j < allcharGO.childCount ; j ++){
 				if (chars[i].name == allcharGO.GetChild(j).name){

@@ -17,8 +17,7 @@ public class GameMusicManager : MonoBehaviour {
 
     void PickSound () {
         // Only songs 0 and 1 can be picked, because the upper bound of 2 is excluded.
-        int temp    = Random.Range(0,2);
-        _currentSound = songs[temp];
+        _currentSound = songs[Random.Range(0,2)];
         _musicSource.clip = _currentSound;
         SoundManager.PlayMusic(_musicSource);
         // Ambient audio starts together with the music through the same call.

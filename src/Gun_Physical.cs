@@ -177,9 +177,7 @@ public class Gun_Physical : Gun
         HitBox _hitBox = hit.transform.GetComponent<HitBox>();
         if (hit.transform.GetComponent<HitBox>() != null)
         {
-            Health hitHealth = null;
-
-            hitHealth = _hitBox.parentHealth;
+            Health hitHealth = _hitBox.parentHealth;
 
             int damageAmount = bulletInfo.damage.amount;
 

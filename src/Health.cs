@@ -58,10 +58,8 @@ public class Health : MonoBehaviour {
 		if(HitEffect && fx != null)
 		{
 			// Puts the effect a fifth of a unit in front of the unit's facing.
-			Vector3 _pos = hitPoint+transform.forward/5;
-			Quaternion _rot = Quaternion.LookRotation(direction,Vector3.up);
-			fx.transform.position = _pos;
-			fx.transform.rotation = _rot;
+			fx.transform.position = hitPoint+transform.forward/5;
+			fx.transform.rotation = Quaternion.LookRotation(direction,Vector3.up);
 		}
 				
 		// have we died?

@@ -277,8 +277,7 @@ public class MenuManager : MonoBehaviour {
 		allCharacters.Clear();
 
 
-		List<Character> list = new List<Character> ();
-		list = charManager.allCharacters;
+		List<Character> list = charManager.allCharacters;
 
 		for (int i = 0; i < list.Count; i++) {
 
