@@ -172,7 +172,7 @@ public class CameraController : PlayerCamera
 					this._isAming = false;
 				}
 			}
-			// In the editor V_LookAngle is advanced in Update, so the y change from line 641 is
+			// In the editor V_LookAngle is advanced in Update, so the y change above is
 			// replaced here.
 			this.y = this.V_LookAngle;
 			// Moves at speed_offsetChange units per second toward the target. Aiming takes

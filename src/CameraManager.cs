@@ -327,39 +327,39 @@ public class CameraManager : MonoBehaviour
 		}
 		if (!Application.isEditor)
 		{
-			float num = (!this.isMultiplayer) ? SceneHelper.GetInstance().camSensitivity : MP_SceneHelper.GetInstance().camSensitivity;
+			float sensitivity = (!this.isMultiplayer) ? SceneHelper.GetInstance().camSensitivity : MP_SceneHelper.GetInstance().camSensitivity;
 			// Aiming lowers sensitivity on device. A setting of 2.0 gives 1.35 when aiming and 0.5
 			// through a sniper scope.
-			num = ((!this.isAiming()) ? num : ((!this.isMultiplayer || !this.mp_WeaponManager.currentGun.isSniper) ? (num - 0.65f) : (num - 1.5f)));
-			// With num as the upper bound this only enforces a floor of 0.5.
-			num = Mathf.Clamp(num, 0.5f, num);
-			this.x += TouchControlsKit.TCKInput.GetAxis("TouchPad", "Horizontal") * this.touchSensitivity.x * num;
-			this.y -= TouchControlsKit.TCKInput.GetAxis("TouchPad", "Vertical") * this.touchSensitivity.y * num;
-			this.x += TouchControlsKit.TCKInput.GetAxis("Shoot Pad", "Horizontal") * this.touchAimSensitivity.x * num;
-			this.y -= TouchControlsKit.TCKInput.GetAxis("Shoot Pad", "Vertical") * this.touchAimSensitivity.y * num;
+			sensitivity = ((!this.isAiming()) ? sensitivity : ((!this.isMultiplayer || !this.mp_WeaponManager.currentGun.isSniper) ? (sensitivity - 0.65f) : (sensitivity - 1.5f)));
+			// With sensitivity as the upper bound this only enforces a floor of 0.5.
+			sensitivity = Mathf.Clamp(sensitivity, 0.5f, sensitivity);
+			this.x += TouchControlsKit.TCKInput.GetAxis("TouchPad", "Horizontal") * this.touchSensitivity.x * sensitivity;
+			this.y -= TouchControlsKit.TCKInput.GetAxis("TouchPad", "Vertical") * this.touchSensitivity.y * sensitivity;
+			this.x += TouchControlsKit.TCKInput.GetAxis("Shoot Pad", "Horizontal") * this.touchAimSensitivity.x * sensitivity;
+			this.y -= TouchControlsKit.TCKInput.GetAxis("Shoot Pad", "Vertical") * this.touchAimSensitivity.y * sensitivity;
 			// Recoil pitches the view up for every frame kick is non-zero.
 			this.y -= this.kick;
-			// On device the pitch follows the accumulated y. Line 356 then writes the clamped
+			// On device the pitch follows the accumulated y. The last lines then write the clamped
 			// value back into y, so y never runs past the threshold.
 			this.V_LookAngle = this.y;
 			this.V_LookAngle = Mathf.Clamp(this.V_LookAngle, -this.V_LookAngleThreshold, this.V_LookAngleThreshold);
 		}
 		else
 		{
-			float num2 = (!this.isMultiplayer) ? SceneHelper.GetInstance().camSensitivity : MP_SceneHelper.GetInstance().camSensitivity;
+			float sensitivity = (!this.isMultiplayer) ? SceneHelper.GetInstance().camSensitivity : MP_SceneHelper.GetInstance().camSensitivity;
 			// The editor uses smaller cuts and a 0.1 floor. A setting of 1.2 gives 0.7 when aiming
 			// and 0.2 when scoped.
-			num2 = ((!this.isAiming()) ? num2 : ((!this.isMultiplayer || !this.mp_WeaponManager.currentGun.isSniper) ? (num2 - 0.5f) : (num2 - 1f)));
-			num2 = Mathf.Clamp(num2, 0.1f, num2);
+			sensitivity = ((!this.isAiming()) ? sensitivity : ((!this.isMultiplayer || !this.mp_WeaponManager.currentGun.isSniper) ? (sensitivity - 0.5f) : (sensitivity - 1f)));
+			sensitivity = Mathf.Clamp(sensitivity, 0.1f, sensitivity);
 			this.mouseX = Input.GetAxis("Mouse X");
 			this.mouseY = Input.GetAxis("Mouse Y");
 			this.mouseY += this.kick;
-			// Pitch uses mouseSensitivity.y and ignores num2. Adding kick to mouseY raises the
+			// Pitch uses mouseSensitivity.y and ignores sensitivity. Adding kick to mouseY raises the
 			// view as recoil.
 			this.V_LookAngle -= this.mouseY * this.mouseSensitivity.y;
 			this.V_LookAngle = Mathf.Clamp(this.V_LookAngle, -this.V_LookAngleThreshold, this.V_LookAngleThreshold);
-			this.x += this.mouseX * num2;
-			this.y -= this.mouseY * num2;
+			this.x += this.mouseX * sensitivity;
+			this.y -= this.mouseY * sensitivity;
 			// In the editor the mouse buttons overwrite the shoot and aim state every frame,
 			// replacing whatever other callers set.
 			if (Input.GetMouseButton(0))
