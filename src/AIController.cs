@@ -42,7 +42,7 @@ public class AIController : MonoBehaviour,IMoveUnits {
     ObscuredFloat distanceFromTarget;
 
     ObscuredBool headingToSound;
-    Transform _target;
+    Transform player;
     // The running chase and sink loops, kept so they can be killed.
     IEnumerator<float> chase, sink;
 
@@ -85,20 +85,20 @@ public class AIController : MonoBehaviour,IMoveUnits {
                 velocity.y += gravity * deltaTime;
                 // Below 0.2 units/s of actual velocity the animator is told idle (0), otherwise
                 // moving (1).
-                int _mState = _unitFacade.actualVelocity.magnitude < 0.2f? 0:1;
+                int moveState = _unitFacade.actualVelocity.magnitude < 0.2f? 0:1;
                 _rigidBody.MovePosition(_rigidBody.position + velocity * deltaTime);
              
 
                 BalanceVelocity(velocity);
                 // The animator is only notified on a state change, so the speed burst in
                 // SetMoveState runs once per start.
-                if (_mState == (int)lastmoveState) {
+                if (moveState == (int)lastmoveState) {
                     
                     return;
                 }
                 
-                lastmoveState = _mState;
-                _animator.SetMoveState(_mState);
+                lastmoveState = moveState;
+                _animator.SetMoveState(moveState);
                 
         }
     }
@@ -162,8 +162,8 @@ public class AIController : MonoBehaviour,IMoveUnits {
         return false;
     }
     /// <summary>
-    /// The first noise wins; later ones are ignored until OutOfSound restores the player target in
-    /// _target.
+    /// The first noise wins; later ones are ignored until OutOfSound restores the player target
+    /// kept in player.
     /// </summary>
     public void InSound(Transform _soundTarget) {
         
@@ -174,7 +174,7 @@ public class AIController : MonoBehaviour,IMoveUnits {
         Target = _soundTarget;
     }
     public void OutOfSound() {
-        Target = _target;
+        Target = player;
         headingToSound = false;
     }
 
@@ -206,7 +206,7 @@ public class AIController : MonoBehaviour,IMoveUnits {
         // InitializeZombie fetches Health, which the health assignment below needs.
         InitializeZombie();
          Target = _info.playerTarget;
-         _target = Target;
+         player = Target;
         zomHealth.health = zomHealth.maxHealth = _info.healthPoint;   
         zomHealth.dead = false;
         nextRespawnTime = Time.time;  
@@ -327,8 +327,8 @@ public class AIController : MonoBehaviour,IMoveUnits {
     IEnumerator<float> LowerGameObject () {
         // Runs until setZombieActive(false) clears isActive.
         while (isActive == true) {
-            float pos = transform.position.y - 2.5f * Time.deltaTime;
-            transform.position = new Vector3 (transform.position.x ,pos,transform.position.z);
+            float newY = transform.position.y - 2.5f * Time.deltaTime;
+            transform.position = new Vector3 (transform.position.x ,newY,transform.position.z);
             yield return 0;
         }
     }
@@ -369,14 +369,14 @@ public class AIController : MonoBehaviour,IMoveUnits {
             // player, never to a noise target.
             if(_animator.checkHit() && inRange == true) {
                 
-                if (Target == _target) {
+                if (Target == player) {
                     Target.GetComponent<MovementController>().takeDamage(_zombieInfo.damagePoint);
                 }
                 yield break;
             }
             // Being hit mid-swing still deals half damage, rounded down by integer division.
             if (isHit == true) {
-                if (Target == _target) {
+                if (Target == player) {
                     Target.GetComponent<MovementController>().takeDamage(_zombieInfo.damagePoint/2);
                 }
                 yield break;

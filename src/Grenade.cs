@@ -78,18 +78,17 @@ public class Grenade : MonoBehaviour
             return;
 
         Health health = null;
-        // This local hides the field of the same name. Here it means "not hit yet".
-        bool check = true;
+        bool notHitYet = true;
         for (int i = 0; i < allColliders.Count; i++)
         {
             if(allColliders[i] == hit)
             {
-                check = false;
+                notHitYet = false;
                 break;
             }
         }
 
-        if (check)
+        if (notHitYet)
         {
 
             allColliders.Add(hit);
@@ -120,17 +119,17 @@ public class Grenade : MonoBehaviour
         AIController ai = null;
         if (hit.GetComponent<AIController>() != null)
         {
-            bool check = true;
+            bool notListed = true;
             ai = hit.GetComponent<AIController>();
             for (int i = 0; i < allAI.Count; i++)
             {
                 if (allAI[i] == ai)
                 {
-                    check = false;
+                    notListed = false;
                     break;
                 }
             }
-            if (check)
+            if (notListed)
             {
                 allAI.Add(ai);
             }
