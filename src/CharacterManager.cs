@@ -88,10 +88,10 @@ public class CharacterManager : MonoBehaviour {
 
     // will default to the list on init
     void setWeapon () {         // set all bonuses etc
-        Weapon[] tem       = new Weapon[2];
+        Weapon[] weapons   = new Weapon[2];
         for(int i = 0; i < 2; i++) {
             selectedWeapon[i].weaponName = defaultWeapon[i];
-            tem[i] = getWeapon(defaultWeapon[i]);
+            weapons[i] = getWeapon(defaultWeapon[i]);
         }
     }
 
@@ -131,11 +131,11 @@ public class CharacterManager : MonoBehaviour {
     }
 
     string[] getCurrentWeaponNames () {
-        string[] temp = new string[2];
+        string[] names = new string[2];
         for (int i = 0; i < 2; i++) {
-            temp[i] = selectedWeapon[i].weaponName;
+            names[i] = selectedWeapon[i].weaponName;
         }
-        return temp;
+        return names;
     }
 
     public string  getCurrentWeapon (int index) {
@@ -267,13 +267,13 @@ public class CharacterManager : MonoBehaviour {
     // called from the Gift Panel
     public string unlockRandomCharacter () {
         if ( lockedCharacters.Count == 0 ) { return string.Empty ;}
-        string tempstring;
+        string unlockedName;
         // Unity's int Random.Range excludes the upper bound, so every locked character can be
         // picked.
         int whichCharacter      = Random.Range(0, lockedCharacters.Count);
-        tempstring              = lockedCharacters[whichCharacter].name;
+        unlockedName            = lockedCharacters[whichCharacter].name;
         UnlockCharacter(lockedCharacters[whichCharacter].name);
-        return tempstring;
+        return unlockedName;
     }
 
     public void UnlockCharacter (string name) {
@@ -325,10 +325,10 @@ public class CharacterManager : MonoBehaviour {
     public void GetallNames () {
         allCharacters.Clear();
         for (int i = 0; i < allCharactersGO.childCount; i ++) {         // get most of attachment manually
-            Character _temp     = new Character();
-            _temp.name          = allCharactersGO.GetChild(i).name;
-            _temp.unlockState   = false;
-            allCharacters.Add(_temp);
+            Character character = new Character();
+            character.name      = allCharactersGO.GetChild(i).name;
+            character.unlockState = false;
+            allCharacters.Add(character);
         }
     }
 
@@ -338,9 +338,9 @@ public class CharacterManager : MonoBehaviour {
     void CheckManager () {
         if ( menuManager == null ) {
             GameObject tagged = GameObject.FindGameObjectWithTag("MenuManager");
-            MenuManager check = tagged != null ? tagged.GetComponent<MenuManager>() : null;
-            if ( check != null ) {
-                menuManager = check;
+            MenuManager found = tagged != null ? tagged.GetComponent<MenuManager>() : null;
+            if ( found != null ) {
+                menuManager = found;
             } else {
                 return;         // this is for gameplay scene
             }
@@ -353,9 +353,9 @@ public class CharacterManager : MonoBehaviour {
         allWeapons.Clear();
         for (int j = 0; j < transformHolder.Count; j++) {
             for (int i = 0; i < transformHolder[j].childCount; i++) {         // get most of attachment manually
-                Weapon _temp        = new Weapon();
-                _temp.name          = transformHolder[j].GetChild(i).name;
-                allWeapons.Add(_temp);
+                Weapon weapon       = new Weapon();
+                weapon.name         = transformHolder[j].GetChild(i).name;
+                allWeapons.Add(weapon);
             }
         }
     }

@@ -20,10 +20,10 @@ public class CharacterModelUI : MonoBehaviour {
 		for (int i  = 0 ; i < chars.Count ; i ++){
 			for (int j = 0 ; j < allcharGO.childCount ; j ++){
 				if (chars[i].name == allcharGO.GetChild(j).name){
-					menuCharacter temp = new menuCharacter();
-					temp.characterName = chars[i].name;
-					temp.characterGO = allcharGO.GetChild(j).gameObject;
-					allCharacters.Add(temp);
+					menuCharacter character = new menuCharacter();
+					character.characterName = chars[i].name;
+					character.characterGO = allcharGO.GetChild(j).gameObject;
+					allCharacters.Add(character);
 					break;
 				}
 			}

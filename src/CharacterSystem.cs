@@ -35,12 +35,12 @@ public class CharacterSystem : MonoBehaviour {
 	/// Keeps only the character named characterName and destroys the other models. Afterwards
 	/// allCharacters holds a single entry at index 0. characterName must match an entry.
 	/// </summary>
-	public void SetCharacter(string characterName, string[] weaponIndex) {
+	public void SetCharacter(string characterName, string[] weaponNames) {
 		List<GameCharacter> characterTemp = new List<GameCharacter>();
 
-		// weaponIndex needs at least two names: element 0 is the primary and element 1 is the
+		// weaponNames needs at least two names: element 0 is the primary and element 1 is the
 		// secondary.
-		allWeaponName = weaponIndex;
+		allWeaponName = weaponNames;
         int index = 0;
         _charIndex = index;
 
@@ -74,8 +74,8 @@ public class CharacterSystem : MonoBehaviour {
 		Transform holster = SearchHierarchyForBone(allCharacters[index].playerGO.transform,"Character_RightUpLeg");
 		wepHolder.SetHolsterPosition(1,holster,new Vector3(0.22f,-0.085f,0));
 
-		Transform g = SearchHierarchyForBone(allCharacters[index].playerGO.transform,"Character_RightHand");
-		wepHolder.setToHand(g);
+		Transform hand = SearchHierarchyForBone(allCharacters[index].playerGO.transform,"Character_RightHand");
+		wepHolder.setToHand(hand);
 
 		// allGuns must be filled before InitializeWeapon and rephressAttachment, which index slots
 		// 0 and 1.
@@ -96,8 +96,8 @@ public class CharacterSystem : MonoBehaviour {
 
 	void InitializeWeapon(){
 		for (int i = 0 ; i < 2 ; i ++){
-			WeaponInfo temp = CharacterManager.GetInstance().getWeapon(i).weaponInfo;
-			wepManager.allGuns[i].SetupWeapon(temp,this,wepManager);
+			WeaponInfo info = CharacterManager.GetInstance().getWeapon(i).weaponInfo;
+			wepManager.allGuns[i].SetupWeapon(info,this,wepManager);
 		}
 	}
 
@@ -261,10 +261,10 @@ public class CharacterSystem : MonoBehaviour {
 		for (int i  = 0 ; i < chars.Count ; i ++){
 			for (int j = 0 ; j < allcharGO.childCount ; j ++){
 				if (chars[i].name == allcharGO.GetChild(j).name){
-					GameCharacter temp = new GameCharacter();
-					temp.name = chars[i].name;
-					temp.playerGO = allcharGO.GetChild(j).gameObject;
-					allCharacters.Add(temp);
+					GameCharacter character = new GameCharacter();
+					character.name = chars[i].name;
+					character.playerGO = allcharGO.GetChild(j).gameObject;
+					allCharacters.Add(character);
 					break;
 				}
 			}

@@ -219,8 +219,8 @@ public class MenuManager : MonoBehaviour {
 	public void setMenuAttachment(int type, bool show, int index) {
 		
 		// index 0 targets the primary weapon, any other value the secondary.
-		int _index = index == 0 ? selectedWeaponIndex : selectedSecondaryWeaponIndex;
-		allWeapons[_index].weaponGO.GetComponent<WepAttachmentComponent>().showAttachment((attachmentType)type, show);
+		int weaponIndex = index == 0 ? selectedWeaponIndex : selectedSecondaryWeaponIndex;
+		allWeapons[weaponIndex].weaponGO.GetComponent<WepAttachmentComponent>().showAttachment((attachmentType)type, show);
 	}
 
 	public void SetPrimaryWeapon() {
