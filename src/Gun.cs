@@ -275,7 +275,7 @@ public class Gun : UnityEngine.MonoBehaviour
     /// Must run before the gun fires or reloads, because it sets chSystem, _wepManager and
     /// CamManager. Needs a main camera that has a CameraManager.
     /// </summary>
-    public void SetupWeapon(WeaponInfo _info, CharacterSystem GM, WeaponManager _man)
+    public void SetupWeapon(WeaponInfo _info, CharacterSystem characterSystem, WeaponManager weaponManager)
     {
         bulletInfo.damage.amount = _info.DamageAmount;
         damage.amount = _info.DamageAmount;
@@ -294,9 +294,9 @@ public class Gun : UnityEngine.MonoBehaviour
         force = _info.force;
 
         CamManager = UnityEngine.Camera.main.GetComponent<CameraManager>();
-        chSystem = GM;
+        chSystem = characterSystem;
         roundsLeft = roundsPerClip;
-        _wepManager = _man;
+        _wepManager = weaponManager;
     }
     /// <summary>
     /// Pushes this gun's spread and kick to the shared crosshair and camera, so call it on every

@@ -24,14 +24,14 @@ public class Health : MonoBehaviour {
 		
 	}
 	
-	public void takeGrenadeDamae(Transform _tran)
+	public void takeGrenadeDamae(Transform grenade)
 	{
 		if (invincible || dead) {
 			return;
 		}
 		// Damage falls off with distance; e.g. 5 units away takes 595.
-		float _amt = 600 - Mathf.Abs((transform.position-_tran.position).magnitude);
-		health -= _amt;
+		float damage = 600 - Mathf.Abs((transform.position-grenade.position).magnitude);
+		health -= damage;
 		// have we died?
 		if (health <= 0) {
 			health = 0;
@@ -45,7 +45,7 @@ public class Health : MonoBehaviour {
 	/// <summary>
 	/// Zero or negative amounts are ignored, as is any hit on a dead or invincible unit.
 	/// </summary>
-	public void takeDamage (float amount,Vector3 hitPoint,Vector3 direction,GameObject fx,HitType _hitByte)
+	public void takeDamage (float amount,Vector3 hitPoint,Vector3 direction,GameObject fx,HitType hitType)
 	{
 		// are we able to take damage?
 		if (invincible || dead || amount <= 0) {
@@ -67,7 +67,7 @@ public class Health : MonoBehaviour {
 			health = 0;
 			dead = true;
 			// The hit type goes to the controller so it can react to how the unit died.
-			_parentController.Die(_hitByte);
+			_parentController.Die(hitType);
 			
 			// allow this script to be overriden
 			enabled = false;
