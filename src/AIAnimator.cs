@@ -68,7 +68,7 @@ public class AIAnimator : MonoBehaviour{
         }
         // Head hits pick their reaction by the "Head" flag; known body directions pass the
         // direction enum as "Rand".
-        bool headHit = hitType == HitType.HEAD ? true : false;
+        bool headHit = hitType == HitType.HEAD;
         _animator.SetBool("Head",headHit);
         if (headHit == false  && dir!=HitDir.UNKNOWN) {
             _animator.SetInteger("Rand",(int)dir);
@@ -85,7 +85,7 @@ public class AIAnimator : MonoBehaviour{
 
         // Force comes from the most recent TakeHit, not from the killing call.
         int force = lastHitForce ? 1 : 0;
-        bool headHit = _hitType == HitType.HEAD ? true : false;
+        bool headHit = _hitType == HitType.HEAD;
         isDead = true;
         _animator.SetInteger("Force",force);
         _animator.SetBool("Head",headHit);

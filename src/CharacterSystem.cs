@@ -174,18 +174,18 @@ public class CharacterSystem : MonoBehaviour {
 		}
 	}
 	private void rephressAttachment(){
-		WepAttachmentComponent att1 = wepManager.allGuns[0].transform.transform.GetComponent<WepAttachmentComponent>();
+		WepAttachmentComponent att1 = wepManager.allGuns[0].transform.GetComponent<WepAttachmentComponent>();
 		for (int  i = 0 ; i < 5 ; i ++){
 			att1.showAttachment((attachmentType) i,false);
 		}
-		WepAttachmentComponent att2 = wepManager.allGuns[1].transform.transform.GetComponent<WepAttachmentComponent>();
+		WepAttachmentComponent att2 = wepManager.allGuns[1].transform.GetComponent<WepAttachmentComponent>();
 		for (int  i = 0 ; i < 5 ; i ++){
 			att2.showAttachment((attachmentType) i,false);
 		}
 	}
 	public void p_SetAttachment(attachmentType _index){
 		bool usingGrip = _gmPlayer.p_usesAttachment(0);
-		WepAttachmentComponent att = wepManager.allGuns[0].transform.transform.GetComponent<WepAttachmentComponent>();
+		WepAttachmentComponent att = wepManager.allGuns[0].transform.GetComponent<WepAttachmentComponent>();
 		att.setAttachment(_index);
 		// The hand is re-aimed only when the primary is the gun in hand.
 		if (_index == attachmentType.GRIP && currentGun == wepManager.allGuns[0] && usingGrip && wepManager.currentGun.GetComponent<WeaponHelper>().usingGrip){
@@ -224,7 +224,7 @@ public class CharacterSystem : MonoBehaviour {
 	
 	public void s_SetAttachment(attachmentType _index){
 		bool usingGrip = _gmPlayer.s_usesAttachment(0);
-		WepAttachmentComponent att = wepManager.allGuns[1].transform.transform.GetComponent<WepAttachmentComponent>();
+		WepAttachmentComponent att = wepManager.allGuns[1].transform.GetComponent<WepAttachmentComponent>();
 		att.setAttachment(_index);
 		if (_index == attachmentType.GRIP && currentGun == wepManager.allGuns[1] && usingGrip && wepManager.currentGun.GetComponent<WeaponHelper>().usingGrip){
 			playerIK.SetUP(wepManager.currentGun.GetComponent<WeaponHelper>().gripHandPosition);

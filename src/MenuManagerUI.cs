@@ -132,7 +132,7 @@ public class MenuManagerUI : MonoBehaviour {
     {
         // The random-unlock button shows only when a character is still locked and there is at
         // least 1000 gold, the price in UnlockRandomCharacter.
-        unlockCharacterGO.SetActive((CharacterManager.GetInstance().canUnlockCharacter() && !(ResourceManager.GetInstance().getGold() < 1000))?true:false);
+        unlockCharacterGO.SetActive(CharacterManager.GetInstance().canUnlockCharacter() && !(ResourceManager.GetInstance().getGold() < 1000));
     }
     void OnDestroy()
     {
@@ -217,7 +217,7 @@ public class MenuManagerUI : MonoBehaviour {
         {
             _animator.OpenCharacterMenu((int)UI_TYPE.WEAPON_MENU, wep);
         }       
-        primaryOpen = (wep == (int)WeaponName.primaryWeaponName) ? true : false;
+        primaryOpen = wep == (int)WeaponName.primaryWeaponName;
         if (wep == (int)WeaponName.primaryWeaponName)
         {         
             weaponSelectionManager.PositionOn(CharacterManager.GetInstance().getCurrentWeapon(wep));
