@@ -27,23 +27,20 @@ public class HitBox : MonoBehaviour {
 			
 			case HitType.HEAD:
                 
-                Transform tr = SearchHierarchyForGameObject(_character.transform, "Character_Head");
-			    transform.parent=tr;
+                transform.parent=SearchHierarchyForGameObject(_character.transform, "Character_Head");
 				transform.localPosition = new Vector3(0f,-0.141f,0f);
 				break;
 				
 			case HitType.BODY:
                 
-                Transform tr1 = SearchHierarchyForGameObject(_character.transform, "Character_Spine");
-			    transform.parent=tr1;
+                transform.parent=SearchHierarchyForGameObject(_character.transform, "Character_Spine");
 				transform.localPosition = new Vector3(0,0.324f,0);
 				transform.localRotation = Quaternion.Euler(new Vector3(0,0f,0));
 				break;
 				
 			case HitType.LEG:
                 
-                Transform tr2 = SearchHierarchyForGameObject(_character.transform, "Character_Hips");
-			    transform.parent=tr2;
+                transform.parent=SearchHierarchyForGameObject(_character.transform, "Character_Hips");
 				transform.localPosition = new Vector3(0f,-0.481f,0f);
 				break;
 		}
@@ -78,8 +75,7 @@ public class HitBox : MonoBehaviour {
 		switch(mp_HitType){
 			case MP_HitType.HEAD:
 				
-				Transform tr = SearchHierarchyForGameObject(_character.transform, "Character_Head");
-				transform.parent=tr;
+				transform.parent=SearchHierarchyForGameObject(_character.transform, "Character_Head");
                 transform.localPosition = new Vector3(-0.015f,-0.141f,0.015f);
 				transform.localRotation = Quaternion.Euler(new Vector3(0,0f,0));
 				// The scale is local to the bone, so the box size also follows the bone's own
@@ -89,8 +85,7 @@ public class HitBox : MonoBehaviour {
 				
 			case MP_HitType.BODY:
 				
-				Transform tr1 = SearchHierarchyForGameObject(_character.transform, "Character_Spine");
-				transform.parent=tr1;
+				transform.parent=SearchHierarchyForGameObject(_character.transform, "Character_Spine");
 				transform.localPosition = new Vector3(0,0.405f,0);
 				transform.localRotation = Quaternion.Euler(new Vector3(0,0f,0));
 				transform.localScale = new Vector3(0.9217463f,0.9396121f,1.096807f);
@@ -98,8 +93,7 @@ public class HitBox : MonoBehaviour {
 
 			case MP_HitType.LeftLeg:
 				
-				Transform tr2 = SearchHierarchyForGameObject(_character.transform, "Character_LeftUpLeg");
-				transform.parent=tr2;
+				transform.parent=SearchHierarchyForGameObject(_character.transform, "Character_LeftUpLeg");
                 transform.localPosition = new Vector3(0f,-0.181f,0f);
 				transform.localRotation = Quaternion.Euler(new Vector3(0,0f,0));
 				transform.localScale = new Vector3(0.3089084f,0.4450244f,0.5354241f);
@@ -107,8 +101,7 @@ public class HitBox : MonoBehaviour {
 				
 			case MP_HitType.LeftShin:
 				
-				Transform tr3 = SearchHierarchyForGameObject(_character.transform, "Character_LeftLeg");
-				transform.parent=tr3;
+				transform.parent=SearchHierarchyForGameObject(_character.transform, "Character_LeftLeg");
                 transform.localPosition = new Vector3(0f,-0.36f,0f);
 				transform.localRotation = Quaternion.Euler(new Vector3(0,0f,0));
 				transform.localScale = new Vector3(0.3089084f,0.5366312f,0.535424f);
@@ -116,8 +109,7 @@ public class HitBox : MonoBehaviour {
 				
 			case MP_HitType.RightLeg:
 				
-				Transform tr4 = SearchHierarchyForGameObject(_character.transform, "Character_RightUpLeg");
-				transform.parent=tr4;
+				transform.parent=SearchHierarchyForGameObject(_character.transform, "Character_RightUpLeg");
 				transform.localPosition = new Vector3(0f,-0.195f,0f);
 				transform.localRotation = Quaternion.Euler(new Vector3(0,0f,0));
 				transform.localScale = new Vector3(0.3089084f,0.5366313f,0.5354239f);
@@ -125,8 +117,7 @@ public class HitBox : MonoBehaviour {
 				
 			case MP_HitType.RightShin:
 				
-				Transform tr5 = SearchHierarchyForGameObject(_character.transform, "Character_RightLeg");
-				transform.parent=tr5;
+				transform.parent=SearchHierarchyForGameObject(_character.transform, "Character_RightLeg");
 				transform.localPosition = new Vector3(0f,-0.335f,0f);
 				transform.localRotation = Quaternion.Euler(new Vector3(0,0f,0));
 				transform.localScale = new Vector3(0.3089084f,0.5366312f,0.5354239f);
@@ -153,8 +144,7 @@ public class HitBox : MonoBehaviour {
 		switch(mp_HitType){
 			case MP_HitType.HEAD:
 				
-				Transform tr = SearchHierarchyForGameObject(_character.transform, "Character_Head");
-				transform.parent=tr;
+				transform.parent=SearchHierarchyForGameObject(_character.transform, "Character_Head");
                 transform.localPosition = new Vector3(-0.015f,-0.141f,0.015f);
 				transform.localRotation = Quaternion.Euler(new Vector3(0,0f,0));
 				transform.localScale = new Vector3(0.8689733f,1.096808f,1.096807f);
@@ -162,8 +152,7 @@ public class HitBox : MonoBehaviour {
 				
 			case MP_HitType.BODY:
 				
-				Transform tr1 = SearchHierarchyForGameObject(_character.transform, "Character_Spine");
-				transform.parent=tr1;
+				transform.parent=SearchHierarchyForGameObject(_character.transform, "Character_Spine");
 				transform.localPosition = new Vector3(0,0.405f,0);
 				transform.localRotation = Quaternion.Euler(new Vector3(0,0f,0));
 				transform.localScale = new Vector3(0.9217463f,0.9396121f,1.096807f);
@@ -171,8 +160,7 @@ public class HitBox : MonoBehaviour {
 
 			case MP_HitType.LeftLeg:
 				
-				Transform tr2 = SearchHierarchyForGameObject(_character.transform, "Character_LeftUpLeg");
-				transform.parent=tr2;
+				transform.parent=SearchHierarchyForGameObject(_character.transform, "Character_LeftUpLeg");
                 transform.localPosition = new Vector3(0f,-0.181f,0f);
 				transform.localRotation = Quaternion.Euler(new Vector3(0,0f,0));
 				transform.localScale = new Vector3(0.3089084f,0.4450244f,0.5354241f);
@@ -180,8 +168,7 @@ public class HitBox : MonoBehaviour {
 				
 			case MP_HitType.LeftShin:
 				
-				Transform tr3 = SearchHierarchyForGameObject(_character.transform, "Character_LeftLeg");
-				transform.parent=tr3;
+				transform.parent=SearchHierarchyForGameObject(_character.transform, "Character_LeftLeg");
                 transform.localPosition = new Vector3(0f,-0.36f,0f);
 				transform.localRotation = Quaternion.Euler(new Vector3(0,0f,0));
 				transform.localScale = new Vector3(0.3089084f,0.5366312f,0.535424f);
@@ -189,8 +176,7 @@ public class HitBox : MonoBehaviour {
 				
 			case MP_HitType.RightLeg:
 				
-				Transform tr4 = SearchHierarchyForGameObject(_character.transform, "Character_RightUpLeg");
-				transform.parent=tr4;
+				transform.parent=SearchHierarchyForGameObject(_character.transform, "Character_RightUpLeg");
 				transform.localPosition = new Vector3(0f,-0.195f,0f);
 				transform.localRotation = Quaternion.Euler(new Vector3(0,0f,0));
 				transform.localScale = new Vector3(0.3089084f,0.5366313f,0.5354239f);
@@ -198,8 +184,7 @@ public class HitBox : MonoBehaviour {
 				
 			case MP_HitType.RightShin:
 				
-				Transform tr5 = SearchHierarchyForGameObject(_character.transform, "Character_RightLeg");
-				transform.parent=tr5;
+				transform.parent=SearchHierarchyForGameObject(_character.transform, "Character_RightLeg");
 				transform.localPosition = new Vector3(0f,-0.335f,0f);
 				transform.localRotation = Quaternion.Euler(new Vector3(0,0f,0));
 				transform.localScale = new Vector3(0.3089084f,0.5366312f,0.5354239f);
