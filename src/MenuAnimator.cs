@@ -111,7 +111,7 @@ public class MenuAnimator : MonoBehaviour {
 
 		// Swapping views 0.1 s after the fade starts hides the change under it.
 		yield return new WaitForSeconds(.1f);
-		if (viewType == 0) {
+		if (viewType == (int)UI_TYPE.CHARACTER_MENU) {
 			characterViewGO.SetActive(true);
 		}else {
 			if (wep == 1) {
@@ -130,7 +130,7 @@ public class MenuAnimator : MonoBehaviour {
 	IEnumerator CloseCharacterView(int viewType) {
 		ShowFadeGO();
 		yield return new WaitForSeconds(.1f);
-		if (viewType == 0) {
+		if (viewType == (int)UI_TYPE.CHARACTER_MENU) {
 			characterViewGO.SetActive(false);
 		}else {
 			secondWeaponViewGO.SetActive(false);
