@@ -244,36 +244,36 @@ public class AIAnimator : MonoBehaviour{
     /// Each list must hold at least one clip; an empty list throws on indexing.
     /// </summary>
     public void playSound(enemyAudioType _auType) {
-        int randomize = 0;
+        int clipIndex = 0;
         switch (_auType) {
             case enemyAudioType.Idle:
-                randomize = UnityEngine.Random.Range(0, idleClip.Count);
-                _audioSource.clip = idleClip[randomize];
+                clipIndex = UnityEngine.Random.Range(0, idleClip.Count);
+                _audioSource.clip = idleClip[clipIndex];
                 SoundManager.PlaySound(_audioSource);
                     break;
             case enemyAudioType.Walk:
-                randomize = UnityEngine.Random.Range(0, walkClip.Count);
-                _audioSource.clip = walkClip[randomize];
+                clipIndex = UnityEngine.Random.Range(0, walkClip.Count);
+                _audioSource.clip = walkClip[clipIndex];
                 SoundManager.PlaySound(_audioSource);
                     break;
             case enemyAudioType.Run:
-                randomize = UnityEngine.Random.Range(0, runClip.Count);
-                _audioSource.clip = runClip[randomize];
+                clipIndex = UnityEngine.Random.Range(0, runClip.Count);
+                _audioSource.clip = runClip[clipIndex];
                 SoundManager.PlaySound(_audioSource);
                     break;
             case enemyAudioType.Sprint:
-                randomize = UnityEngine.Random.Range(0, sprintClip.Count);
-                _audioSource.clip = sprintClip[randomize];
+                clipIndex = UnityEngine.Random.Range(0, sprintClip.Count);
+                _audioSource.clip = sprintClip[clipIndex];
                 SoundManager.PlaySound(_audioSource);
                     break;
             case enemyAudioType.Attack:
-                randomize = UnityEngine.Random.Range(0, attackClip.Count);
-                _audioSource.clip = attackClip[randomize];
+                clipIndex = UnityEngine.Random.Range(0, attackClip.Count);
+                _audioSource.clip = attackClip[clipIndex];
                 SoundManager.PlaySound(_audioSource);
                     break;
             case enemyAudioType.Dead:
-                randomize = UnityEngine.Random.Range(0, deadClip.Count);
-                _audioSource.clip = deadClip[randomize];
+                clipIndex = UnityEngine.Random.Range(0, deadClip.Count);
+                _audioSource.clip = deadClip[clipIndex];
                 SoundManager.PlaySound(_audioSource);
                     break;
                                                 

@@ -535,15 +535,15 @@ public class GamePlayer : MonoBehaviour
     {
         // Fixed order: health, stamina, ammo, grenades, sound grenades. Each entry is true when
         // that item is not full.
-        List <bool>temp = new List<bool>();
+        List <bool>needed = new List<bool>();
 
-        temp.Add(currentHealth < maxHealth);
-        temp.Add(!mvControl.atMaxEnergy());
-        temp.Add(!wepManager.PerfectAmmoCount());
-        temp.Add(!wepManager.hasAllGrenade());
-        temp.Add(!wepManager.hasSoundAllGrenade());
+        needed.Add(currentHealth < maxHealth);
+        needed.Add(!mvControl.atMaxEnergy());
+        needed.Add(!wepManager.PerfectAmmoCount());
+        needed.Add(!wepManager.hasAllGrenade());
+        needed.Add(!wepManager.hasSoundAllGrenade());
 
-        return temp;
+        return needed;
 
     }
 
