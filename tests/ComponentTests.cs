@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// J38 cameras and helpers, J39 the legacy NavMesh AIs, J40 the asset pieces.
+/// Cameras and helpers, the legacy NavMesh AIs, the asset pieces.
 /// </summary>
 public class ComponentTests : GameTest
 {
@@ -71,7 +71,7 @@ public class ComponentTests : GameTest
         new GameObject("Spawn").AddComponent<SpawnManager>().searchLayer = searchLayer;
     }
 
-    // ---- J38 cameras and helpers ----
+    // ---- cameras and helpers ----
 
     [Fact]
     public void CameraController_ThrowsGrenadesAlongTheCameraCentreRay()
@@ -186,7 +186,7 @@ public class ComponentTests : GameTest
         Assert.False(Go("Behind", new Vector3(0f, 0f, -10f), typeof(MeshRenderer)).GetComponent<MeshRenderer>().IsVisibleFrom(cam));
     }
 
-    // ---- J39 legacy NavMesh AIs ----
+    // ---- legacy NavMesh AIs ----
 
     [Fact]
     public void EnemyAI_WalksToItsTargetThenStopsAndTurnsToIt()
@@ -345,7 +345,7 @@ public class ComponentTests : GameTest
         Assert.True(zombie._animator.GetBool("Meleed"));
     }
 
-    // ---- J40 asset pieces ----
+    // ---- asset pieces ----
 
     static ParticleSystem Effect(string name, float duration, float lifetime)
     {

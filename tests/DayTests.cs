@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Single player, a day (J12-J24): the level scene of DayScene with the manager root of StartScene.
+// Single player, a day: the level scene of DayScene with the manager root of StartScene.
 public class DayTests : GameTest
 {
     public DayTests()
@@ -69,7 +69,7 @@ public class DayTests : GameTest
     }
 
     [Fact]
-    public void J12_StartDay_LoadsTheLevelThroughTheLoadingScene_SpawnsTheLoadout_ShowsTheTutorial()
+    public void StartDay_LoadsTheLevelThroughTheLoadingScene_SpawnsTheLoadout_ShowsTheTutorial()
     {
         StartScene.Start();
         Engine.RegisterScene("Loading", DayScene.BuildLoading);
@@ -116,7 +116,7 @@ public class DayTests : GameTest
     }
 
     [Fact]
-    public void J13_Zombies_SpawnTheDaysShareInThePlayersZone_BlockedOnesRespawnWithOneChase()
+    public void Zombies_SpawnTheDaysShareInThePlayersZone_BlockedOnesRespawnWithOneChase()
     {
         GamePlayer player = Play();
         player.invincible = true;
@@ -175,7 +175,7 @@ public class DayTests : GameTest
     }
 
     [Fact]
-    public void J14_Zombie_ChasesWithItsClassSounds_AndHitsThePlayer()
+    public void Zombie_ChasesWithItsClassSounds_AndHitsThePlayer()
     {
         DayScene.Class = ZombieClass.Sprinter;
         DayScene.SpawnDistance = 50;
@@ -198,7 +198,7 @@ public class DayTests : GameTest
     }
 
     [Fact]
-    public void J15_Joystick_MovesThePlayer_DoubleTapSprintDrainsStaminaThatRefills()
+    public void Joystick_MovesThePlayer_DoubleTapSprintDrainsStaminaThatRefills()
     {
         GamePlayer player = Play();
         MovementController body = player.mvControl;
@@ -224,7 +224,7 @@ public class DayTests : GameTest
     }
 
     [Fact]
-    public void J16_Camera_LooksAims_RecoilsOnShots_AppliesTheSavedEffect_AndAScopeOffset()
+    public void Camera_LooksAims_RecoilsOnShots_AppliesTheSavedEffect_AndAScopeOffset()
     {
         Play();
         CameraManager cm = Camera.main.GetComponent<CameraManager>();
@@ -270,7 +270,7 @@ public class DayTests : GameTest
     }
 
     [Fact]
-    public void J17_AimedFire_KillsAZombie_GivesXP_CountsTheKill_ReturnsItToThePool()
+    public void AimedFire_KillsAZombie_GivesXP_CountsTheKill_ReturnsItToThePool()
     {
         Play();
         Engine.Run(1.3f);
@@ -334,7 +334,7 @@ public class DayTests : GameTest
     }
 
     [Fact]
-    public void J18_Reload_RefillsTheClipFromTheReserve()
+    public void Reload_RefillsTheClipFromTheReserve()
     {
         Play();
         Engine.Run(1.3f);
@@ -379,7 +379,7 @@ public class DayTests : GameTest
     }
 
     [Fact]
-    public void J19_ToggleWeapon_SwitchesToTheHolsteredGun_OnlyWhenTheSwitchIsDone()
+    public void ToggleWeapon_SwitchesToTheHolsteredGun_OnlyWhenTheSwitchIsDone()
     {
         Play();
         Engine.Run(1.3f);
@@ -401,7 +401,7 @@ public class DayTests : GameTest
     }
 
     [Fact]
-    public void J20_Grenades_AFragHurtsZombiesAndThePlayerInRange_ASoundGrenadeLuresZombies()
+    public void Grenades_AFragHurtsZombiesAndThePlayerInRange_ASoundGrenadeLuresZombies()
     {
         GamePlayer player = Play();
         Engine.Run(1.3f);
@@ -437,7 +437,7 @@ public class DayTests : GameTest
     }
 
     [Fact]
-    public void J21_LevelUp_UpgradeMenu_StatsAttachmentsAndSupplies()
+    public void LevelUp_UpgradeMenu_StatsAttachmentsAndSupplies()
     {
         GamePlayer player = Play();
         Engine.Run(1.3f);
@@ -513,7 +513,7 @@ public class DayTests : GameTest
     }
 
     [Fact]
-    public void J22_Pause_SoundToggles_CameraSliders()
+    public void Pause_SoundToggles_CameraSliders()
     {
         Play();
         Hud.PauseGame();
@@ -550,7 +550,7 @@ public class DayTests : GameTest
     }
 
     [Fact]
-    public void J23_Death_ReviveFor10Gems_OrByAd_RespawnsZombies_ThenGiveUp()
+    public void Death_ReviveFor10Gems_OrByAd_RespawnsZombies_ThenGiveUp()
     {
         GamePlayer player = Play();
         Engine.Run(1.3f);
@@ -600,7 +600,7 @@ public class DayTests : GameTest
     }
 
     [Fact]
-    public void J24_Quit_TalliesTheRunIntoGold_DoublesByAd_SavesTheBestDay_GoHomeReturnsToTheMenu()
+    public void Quit_TalliesTheRunIntoGold_DoublesByAd_SavesTheBestDay_GoHomeReturnsToTheMenu()
     {
         // Three zombies die just before the quit and a fourth is still chasing.
         DayScene.Days[0] = DayScene.Day(1, 4, 100, 30);

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Single player: the manager root and the main menu (J1-J11) as the start scene (example/StartScene) joins them.
+// Single player: the manager root and the main menu as the start scene (example/StartScene) joins them.
 public class MenuTests : GameTest
 {
     static MenuManagerUI UI { get { return MenuManagerUI.Instance; } }
@@ -76,7 +76,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J1_StartUpSavesTheDefaultsAndTheRootOutlivesASceneLoad()
+    public void StartUpSavesTheDefaultsAndTheRootOutlivesASceneLoad()
     {
         Boot();
 
@@ -104,7 +104,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J2_ADoneTimerOpensTheGoldGiftAndStartsTheNext()
+    public void ADoneTimerOpensTheGoldGiftAndStartsTheNext()
     {
         Boot();
         GiftDue(0);
@@ -125,7 +125,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J3_ThePreviewHoldsThePrimaryHolstersTheSecondaryTurnsAndIsTinted()
+    public void ThePreviewHoldsThePrimaryHolstersTheSecondaryTurnsAndIsTinted()
     {
         Boot();
 
@@ -154,7 +154,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J4_TheCarouselsSnapAndShowNameStatsLockAndPrice()
+    public void TheCarouselsSnapAndShowNameStatsLockAndPrice()
     {
         Boot();
         SelectionManager characters = UI.characterSelectionManager;
@@ -197,7 +197,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J5_SelectingOwnedItemsChangesTheLoadoutThePreviewAndTheSave()
+    public void SelectingOwnedItemsChangesTheLoadoutThePreviewAndTheSave()
     {
         Boot();
         Chars.UnlockCharacter("Sara");
@@ -247,7 +247,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J6_CharactersAreBoughtWithGemsOrAtRandomWithGold()
+    public void CharactersAreBoughtWithGemsOrAtRandomWithGold()
     {
         Boot();
         UI.OpenCharacterMenu();
@@ -280,7 +280,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J7_WeaponsAreBoughtWithGold()
+    public void WeaponsAreBoughtWithGold()
     {
         Boot();
         Wallet.addGold(300);
@@ -310,7 +310,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J8_TheWalletRefreshesItsLabelsSavesAndExchangesGemsForGold()
+    public void TheWalletRefreshesItsLabelsSavesAndExchangesGemsForGold()
     {
         Boot();
         Wallet.addGold(50);
@@ -343,7 +343,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J9_APaidGemPackCreditsItsGems()
+    public void APaidGemPackCreditsItsGems()
     {
         Boot();
         UI.OpenGemPanel(true);
@@ -361,7 +361,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J10_RewardedAdsPayTheirRewards()
+    public void RewardedAdsPayTheirRewards()
     {
         Boot();
         GiftDue(0);
@@ -391,7 +391,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J11_SettingsToggleSoundAndMusicSetTheEffectAndShowTheBestDay()
+    public void SettingsToggleSoundAndMusicSetTheEffectAndShowTheBestDay()
     {
         Boot();
         GamePlayerManager.GetInstance().setDaysLast(7);
