@@ -208,7 +208,7 @@ public class SceneHelper : MonoBehaviour
         // setPlayer must have run first, otherwise _player is null here.
         _player.SetActive(false);
 
-        int wave = (int) SpawnManager.getInstance().wave;
+        int wave = SpawnManager.getInstance().wave;
         int zombies = SpawnManager.getInstance().getAllDeadZombie();
         int headShots = SpawnManager.getInstance().getHeadShotZombie();
         int resourcesGold = 0;
@@ -452,9 +452,8 @@ public class SceneHelper : MonoBehaviour
     void RepreshFromResource()
     {
 
-        // Gold and gems are truncated to whole numbers for display.
-        int gold = (int) ResourceManager.GetInstance().Gold;
-        int gems = (int)ResourceManager.GetInstance().Gem;
+        int gold = ResourceManager.GetInstance().Gold;
+        int gems = ResourceManager.GetInstance().Gem;
 
         for (int i = 0; i < goldTexts.Count; i++)
         {

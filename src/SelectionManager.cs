@@ -202,7 +202,7 @@ public class SelectionManager : MonoBehaviour
     {
         WeaponInfo info = CharacterManager.GetInstance().getWeapon(name).weaponInfo;
         selectedName = name;
-        damageStat.value = (float)info.infoDamageAmount;
+        damageStat.value = info.infoDamageAmount;
         rangeStat.value = info.range;
         accuracyStat.value = info.infoAccuracy;
         fireRateStat.value = info.fireRate;
@@ -258,7 +258,7 @@ public class SelectionManager : MonoBehaviour
         if (isCharacter)
             return;
         WeaponInfo info = CharacterManager.GetInstance().getWeapon(wepName).weaponInfo;
-        damageStat.value = (float)info.infoDamageAmount;
+        damageStat.value = info.infoDamageAmount;
         rangeStat.value = info.range;
         accuracyStat.value = info.infoAccuracy;
         fireRateStat.value = info.fireRate;

@@ -82,8 +82,8 @@ public class SoundManager : MonoBehaviour
         {
             instance = this;
 
-            dynamicMusicSource = new List<AudioSource>() as List<AudioSource>;
-            dynamicSoundSource = new List<AudioSource>() as List<AudioSource>;
+            dynamicMusicSource = new List<AudioSource>();
+            dynamicSoundSource = new List<AudioSource>();
         }
         else
         {

@@ -40,7 +40,7 @@ public class SpawnPool : MonoBehaviour {
             //instantiate one zombie of each prefab
             for (int j = 0; j < allZombiePrefab.Count; j++)
             {
-                GameObject go = Instantiate(allZombiePrefab[j], zombieHolder.position, Quaternion.identity) as GameObject;
+                GameObject go = Instantiate(allZombiePrefab[j], zombieHolder.position, Quaternion.identity);
                 SetZombieActive(go, false);
                 allZombies.Add(go);
                 go.transform.parent = availableHolder;
@@ -53,7 +53,7 @@ public class SpawnPool : MonoBehaviour {
             for (int i = 0; i < len; i++)
             {
                 int rand = Random.Range(0, allZombiePrefab.Count);
-                GameObject go = Instantiate(allZombiePrefab[rand], zombieHolder.position, Quaternion.identity) as GameObject;
+                GameObject go = Instantiate(allZombiePrefab[rand], zombieHolder.position, Quaternion.identity);
                 SetZombieActive(go, false);
                 allZombies.Add(go);
                 go.transform.parent = availableHolder;
@@ -113,7 +113,7 @@ public class SpawnPool : MonoBehaviour {
         int first = allZombies.Count;
         for (int i = 0; i < amount; i++)
         {
-            GameObject go = Instantiate(zombiePrefab, zombieHolder.position, Quaternion.identity) as GameObject;
+            GameObject go = Instantiate(zombiePrefab, zombieHolder.position, Quaternion.identity);
             go.SetActive(false);
             allZombies.Add(go);
             go.transform.parent = availableHolder;

@@ -127,7 +127,7 @@ public class WeaponManager : MonoBehaviour {
         // The spawn waits 0.65 s to match the release point in the throw animation; the gun stays
         // blocked 0.4 s more after that.
         yield return new WaitForSeconds(0.65f);
-        GameObject grenade          = Instantiate(_go, grenadePoint.position, Quaternion.identity) as GameObject;
+        GameObject grenade          = Instantiate(_go, grenadePoint.position, Quaternion.identity);
         grenade.transform.position  = grenadePoint.position;
         grenade.transform.rotation  = Quaternion.identity;
         Grenade _grenade            = grenade.GetComponent<Grenade>();
