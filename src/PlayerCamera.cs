@@ -57,6 +57,6 @@ public abstract class PlayerCamera : MonoBehaviour
 	/// </summary>
 	public Vector3 CalculateCameraPosition(Vector3 _rotPoint, Vector3 _posOffset, Quaternion _rotation)
 	{
-		return this.followTarget.position + _rotation * new Vector3(_posOffset.x, _posOffset.y, -_posOffset.z) + new Vector3(_rotPoint.x, _rotPoint.y, _rotPoint.z);
+		return this.followTarget.position + _rotation * new Vector3(_posOffset.x, _posOffset.y, -_posOffset.z) + _rotPoint;
 	}
 }

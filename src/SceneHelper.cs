@@ -386,8 +386,7 @@ public class SceneHelper : MonoBehaviour
         // hides both.
         for (int i = 0; i < 2; i++)
         {
-            bool stat = i == index ? true : false;
-            ammoIcon[i].SetActive(stat);
+            ammoIcon[i].SetActive(i == index);
         }
     }
 

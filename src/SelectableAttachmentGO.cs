@@ -26,16 +26,11 @@ public class SelectableAttachmentGO : MonoBehaviour
         }
         // This order (Grip, Scope, Mag, Compensator, Stock) fixes which index of the state list
         // drives each part. A missing part adds null, so later indices stay aligned.
-        GameObject grip = SearchGOForGP(attachmentGO, "Grip");
-        allAttachmentGO.Add(grip);
-        GameObject scope = SearchGOForGP(attachmentGO, "Scope");
-        allAttachmentGO.Add(scope);
-        GameObject mag = SearchGOForGP(attachmentGO, "Mag");
-        allAttachmentGO.Add(mag);
-        GameObject sup = SearchGOForGP(attachmentGO, "Compensator");
-        allAttachmentGO.Add(sup);
-        GameObject stock = SearchGOForGP(attachmentGO, "Stock");
-        allAttachmentGO.Add(stock);
+        allAttachmentGO.Add(SearchGOForGP(attachmentGO, "Grip"));
+        allAttachmentGO.Add(SearchGOForGP(attachmentGO, "Scope"));
+        allAttachmentGO.Add(SearchGOForGP(attachmentGO, "Mag"));
+        allAttachmentGO.Add(SearchGOForGP(attachmentGO, "Compensator"));
+        allAttachmentGO.Add(SearchGOForGP(attachmentGO, "Stock"));
     }
     public GameObject SearchGOForGP(GameObject parent, string name)
     {

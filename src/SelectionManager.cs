@@ -133,8 +133,7 @@ public class SelectionManager : MonoBehaviour
         // Easing covers a fraction of the remaining gap each frame. At 60 fps that is about 8%, so
         // the panel approaches the target without overshooting.
         float newX = Mathf.Lerp(m_ScrollPanel.anchoredPosition.x, position, Time.deltaTime * 5f);
-        Vector2 newPosition = new Vector2(newX, m_ScrollPanel.anchoredPosition.y);
-        m_ScrollPanel.anchoredPosition = newPosition;
+        m_ScrollPanel.anchoredPosition = new Vector2(newX, m_ScrollPanel.anchoredPosition.y);
     }
     void AdjustSelectedImageSize()
     {

@@ -263,24 +263,19 @@ public class SelectionUIManager : MonoBehaviour
     {
         if (navOption == "PWEP")
         {
-            SelectorGO temp = getPrimarySelector(currOpen);
-            MP_SelectionManager sM = temp.selectionM;
-            return sM.getCurrentCharacter();
+            return getPrimarySelector(currOpen).selectionM.getCurrentCharacter();
         }
         else
         {
 
-            SelectorGO temp = get_Main_Selector(navOption);
-            MP_SelectionManager sM = temp.selectionM;
-            return sM.getCurrentCharacter();
+            return get_Main_Selector(navOption).selectionM.getCurrentCharacter();
         }
     }
     public void setButtonState(string navOption, bool unlocked, bool Selected, int cost)
     {
         if (navOption == "PWEP")
         {
-            SelectorGO temp = getPrimarySelector(currOpen);
-            MP_SelectionManager sM = temp.selectionM;
+            MP_SelectionManager sM = getPrimarySelector(currOpen).selectionM;
             sM.SetButtonState(unlocked,Selected);
             sM.setCost(cost);
         }
@@ -288,8 +283,7 @@ public class SelectionUIManager : MonoBehaviour
         {
 
 
-            SelectorGO temp = get_Main_Selector(navOption);
-            MP_SelectionManager sM = temp.selectionM;
+            MP_SelectionManager sM = get_Main_Selector(navOption).selectionM;
             sM.SetButtonState(unlocked,Selected);
             // Main selectors keep their previous cost unless cost is positive. Primary weapon
             // sub-selectors always take the new cost.

@@ -259,8 +259,8 @@ public class SoundManager : MonoBehaviour
     /// </summary>
     void Load()
     {
-        musicOn = (PlayerPrefs.GetInt("SOUND_DATA_m") == 1)?true:false;
-        soundOn = (PlayerPrefs.GetInt("SOUND_DATA_s") == 1) ? true : false;
+        musicOn = PlayerPrefs.GetInt("SOUND_DATA_m") == 1;
+        soundOn = PlayerPrefs.GetInt("SOUND_DATA_s") == 1;
     }
     /// <summary>
     /// Writes to PlayerPrefs and to the save game, which wins over PlayerPrefs on the next load.
@@ -268,10 +268,8 @@ public class SoundManager : MonoBehaviour
     void save()
     {
 
-        int _musicOn = (musicOn) ? 1 : 0;
-        PlayerPrefs.SetInt("SOUND_DATA_m", _musicOn);
-        int _soundOn = (soundOn) ? 1 : 0;
-        PlayerPrefs.SetInt("SOUND_DATA_s", _soundOn);
+        PlayerPrefs.SetInt("SOUND_DATA_m", musicOn ? 1 : 0);
+        PlayerPrefs.SetInt("SOUND_DATA_s", soundOn ? 1 : 0);
         if (PersistenceManager.GetInstance() != null)
         {
             PersistenceManager.GetInstance().Save();

@@ -115,10 +115,7 @@ public class SpawnManager : MonoBehaviour {
 
         // This is checked every frame while SpawnController waits. It lets the next wave start
         // only after enemyDie sets restartSpawn.
-        waitForAllZombie = new WaitUntil(() => {
-            var yump = true;
-            return restartSpawn == yump;
-        });
+        waitForAllZombie = new WaitUntil(() => restartSpawn);
 
         if (spawn)
         {

@@ -63,9 +63,8 @@ public class SpawnTrigger : MonoBehaviour
     /// <returns>the position found</returns>
     public Vector3 getRandomPoint()
     {
-        int rand = 0;
         // SetViablePoints must have run first, or viablePoints may be empty and this index throws.
-        rand = Random.Range(0, viablePoints.Count);
+        int rand = Random.Range(0, viablePoints.Count);
         int point = viablePoints[rand];
         return transformPoints[point].GetComponent<Spawnner>().SpawnPoint();
     }

@@ -57,8 +57,7 @@ public class TestAI : MonoBehaviour {
 			}
 			else
 			{
-				Vector3 pos = Vector3.Lerp(path.corners[i],path.corners[i+1],dt/l);
-				myTransform.position = pos;
+				myTransform.position = Vector3.Lerp(path.corners[i],path.corners[i+1],dt/l);
 				break;
 			}
 		}

@@ -56,8 +56,7 @@ public class ThirdPersonCam : MonoBehaviour
 		Vector3 normalized = (this.newPosition - position).normalized;
 		if (Physics.SphereCast(position, 0.3f, normalized, out raycastHit, this.distance, this.collisionLayers))
 		{
-			Vector3 point = raycastHit.point;
-			this.newPosition = point + raycastHit.normal * this.collisionOffset;
+			this.newPosition = raycastHit.point + raycastHit.normal * this.collisionOffset;
 		}
 	}
 

@@ -245,8 +245,7 @@ public class WepAttachmentComponent : MonoBehaviour
         // Casts 0 to 4 to attachmentType, so the enum must have these five values in this order.
         for(int i = 0; i < 5; i++)
         {
-            attachmentType newType = (attachmentType)i;
-            showAttachment(newType, false);
+            showAttachment((attachmentType)i, false);
         }
     }
     public void setAttachment(attachmentType attachType)

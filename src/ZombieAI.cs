@@ -364,8 +364,7 @@ public class ZombieAI : MonoBehaviour {
         if (distanceFromTarget < 5)
         {
             visible = true;
-            Renderer[] _rend = GetComponentsInChildren<Renderer>();
-            foreach (var item in _rend)
+            foreach (var item in GetComponentsInChildren<Renderer>())
             {
                 item.enabled = true;
             }
@@ -392,8 +391,7 @@ public class ZombieAI : MonoBehaviour {
                         item.enabled = false;
                     }
 
-                    Renderer[] _rend = GetComponentsInChildren<Renderer>();
-                    foreach (var item in _rend)
+                    foreach (var item in GetComponentsInChildren<Renderer>())
                     {
                         item.enabled = false;
                     }
@@ -424,8 +422,7 @@ public class ZombieAI : MonoBehaviour {
                     item.enabled = true;
                 }
 
-                Renderer[] _rend = GetComponentsInChildren<Renderer>();
-                foreach (var item in _rend)
+                foreach (var item in GetComponentsInChildren<Renderer>())
                 {
                     item.enabled = true;
                 }

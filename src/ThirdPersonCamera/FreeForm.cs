@@ -36,8 +36,7 @@ namespace ThirdPersonCamera
 		/// </summary>
 		public void UpdateCam(float x, float y)
 		{
-			Quaternion quaternion = Quaternion.Euler(y, x, 0f);
-			base.transform.rotation = quaternion;
+			base.transform.rotation = Quaternion.Euler(y, x, 0f);
 		}
 	}
 }
