@@ -36,26 +36,26 @@ public class Menu_UI_IAP : MonoBehaviour {
 	/// The raycaster stays enabled while the gem view is open, so closing gold does not block input
 	/// there.
 	/// </summary>
-	public void OpenGold(bool val) {
-		rayCaster.enabled = val;
+	public void OpenGold(bool open) {
+		rayCaster.enabled = open;
 
-		goldisOpen = val;
-		if (!val) {
+		goldisOpen = open;
+		if (!open) {
 			if (gemisOpen) {
 				rayCaster.enabled = true;
 			}
 		}
 	}
 
-	public void OpenGem(bool val) {
-		rayCaster.enabled = val;
+	public void OpenGem(bool open) {
+		rayCaster.enabled = open;
 
-		gemisOpen = val;
+		gemisOpen = open;
 		if (goldisOpen) {
 			rayCaster.enabled = true;
 		}
 		// Prices are filled in lazily here when the store was not ready at Start.
-		if (!hasInit && val) {
+		if (!hasInit && open) {
 			InitGemCost();
 		}
 

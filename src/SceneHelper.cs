@@ -348,18 +348,18 @@ public class SceneHelper : MonoBehaviour
         camControl.DisbaleAim();
     }
 
-    public void setPlayer(GameObject _p)
+    public void setPlayer(GameObject player)
     {
-        _player = _p;
-        UpgradeManager.GetInstance().SetPlayer(_p.GetComponent<GamePlayer>());
+        _player = player;
+        UpgradeManager.GetInstance().SetPlayer(player.GetComponent<GamePlayer>());
 
         // Integer Random.Range excludes its maximum; allSpawnPos must not be empty.
         int randomPos = Random.Range(0, allSpawnPos.Count);
         Vector3 newPos = allSpawnPos[randomPos].position;
 
         // Only the spawn point's yaw is used; the player's pitch and roll are kept.
-        _p.transform.rotation = Quaternion.Euler(_p.transform.rotation.eulerAngles.x, allSpawnPos[randomPos].rotation.eulerAngles.y, _p.transform.rotation.eulerAngles.z);
-        _p.transform.position = newPos;
+        player.transform.rotation = Quaternion.Euler(player.transform.rotation.eulerAngles.x, allSpawnPos[randomPos].rotation.eulerAngles.y, player.transform.rotation.eulerAngles.z);
+        player.transform.position = newPos;
     }
 
     public void toggleSound()

@@ -38,10 +38,10 @@ public class Selectable : MonoBehaviour
     {
         // A true state means unlocked: the default shader is used and the lock sprite is hidden. A
         // false state greys every listed material and shows the sprite.
-        Shader _current = state ? defaultS : greyS;
+        Shader shader = state ? defaultS : greyS;
         for (int i = 0; i < allMaterial.Count; i++)
         {
-            allMaterial[i].shader = _current;
+            allMaterial[i].shader = shader;
         }
         if (lockSpriteGO != null)
         {

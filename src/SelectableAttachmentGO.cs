@@ -44,19 +44,19 @@ public class SelectableAttachmentGO : MonoBehaviour
         }
         return null;
     }
-    public void UpdateAttachment(List<bool> list)
+    public void UpdateAttachment(List<bool> states)
     {
-        allbool = list;
+        allbool = states;
         // Both the state list and allAttachmentGO must hold at least five entries. Each disableGO
         // entry gets the opposite state of its attachment.
         for (int i = 0; i < 5; i++)
         {
             if (allAttachmentGO[i] != null)
             {
-                allAttachmentGO[i].SetActive(list[i]);
+                allAttachmentGO[i].SetActive(states[i]);
                 if (disableGO.Count > i && disableGO[i] != null)
                 {
-                    disableGO[i].SetActive(!list[i]);
+                    disableGO[i].SetActive(!states[i]);
                 }
             }
         }

@@ -136,12 +136,12 @@ public class SelectionUIManager : MonoBehaviour
         SetNav((int)nav);
     }
     /// <summary>
-    /// Only index 1 with val true is remapped, to -1. So the main selector at position 1 opens with
+    /// Only index 1 with mainSelector true is remapped, to -1. So the main selector at position 1 opens with
     /// view -1, while its sub-selectors pass (1, false) and open view 1.
     /// </summary>
-    void processUI(int index,bool val)
+    void processUI(int index,bool mainSelector)
     {
-        if(index == 1 && val)
+        if(index == 1 && mainSelector)
         {
             MP_MenuManager.GetInstance().OpenSelectorView(-1);
         }
@@ -294,12 +294,12 @@ public class SelectionUIManager : MonoBehaviour
 
     public void updateStats(string wepName)
     {
-        MP_WeaponInfo temp = MP_WeaponInfoManager.GetInstance().getWeaponInfo(wepName);
-        mobility.value = temp.mobility;
-        damageStat.value = temp.infoDamageAmount;
-        rangeStat.value = temp.range;
-        accuracyStat.value = temp.infoAccuracy;
-        fireRateStat.value = temp.fireRate;
+        MP_WeaponInfo info = MP_WeaponInfoManager.GetInstance().getWeaponInfo(wepName);
+        mobility.value = info.mobility;
+        damageStat.value = info.infoDamageAmount;
+        rangeStat.value = info.range;
+        accuracyStat.value = info.infoAccuracy;
+        fireRateStat.value = info.fireRate;
     }
 
     #region Panel Functions

@@ -28,13 +28,13 @@ public class SmoothFollower {
 	/// deltaTime must be above zero, because the target's movement is divided by it.
 	/// </summary>
 	public Vector3 Update (Vector3 targetPositionNew, float deltaTime) {
-		Vector3 vp = (targetPositionNew - targetPosition)/deltaTime;
+		Vector3 targetVelocity = (targetPositionNew - targetPosition)/deltaTime;
 		targetPosition = targetPositionNew;
 		// The blend is capped at 1; e.g. deltaTime 0.02 and smoothingTime 0.1 give 0.2.
 		float dampingMultiplier = Mathf.Min (1, deltaTime / smoothingTime);
 		// Steers toward where the target will be after moving at its current speed for the
 		// prediction time.
-		velocity = velocity * (1-dampingMultiplier) + (targetPosition + vp * prediction - position) * dampingMultiplier;
+		velocity = velocity * (1-dampingMultiplier) + (targetPosition + targetVelocity * prediction - position) * dampingMultiplier;
 		position += velocity * deltaTime;
 		return position;
 	}

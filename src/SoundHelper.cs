@@ -23,17 +23,17 @@ public class SoundHelper : MonoBehaviour
     /// </summary>
     public void PlayOneStot()
     {
-        bool ada = false;
+        bool played = false;
         for (int i = 0; i < _allSource.Count; i++)
         {
             if (_allSource[i].isPlaying == false)
             {
                 SoundManager.PlaySound(_allSource[i]);
-                ada = true;
+                played = true;
                 break;
             }
         }
-        if (!ada)
+        if (!played)
         {
             Debug.LogWarning("No New Sound");
         }

@@ -125,9 +125,9 @@ public class SpawnPool : MonoBehaviour {
     /// Sets a zombie active/simulating or inactive
     /// </summary>
     /// <param name="zom"></param>
-    /// <param name="val"></param>
-    public void SetZombieActive(GameObject zom, bool val) {
-        zom.GetComponent<AIController>().setZombieActive(val);
+    /// <param name="active"></param>
+    public void SetZombieActive(GameObject zom, bool active) {
+        zom.GetComponent<AIController>().setZombieActive(active);
     }
 
     /// <summary>

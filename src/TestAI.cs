@@ -44,20 +44,20 @@ public class TestAI : MonoBehaviour {
 	
 	private void Move(NavMeshPath path, float elapsed){
 		if(path ==null) return;
-		float dt = speed*elapsed;
+		float distanceLeft = speed*elapsed;
 		// This walks speed*elapsed along the corners. With speed 2 over 1 s, it passes a 1.5-long
 		// segment and stops 0.5 into the next one. If the path is too short, the position stays
 		// unchanged.
 		for(int i = 0 ; i< path.corners.Length-1;i++)
 		{
-			float l = Vector3.Distance(path.corners[i],path.corners[i+1]);
-			if(l<dt)
+			float segmentLength = Vector3.Distance(path.corners[i],path.corners[i+1]);
+			if(segmentLength<distanceLeft)
 			{
-				dt -=l;
+				distanceLeft -=segmentLength;
 			}
 			else
 			{
-				myTransform.position = Vector3.Lerp(path.corners[i],path.corners[i+1],dt/l);
+				myTransform.position = Vector3.Lerp(path.corners[i],path.corners[i+1],distanceLeft/segmentLength);
 				break;
 			}
 		}

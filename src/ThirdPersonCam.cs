@@ -50,11 +50,11 @@ public class ThirdPersonCam : MonoBehaviour
 	private void CheckSphere()
 	{
 		RaycastHit raycastHit;
-		Vector3 position = this.viewTarget.position;
-		position.x += this.offset;
-		position.y += this.height;
-		Vector3 normalized = (this.newPosition - position).normalized;
-		if (Physics.SphereCast(position, 0.3f, normalized, out raycastHit, this.distance, this.collisionLayers))
+		Vector3 pivot = this.viewTarget.position;
+		pivot.x += this.offset;
+		pivot.y += this.height;
+		Vector3 direction = (this.newPosition - pivot).normalized;
+		if (Physics.SphereCast(pivot, 0.3f, direction, out raycastHit, this.distance, this.collisionLayers))
 		{
 			this.newPosition = raycastHit.point + raycastHit.normal * this.collisionOffset;
 		}
@@ -110,10 +110,10 @@ public class ThirdPersonCam : MonoBehaviour
 		else
 		{
 			// Keeps searching for the Player tag every frame until a target is found.
-			GameObject gameObject = GameObject.FindGameObjectWithTag("Player");
-			if (gameObject)
+			GameObject player = GameObject.FindGameObjectWithTag("Player");
+			if (player)
 			{
-				this.viewTarget = gameObject.transform;
+				this.viewTarget = player.transform;
 			}
 		}
 	}

@@ -8,8 +8,8 @@ public class TutorialManager : MonoBehaviour {
 	public GameObject crosshairCanvas, levelUpGO;
 
 	int currentPanel;
-	public void ShowTutorial(bool val) {
-		if (val) {
+	public void ShowTutorial(bool show) {
+		if (show) {
 			// The delay runs in scaled time, so it would not fire if timeScale were already 0.
 			Invoke("startPanels", .65f);
 		}else {

@@ -303,13 +303,13 @@ public class UpgradeManager : MonoBehaviour {
                 attachmentType type = (attachmentType)i;
                 if (CharacterManager.GetInstance().hasAttachment(type, CharacterManager.GetInstance().selectedWeapon[0].weaponName))
                 {
-                    bool c = _gmPlayer.p_usesAttachment(i);                                // is the attachment beign used by specific weaposn
+                    bool inUse = _gmPlayer.p_usesAttachment(i);                            // is the attachment beign used by specific weaposn
 
                     p_WeaponTabs[i].SetActive(true);                                       //activate  tab
                     // The buy button and the selected marker are opposite, so exactly one shows on
                     // an available tab.
-                    p_WeaponTabsButton[i].SetActive(!c);                                   // activate buy button opposite to the state of the attachment
-                    p_Selected[i].SetActive(c);                                          //activate if accessory is beigin used
+                    p_WeaponTabsButton[i].SetActive(!inUse);                               // activate buy button opposite to the state of the attachment
+                    p_Selected[i].SetActive(inUse);                                      //activate if accessory is beigin used
                 }
                 else
                 {
@@ -412,11 +412,11 @@ public class UpgradeManager : MonoBehaviour {
                 /* Like primary     */
                 if (CharacterManager.GetInstance().hasAttachment(type, CharacterManager.GetInstance().selectedWeapon[1].weaponName))
                 {
-                    bool c = _gmPlayer.s_usesAttachment(i);
+                    bool inUse = _gmPlayer.s_usesAttachment(i);
 
                     s_WeaponTabs[i].SetActive(true);
-                    s_WeaponTabsButton[i].SetActive(!c);
-                    s_Selected[i].SetActive(c);
+                    s_WeaponTabsButton[i].SetActive(!inUse);
+                    s_Selected[i].SetActive(inUse);
                 }
                 else
                 {

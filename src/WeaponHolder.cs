@@ -31,10 +31,10 @@ public class WeaponHolder : MonoBehaviour
         allWeapons = new List<PlayerWeapon>();
         for(int i = 0; i < _man.allWeapons.Count; i++)
         {
-            PlayerWeapon _new_wep = new PlayerWeapon();
-            _new_wep.name = _man.allWeapons[i].name;
-            _new_wep.weaponGO = findWeaponGOFromTransform(_man.allWeapons[i].name);
-            allWeapons.Add(_new_wep);
+            PlayerWeapon weapon = new PlayerWeapon();
+            weapon.name = _man.allWeapons[i].name;
+            weapon.weaponGO = findWeaponGOFromTransform(_man.allWeapons[i].name);
+            allWeapons.Add(weapon);
         }
     }
 
@@ -77,9 +77,9 @@ public class WeaponHolder : MonoBehaviour
     /// </summary>
     public void ClearWeaponSet(string primaryWep, string secondaryWep)
     {
-        List<PlayerWeapon> new_array = new List<PlayerWeapon>();
-        new_array.Add(FindWeapon(primaryWep));
-        new_array.Add(FindWeapon(secondaryWep));
+        List<PlayerWeapon> kept = new List<PlayerWeapon>();
+        kept.Add(FindWeapon(primaryWep));
+        kept.Add(FindWeapon(secondaryWep));
 
         for(int i = 0; i < allWeapons.Count; i++)
         {
@@ -89,9 +89,9 @@ public class WeaponHolder : MonoBehaviour
             }
         }
 
-        // new_array is a separate list, so clearing the old one does not drop the kept entries.
+        // kept is a separate list, so clearing the old one does not drop the kept entries.
         allWeapons.Clear();
-        allWeapons = new_array;
+        allWeapons = kept;
 
         allWeapons[0].weaponGO.SetActive(true);
         allWeapons[1].weaponGO.SetActive(true);

@@ -148,14 +148,14 @@ public class WeaponManager : MonoBehaviour {
     /// firstWaitTime delay.
     /// </summary>
     void FireController () {
-        bool res            = false;
+        bool fired          = false;
         if ( canFireGun && camController != null ) {
             if (camController.isAiming()) {
                 if ( Time.time > nextFireTime + firstWaitTime ) {
                     // Fire rate and ammo are handled inside Gun.Fire; animation and recoil run
                     // only when it reports a shot.
-                    res             = currentGun.Fire();           // returns true if bullet is thrown
-                    if ( res ) {
+                    fired           = currentGun.Fire();           // returns true if bullet is thrown
+                    if ( fired ) {
                         charAnimator.Fire();
                         _cam.Shoot();                           // recoil
                     }

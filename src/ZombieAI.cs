@@ -143,14 +143,14 @@ public class ZombieAI : MonoBehaviour {
             {
                 // The integer range excludes the upper bound, so index 0 is never picked and the
                 // result is 1 to Length-1.
-                int i = Random.Range(1, ZombieSkins.Length);
-                ZombieSkins[i].transform.SetAsFirstSibling();
-                ZombieSkins[i].SetActive(true);
-                skinAnimator = ZombieSkins[i].GetComponent<Animator>();
+                int skin = Random.Range(1, ZombieSkins.Length);
+                ZombieSkins[skin].transform.SetAsFirstSibling();
+                ZombieSkins[skin].SetActive(true);
+                skinAnimator = ZombieSkins[skin].GetComponent<Animator>();
                 // Hit boxes are rebound only to a randomly picked normal skin.
                 for (int j = 0; j < _hitBox.Length; j++)
                 {
-                    _hitBox[j].Setup(ZombieSkins[i]);
+                    _hitBox[j].Setup(ZombieSkins[skin]);
                 }
             }
         }
@@ -179,9 +179,9 @@ public class ZombieAI : MonoBehaviour {
         {
             _hitBox[i].EnableBox();
         }
-        foreach (var item in GetComponents<BoxCollider>())
+        foreach (var box in GetComponents<BoxCollider>())
         {
-            item.enabled = true;
+            box.enabled = true;
         }
     }
 
@@ -364,14 +364,14 @@ public class ZombieAI : MonoBehaviour {
         if (distanceFromTarget < 5)
         {
             visible = true;
-            foreach (var item in GetComponentsInChildren<Renderer>())
+            foreach (var rend in GetComponentsInChildren<Renderer>())
             {
-                item.enabled = true;
+                rend.enabled = true;
             }
 
-            foreach (var item in GetComponents<BoxCollider>())
+            foreach (var box in GetComponents<BoxCollider>())
             {
-                item.enabled = true;
+                box.enabled = true;
             }
 
             skinAnimator.enabled = true;
@@ -386,14 +386,14 @@ public class ZombieAI : MonoBehaviour {
                     skinAnimator.enabled = false;
                     animator.enabled = false;
 
-                    foreach (var item in GetComponents<BoxCollider>())
+                    foreach (var box in GetComponents<BoxCollider>())
                     {
-                        item.enabled = false;
+                        box.enabled = false;
                     }
 
-                    foreach (var item in GetComponentsInChildren<Renderer>())
+                    foreach (var rend in GetComponentsInChildren<Renderer>())
                     {
-                        item.enabled = false;
+                        rend.enabled = false;
                     }
 
                     firstVisible = false;
@@ -417,14 +417,14 @@ public class ZombieAI : MonoBehaviour {
                 skinAnimator.enabled = true;
                 animator.enabled = true;
 
-                foreach (var item in GetComponents<BoxCollider>())
+                foreach (var box in GetComponents<BoxCollider>())
                 {
-                    item.enabled = true;
+                    box.enabled = true;
                 }
 
-                foreach (var item in GetComponentsInChildren<Renderer>())
+                foreach (var rend in GetComponentsInChildren<Renderer>())
                 {
-                    item.enabled = true;
+                    rend.enabled = true;
                 }
 
                 firstVisible = true;
@@ -549,11 +549,11 @@ public class ZombieAI : MonoBehaviour {
         {
             // The integer range excludes the upper bound, so this picks one of four hit reactions,
             // 0 to 3.
-            int i = Random.Range(0, 4);
+            int hitRand = Random.Range(0, 4);
             skinAnimator.SetBool("Head", false);
             animator.SetBool("Head", false);
-            skinAnimator.SetInteger("hitRand", i);
-            animator.SetInteger("hitRand", i);
+            skinAnimator.SetInteger("hitRand", hitRand);
+            animator.SetInteger("hitRand", hitRand);
             skinAnimator.SetTrigger("isHit");
             animator.SetTrigger("isHit");
         }
@@ -581,10 +581,10 @@ public class ZombieAI : MonoBehaviour {
         // starts.
         StopAllCoroutines();
         isDead = true ;
-        int i = Random.Range(0, 2);
-        skinAnimator.SetInteger("hitRand", i);
+        int hitRand = Random.Range(0, 2);
+        skinAnimator.SetInteger("hitRand", hitRand);
 		skinAnimator.SetTrigger( "Die" );
-        animator.SetInteger("hitRand", i);
+        animator.SetInteger("hitRand", hitRand);
         animator.SetTrigger("Die");
         // Root motion lets the death clip move the body.
         animator.applyRootMotion = true;
@@ -596,9 +596,9 @@ public class ZombieAI : MonoBehaviour {
             _hitBox[j].DisableBox();
         }
 
-        foreach (var item in GetComponents<BoxCollider>())
+        foreach (var box in GetComponents<BoxCollider>())
         {
-            item.enabled = false;
+            box.enabled = false;
         }
 
         StartCoroutine("Dead");
