@@ -258,14 +258,14 @@ public class Menu_UI_IAP : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Shows only panels[m]; -1 or any out-of-range index hides them all while the IAP root stays
+	/// Shows only panels[index]; -1 or any out-of-range index hides them all while the IAP root stays
 	/// active.
 	/// </summary>
-	public void openIAP_Panel(int m) {
+	public void openIAP_Panel(int index) {
 		IAPGO.SetActive(true);
 
 		for (int i=0; i < panels.Length; i++) {
-			if (i == m) {
+			if (i == index) {
 				panels[i].SetActive(true);
 			}else {
 				panels[i].SetActive(false);

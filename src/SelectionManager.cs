@@ -264,7 +264,7 @@ public class SelectionManager : MonoBehaviour
     }
 
     
-    public void OpenPanel(int m, bool sound)
+    public void OpenPanel(int index, bool sound)
     {
         if (sound)
         {
@@ -283,12 +283,12 @@ public class SelectionManager : MonoBehaviour
         panelGO.transform.GetChild(0).GetChild(0).GetComponent<EMOpenCloseMotion>().SetStateToClose();
         panelGO.transform.GetChild(0).GetChild(0).GetComponent<EMOpenCloseMotion>().Open(false);
         // Only the first four panels are considered. Null slots are skipped, and only the one at
-        // index m is shown.
+        // the given index is shown.
         for (int j = 0; j < 4; j++)
         {
             if (!allPanel[j])
                 continue;
-            if (m == j)
+            if (index == j)
             {
                 allPanel[j].SetActive(true);
             }
@@ -301,9 +301,9 @@ public class SelectionManager : MonoBehaviour
         // Raised while a panel is open; closing resets it to 0.
         pCanvas.sortingOrder = 1;
     }
-    public void OpenPanel(int m)
+    public void OpenPanel(int index)
     {
-        OpenPanel(m, true);
+        OpenPanel(index, true);
     }
     public void closePanel()
     {
