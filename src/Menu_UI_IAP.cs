@@ -36,26 +36,26 @@ public class Menu_UI_IAP : MonoBehaviour {
 	/// The raycaster stays enabled while the gem view is open, so closing gold does not block input
 	/// there.
 	/// </summary>
-	public void OpenGold(bool val) {
-		rayCaster.enabled = val;
+	public void OpenGold(bool open) {
+		rayCaster.enabled = open;
 
-		goldisOpen = val;
-		if (!val) {
+		goldisOpen = open;
+		if (!open) {
 			if (gemisOpen) {
 				rayCaster.enabled = true;
 			}
 		}
 	}
 
-	public void OpenGem(bool val) {
-		rayCaster.enabled = val;
+	public void OpenGem(bool open) {
+		rayCaster.enabled = open;
 
-		gemisOpen = val;
+		gemisOpen = open;
 		if (goldisOpen) {
 			rayCaster.enabled = true;
 		}
 		// Prices are filled in lazily here when the store was not ready at Start.
-		if (!hasInit && val) {
+		if (!hasInit && open) {
 			InitGemCost();
 		}
 
@@ -258,14 +258,14 @@ public class Menu_UI_IAP : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Shows only panels[m]; -1 or any out-of-range index hides them all while the IAP root stays
+	/// Shows only panels[index]; -1 or any out-of-range index hides them all while the IAP root stays
 	/// active.
 	/// </summary>
-	public void openIAP_Panel(int m) {
+	public void openIAP_Panel(int index) {
 		IAPGO.SetActive(true);
 
 		for (int i=0; i < panels.Length; i++) {
-			if (i == m) {
+			if (i == index) {
 				panels[i].SetActive(true);
 			}else {
 				panels[i].SetActive(false);

@@ -208,7 +208,7 @@ public class SceneHelper : MonoBehaviour
         // setPlayer must have run first, otherwise _player is null here.
         _player.SetActive(false);
 
-        int wave = (int) SpawnManager.getInstance().wave;
+        int wave = SpawnManager.getInstance().wave;
         int zombies = SpawnManager.getInstance().getAllDeadZombie();
         int headShots = SpawnManager.getInstance().getHeadShotZombie();
         int resourcesGold = 0;
@@ -348,18 +348,18 @@ public class SceneHelper : MonoBehaviour
         camControl.DisbaleAim();
     }
 
-    public void setPlayer(GameObject _p)
+    public void setPlayer(GameObject player)
     {
-        _player = _p;
-        UpgradeManager.GetInstance().SetPlayer(_p.GetComponent<GamePlayer>());
+        _player = player;
+        UpgradeManager.GetInstance().SetPlayer(player.GetComponent<GamePlayer>());
 
         // Integer Random.Range excludes its maximum; allSpawnPos must not be empty.
         int randomPos = Random.Range(0, allSpawnPos.Count);
         Vector3 newPos = allSpawnPos[randomPos].position;
 
         // Only the spawn point's yaw is used; the player's pitch and roll are kept.
-        _p.transform.rotation = Quaternion.Euler(_p.transform.rotation.eulerAngles.x, allSpawnPos[randomPos].rotation.eulerAngles.y, _p.transform.rotation.eulerAngles.z);
-        _p.transform.position = newPos;
+        player.transform.rotation = Quaternion.Euler(player.transform.rotation.eulerAngles.x, allSpawnPos[randomPos].rotation.eulerAngles.y, player.transform.rotation.eulerAngles.z);
+        player.transform.position = newPos;
     }
 
     public void toggleSound()
@@ -386,8 +386,7 @@ public class SceneHelper : MonoBehaviour
         // hides both.
         for (int i = 0; i < 2; i++)
         {
-            bool stat = i == index ? true : false;
-            ammoIcon[i].SetActive(stat);
+            ammoIcon[i].SetActive(i == index);
         }
     }
 
@@ -452,9 +451,8 @@ public class SceneHelper : MonoBehaviour
     void RepreshFromResource()
     {
 
-        // Gold and gems are truncated to whole numbers for display.
-        int gold = (int) ResourceManager.GetInstance().Gold;
-        int gems = (int)ResourceManager.GetInstance().Gem;
+        int gold = ResourceManager.GetInstance().Gold;
+        int gems = ResourceManager.GetInstance().Gem;
 
         for (int i = 0; i < goldTexts.Count; i++)
         {

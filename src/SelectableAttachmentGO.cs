@@ -26,16 +26,11 @@ public class SelectableAttachmentGO : MonoBehaviour
         }
         // This order (Grip, Scope, Mag, Compensator, Stock) fixes which index of the state list
         // drives each part. A missing part adds null, so later indices stay aligned.
-        GameObject grip = SearchGOForGP(attachmentGO, "Grip");
-        allAttachmentGO.Add(grip);
-        GameObject scope = SearchGOForGP(attachmentGO, "Scope");
-        allAttachmentGO.Add(scope);
-        GameObject mag = SearchGOForGP(attachmentGO, "Mag");
-        allAttachmentGO.Add(mag);
-        GameObject sup = SearchGOForGP(attachmentGO, "Compensator");
-        allAttachmentGO.Add(sup);
-        GameObject stock = SearchGOForGP(attachmentGO, "Stock");
-        allAttachmentGO.Add(stock);
+        allAttachmentGO.Add(SearchGOForGP(attachmentGO, "Grip"));
+        allAttachmentGO.Add(SearchGOForGP(attachmentGO, "Scope"));
+        allAttachmentGO.Add(SearchGOForGP(attachmentGO, "Mag"));
+        allAttachmentGO.Add(SearchGOForGP(attachmentGO, "Compensator"));
+        allAttachmentGO.Add(SearchGOForGP(attachmentGO, "Stock"));
     }
     public GameObject SearchGOForGP(GameObject parent, string name)
     {
@@ -49,19 +44,19 @@ public class SelectableAttachmentGO : MonoBehaviour
         }
         return null;
     }
-    public void UpdateAttachment(List<bool> list)
+    public void UpdateAttachment(List<bool> states)
     {
-        allbool = list;
+        allbool = states;
         // Both the state list and allAttachmentGO must hold at least five entries. Each disableGO
         // entry gets the opposite state of its attachment.
         for (int i = 0; i < 5; i++)
         {
             if (allAttachmentGO[i] != null)
             {
-                allAttachmentGO[i].SetActive(list[i]);
+                allAttachmentGO[i].SetActive(states[i]);
                 if (disableGO.Count > i && disableGO[i] != null)
                 {
-                    disableGO[i].SetActive(!list[i]);
+                    disableGO[i].SetActive(!states[i]);
                 }
             }
         }

@@ -133,8 +133,7 @@ public class SelectionManager : MonoBehaviour
         // Easing covers a fraction of the remaining gap each frame. At 60 fps that is about 8%, so
         // the panel approaches the target without overshooting.
         float newX = Mathf.Lerp(m_ScrollPanel.anchoredPosition.x, position, Time.deltaTime * 5f);
-        Vector2 newPosition = new Vector2(newX, m_ScrollPanel.anchoredPosition.y);
-        m_ScrollPanel.anchoredPosition = newPosition;
+        m_ScrollPanel.anchoredPosition = new Vector2(newX, m_ScrollPanel.anchoredPosition.y);
     }
     void AdjustSelectedImageSize()
     {
@@ -202,7 +201,7 @@ public class SelectionManager : MonoBehaviour
     {
         WeaponInfo info = CharacterManager.GetInstance().getWeapon(name).weaponInfo;
         selectedName = name;
-        damageStat.value = (float)info.infoDamageAmount;
+        damageStat.value = info.infoDamageAmount;
         rangeStat.value = info.range;
         accuracyStat.value = info.infoAccuracy;
         fireRateStat.value = info.fireRate;
@@ -258,14 +257,14 @@ public class SelectionManager : MonoBehaviour
         if (isCharacter)
             return;
         WeaponInfo info = CharacterManager.GetInstance().getWeapon(wepName).weaponInfo;
-        damageStat.value = (float)info.infoDamageAmount;
+        damageStat.value = info.infoDamageAmount;
         rangeStat.value = info.range;
         accuracyStat.value = info.infoAccuracy;
         fireRateStat.value = info.fireRate;
     }
 
     
-    public void OpenPanel(int m, bool sound)
+    public void OpenPanel(int index, bool sound)
     {
         if (sound)
         {
@@ -284,12 +283,12 @@ public class SelectionManager : MonoBehaviour
         panelGO.transform.GetChild(0).GetChild(0).GetComponent<EMOpenCloseMotion>().SetStateToClose();
         panelGO.transform.GetChild(0).GetChild(0).GetComponent<EMOpenCloseMotion>().Open(false);
         // Only the first four panels are considered. Null slots are skipped, and only the one at
-        // index m is shown.
+        // the given index is shown.
         for (int j = 0; j < 4; j++)
         {
             if (!allPanel[j])
                 continue;
-            if (m == j)
+            if (index == j)
             {
                 allPanel[j].SetActive(true);
             }
@@ -302,9 +301,9 @@ public class SelectionManager : MonoBehaviour
         // Raised while a panel is open; closing resets it to 0.
         pCanvas.sortingOrder = 1;
     }
-    public void OpenPanel(int m)
+    public void OpenPanel(int index)
     {
-        OpenPanel(m, true);
+        OpenPanel(index, true);
     }
     public void closePanel()
     {

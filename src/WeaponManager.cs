@@ -127,7 +127,7 @@ public class WeaponManager : MonoBehaviour {
         // The spawn waits 0.65 s to match the release point in the throw animation; the gun stays
         // blocked 0.4 s more after that.
         yield return new WaitForSeconds(0.65f);
-        GameObject grenade          = Instantiate(_go, grenadePoint.position, Quaternion.identity) as GameObject;
+        GameObject grenade          = Instantiate(_go, grenadePoint.position, Quaternion.identity);
         grenade.transform.position  = grenadePoint.position;
         grenade.transform.rotation  = Quaternion.identity;
         Grenade _grenade            = grenade.GetComponent<Grenade>();
@@ -148,14 +148,14 @@ public class WeaponManager : MonoBehaviour {
     /// firstWaitTime delay.
     /// </summary>
     void FireController () {
-        bool res            = false;
+        bool fired          = false;
         if ( canFireGun && camController != null ) {
             if (camController.isAiming()) {
                 if ( Time.time > nextFireTime + firstWaitTime ) {
                     // Fire rate and ammo are handled inside Gun.Fire; animation and recoil run
                     // only when it reports a shot.
-                    res             = currentGun.Fire();           // returns true if bullet is thrown
-                    if ( res ) {
+                    fired           = currentGun.Fire();           // returns true if bullet is thrown
+                    if ( fired ) {
                         charAnimator.Fire();
                         _cam.Shoot();                           // recoil
                     }
