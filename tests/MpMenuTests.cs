@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The multiplayer menu (J25-J32) on the PlayFab and Photon stand-ins: sign-in, windows and settings, loadout
+/// The multiplayer menu on the PlayFab and Photon stand-ins: sign-in, windows and settings, loadout
 /// and cloud save, purchases, lobby, rooms, friends and the return from a match; then the rules they rest on.
 /// </summary>
 public class MpMenuTests : GameTest
@@ -72,7 +72,7 @@ public class MpMenuTests : GameTest
     }
 
     [Fact]
-    public void J25_NewPlayerRegistersByName_ThenReturnsByPassword_WithProfileWalletStatsAndFriends()
+    public void NewPlayerRegistersByName_ThenReturnsByPassword_WithProfileWalletStatsAndFriends()
     {
         Launch(1500);
         Assert.Equal(menuType.Username_Menu, S.Window);
@@ -108,7 +108,7 @@ public class MpMenuTests : GameTest
     }
 
     [Fact]
-    public void J26_WindowsMessagesFades_WalletAndLevelLabels_CameraSettingsKept()
+    public void WindowsMessagesFades_WalletAndLevelLabels_CameraSettingsKept()
     {
         MpMenuScene.Setup(1500, 35);
         MpMenuScene.Returning().Statistics["XP"] = 30000;
@@ -153,7 +153,7 @@ public class MpMenuTests : GameTest
     }
 
     [Fact]
-    public void J27_BrowseAndSelectFighterAndWeapons_PreviewShowsThem_CloudSaveHoldsAndRestoresThem()
+    public void BrowseAndSelectFighterAndWeapons_PreviewShowsThem_CloudSaveHoldsAndRestoresThem()
     {
         MpMenuScene.Setup(1500);
         var me = MpMenuScene.Returning();
@@ -182,7 +182,7 @@ public class MpMenuTests : GameTest
     }
 
     [Fact]
-    public void J28_BuyFighterWeaponAndAttachment_EquipIt_WalletAndSaveStayRight()
+    public void BuyFighterWeaponAndAttachment_EquipIt_WalletAndSaveStayRight()
     {
         MpMenuScene.Setup(2500);
         var me = MpMenuScene.Returning();
@@ -216,7 +216,7 @@ public class MpMenuTests : GameTest
     }
 
     [Fact]
-    public void J29_ConnectWithThePlayFabToken_ReachTheLobby_ChooseAMode_SeeItsRoomsAndPlayers()
+    public void ConnectWithThePlayFabToken_ReachTheLobby_ChooseAMode_SeeItsRoomsAndPlayers()
     {
         MpMenuScene.Setup(1500);
         PhotonServer.AddRoom("tdm", 8, MpMenuScene.Room(GameMode.TDM, "Houses"), "Ann", "Bob");
@@ -241,7 +241,7 @@ public class MpMenuTests : GameTest
     [InlineData("random", "tdm1", "Down Town")]
     [InlineData("host", "My room", "Houses")]
     [InlineData("list", "tdm2", "Houses")]
-    public void J30_JoinRandom_HostOrPickFromTheList_LoadsTheRoomsMap(string way, string room, string map)
+    public void JoinRandom_HostOrPickFromTheList_LoadsTheRoomsMap(string way, string room, string map)
     {
         MpMenuScene.Setup(1500);
         MpMenuScene.Returning();
@@ -275,7 +275,7 @@ public class MpMenuTests : GameTest
     }
 
     [Fact]
-    public void J31_FriendList_DetailsWithPublicStats_JoinTheFriendsGame_Delete()
+    public void FriendList_DetailsWithPublicStats_JoinTheFriendsGame_Delete()
     {
         MpMenuScene.Setup(1500);
         var me = MpMenuScene.Returning();
@@ -307,7 +307,7 @@ public class MpMenuTests : GameTest
     }
 
     [Fact]
-    public void J32_BackFromAMatch_CoinsAndXpAddedShownAndUploaded_AdDoublesCoins_ProfileShown()
+    public void BackFromAMatch_CoinsAndXpAddedShownAndUploaded_AdDoublesCoins_ProfileShown()
     {
         MpMenuScene.Setup(100);
         var me = MpMenuScene.Returning();
@@ -504,7 +504,7 @@ public class MpMenuTests : GameTest
         Assert.Equal(("1", false), (S.Lobby.maxServerIndex.text, S.Lobby.serverIndexSwitchGO.activeSelf));
     }
 
-    // J31: a friend with no deaths shows kills as the ratio; one who never saved stats shows as a new player.
+    // A friend with no deaths shows kills as the ratio; one who never saved stats shows as a new player.
     [Fact]
     public void FriendDetails_WithNoDeaths_OrNoSavedStats_AreShown()
     {
@@ -576,7 +576,7 @@ public class MpMenuTests : GameTest
         Assert.Empty(Exceptions);
     }
 
-    // J29's error paths: Photon cannot be reached, or the connection drops in the lobby; either way the
+    // The connect's error paths: Photon cannot be reached, or the connection drops in the lobby; either way the
     // player is told and sent back to the main window.
     [Fact]
     public void PhotonUnreachableOrDropped_TellsThePlayer_AndGoesBackToTheMainWindow()
