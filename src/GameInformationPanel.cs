@@ -56,7 +56,7 @@ public class GameInformationPanel : MonoBehaviour {
 
         int killsT = _data.Kills;
         int Heads = _data.HeadShot;
-        float kd_ratio = Mathf.Round((float)killsT / (float)Mathf.Max(_data.death, 1) * 100) / 100 ;
+        float kd_ratio = Mathf.Round((float)killsT / Mathf.Max(_data.death, 1) * 100) / 100 ;
         KillText.text = killsT.ToString();
         HeadShotText.text = Heads.ToString();
         DeathsText.text = kd_ratio.ToString();

@@ -271,7 +271,7 @@ public class LobbyHelper : MonoBehaviour
 
         for (int i = 0; i < playerFriends.Count; i++)
         {
-            GameObject PSinfo = (GameObject)Instantiate(playerInfoPrefab);
+            GameObject PSinfo = Instantiate(playerInfoPrefab);
             CachePlayerList.Add(PSinfo);
             PSinfo.GetComponent<MP_RoomInfo>().GetInfo(playerFriends[i]);
             // Passing false keeps the prefab's local layout under the panel instead of preserving
@@ -300,7 +300,7 @@ public class LobbyHelper : MonoBehaviour
 
         for (int i = 0; i < ri.Count; i++)
         {
-            GameObject RIinfo = (GameObject)Instantiate(RoomInfoPrefab);
+            GameObject RIinfo = Instantiate(RoomInfoPrefab);
             CacheRoomList.Add(RIinfo);
             RIinfo.GetComponent<MP_RoomInfo>().GetInfo(ri[i]);
             RIinfo.transform.SetParent(RoomListPanel, false);

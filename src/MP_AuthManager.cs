@@ -234,7 +234,7 @@ public class AuthManager : MonoBehaviour
 
     private void RegisterSuccess(RegisterPlayFabUserResult registerResult)
     {
-        string GUID_ = (platformType == PlatformType.Editor) ? _CustomGuid.ToString() : NewAccountSecret();
+        string GUID_ = (platformType == PlatformType.Editor) ? _CustomGuid : NewAccountSecret();
 
         var requestCustomID = new LinkCustomIDRequest { CustomId = GUID_ };
         PlayFabClientAPI.LinkCustomID(requestCustomID, (result) => {

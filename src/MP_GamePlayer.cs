@@ -657,13 +657,13 @@ public class MP_GamePlayer : MonoBehaviour
     //used by label
     public float getProgress()
     {
-        return (float)player_Xp / (float)XpRequiredForNextLevel();
+        return (float)player_Xp / XpRequiredForNextLevel();
     }
 
     // used by friends list system
     public float getProgress(int xp, int level)
     {
-        return (float)xp / (float)XpRequiredForNextLevel(level);
+        return (float)xp / XpRequiredForNextLevel(level);
     }
 
     //Testing method

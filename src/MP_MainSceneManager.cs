@@ -91,7 +91,7 @@ public class MP_MainSceneManager : MonoBehaviour
         if (currentCharacter != null)
             DestroyObject(currentCharacter);
 
-        currentCharacter = (GameObject)Instantiate(ObjectManager.getCharacter(_characterName, true));
+        currentCharacter = Instantiate(ObjectManager.getCharacter(_characterName, true));
         playerTransform = currentCharacter.transform;
         playerTransform.parent = characterHolder;
         playerTransform.localPosition = Vector3.zero;
@@ -122,7 +122,7 @@ public class MP_MainSceneManager : MonoBehaviour
             DestroyObject(current_p_Weapon);
 
         pWeapon = weaponName;
-        current_p_Weapon = (GameObject)Instantiate(ObjectManager.getWeapon(weaponName, false));
+        current_p_Weapon = Instantiate(ObjectManager.getWeapon(weaponName, false));
         Transform tPriWeapon = current_p_Weapon.transform;
         tPriWeapon.parent = weaponHand;
         tPriWeapon.localPosition = new Vector3(-0.06837382f, -0.06272207f, -0.008903471f);
@@ -159,7 +159,7 @@ public class MP_MainSceneManager : MonoBehaviour
             DestroyObject(current_s_Weapon);
 
         sWeapon = weaponName;
-        current_s_Weapon = (GameObject)Instantiate(ObjectManager.getWeapon(weaponName, false));
+        current_s_Weapon = Instantiate(ObjectManager.getWeapon(weaponName, false));
         Transform tSecWeapon = current_s_Weapon.transform;
         tSecWeapon.parent = legHolster;
         tSecWeapon.localPosition = new Vector3(0.167f, 0.173f, 0.246f);

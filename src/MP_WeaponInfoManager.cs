@@ -357,7 +357,7 @@ public class MP_WeaponInfoManager : MonoBehaviour {
         }
 
         System.IO.StreamWriter sw = System.IO.File.CreateText(filePath);
-        sw.WriteLine(content.ToString());
+        sw.WriteLine(content);
         sw.Close();
     }
 

@@ -211,7 +211,7 @@ public class PhotonConnection : Photon.MonoBehaviour
         
         if (currentRoom.Length > 0)
         {  
-            int start = (int) currentIndex* (maxListAmount);
+            int start = currentIndex* (maxListAmount);
             int end = Mathf.Min(((currentIndex+1)* (maxListAmount)), currentRoom.Length);
             
             for (int i = start; i < end; i++)
@@ -288,10 +288,10 @@ public class PhotonConnection : Photon.MonoBehaviour
         {
             // The guard only holds while playersAmount is already a valid index; going up wraps to
             // 0 after the last entry.
-            if (allGameMode[currentMode].playersAmount < (int)allGameMode[currentMode].maxPlayers.Length)
+            if (allGameMode[currentMode].playersAmount < allGameMode[currentMode].maxPlayers.Length)
             {
                 allGameMode[currentMode].playersAmount++;
-                if (allGameMode[currentMode].playersAmount > (int)allGameMode[currentMode].maxPlayers.Length-1)
+                if (allGameMode[currentMode].playersAmount > allGameMode[currentMode].maxPlayers.Length-1)
                 {
                     allGameMode[currentMode].playersAmount = 0;
                 }
@@ -299,12 +299,12 @@ public class PhotonConnection : Photon.MonoBehaviour
         }
         else
         {
-            if (allGameMode[currentMode].playersAmount < (int)allGameMode[currentMode].maxPlayers.Length)
+            if (allGameMode[currentMode].playersAmount < allGameMode[currentMode].maxPlayers.Length)
             {
                 allGameMode[currentMode].playersAmount--;                
                 if (allGameMode[currentMode].playersAmount < 0)
                 {
-                    allGameMode[currentMode].playersAmount = (int)allGameMode[currentMode].maxPlayers.Length-1;
+                    allGameMode[currentMode].playersAmount = allGameMode[currentMode].maxPlayers.Length-1;
                 }
             }
         }
@@ -321,7 +321,7 @@ public class PhotonConnection : Photon.MonoBehaviour
     {
         Hashtable h = new Hashtable();
         h["GameMode"] = (int)currentGameMode;
-        h["LevelName"] = (string)allGameMode[currentMode].allMaps[allGameMode[currentMode].currentMap];
+        h["LevelName"] = allGameMode[currentMode].allMaps[allGameMode[currentMode].currentMap];
         
         // Only these keys are listed in the lobby, which is what lets JoinRandomRoom filters and
         // room-list mode checks see "GameMode".
