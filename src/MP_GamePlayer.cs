@@ -536,7 +536,7 @@ public class MP_GamePlayer : MonoBehaviour
     #region GAME_RELATED 
     public PlayerStatData getPlayerStatData()
     {
-        PlayerStatData data = new PlayerStatData
+        return new PlayerStatData
         {
             death = player_Deaths,
             HeadShot = player_HeadShot,
@@ -544,9 +544,6 @@ public class MP_GamePlayer : MonoBehaviour
             XP = player_Xp,
             Level = Level
         };
-
-        return data;
-
     }
     #endregion
 
@@ -624,8 +621,7 @@ public class MP_GamePlayer : MonoBehaviour
     {
         if (PlayerPrefs.HasKey("CAMSENSITIVITY"))
         {
-            float value = PlayerPrefs.GetFloat("CAMSENSITIVITY");
-            camSensitivity = value;
+            camSensitivity = PlayerPrefs.GetFloat("CAMSENSITIVITY");
         }
         else
         {
@@ -644,8 +640,7 @@ public class MP_GamePlayer : MonoBehaviour
     {
         if (PlayerPrefs.HasKey("CAMERAEFFECT"))
         {
-            int value = PlayerPrefs.GetInt("CAMERAEFFECT");
-            cameraEffectIndex = value;
+            cameraEffectIndex = PlayerPrefs.GetInt("CAMERAEFFECT");
         }
         else
         {

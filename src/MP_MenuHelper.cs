@@ -85,8 +85,7 @@ public class MP_MenuHelper : MonoBehaviour {
         MP_GamePlayer.GetInstance().setCamSensitivity(cam_Slider.value);
         // Shows the slider's position as 0–1 with two decimals, e.g. 0.456 becomes 0.46,
         // independent of the slider's own range.
-        float temp = Mathf.Round(cam_Slider.normalizedValue * 100.0f) / 100;
-        sensitivityText.text = temp.ToString();
+        sensitivityText.text = (Mathf.Round(cam_Slider.normalizedValue * 100.0f) / 100).ToString();
     }
 
     public void ResetCameraSensitivity()
@@ -95,8 +94,7 @@ public class MP_MenuHelper : MonoBehaviour {
         // shows the stored value.
         MP_GamePlayer.GetInstance().setCamSensitivity(1);
         cam_Slider.value = MP_GamePlayer.GetInstance().camSensitivity;
-        float temp = Mathf.Round(cam_Slider.normalizedValue * 100.0f) / 100;
-        sensitivityText.text = temp.ToString();
+        sensitivityText.text = (Mathf.Round(cam_Slider.normalizedValue * 100.0f) / 100).ToString();
     }
 
     public void Set_SettingsVal()
@@ -109,8 +107,7 @@ public class MP_MenuHelper : MonoBehaviour {
         SoundText.text = sound ? "ON" : "OFF";
         MusicText.text = music ? "ON" : "OFF";
 
-        float temp = Mathf.Round(cam_Slider.normalizedValue * 100.0f) / 100;
-        sensitivityText.text = temp.ToString();
+        sensitivityText.text = (Mathf.Round(cam_Slider.normalizedValue * 100.0f) / 100).ToString();
     }
 
     public void setCameraEffect()

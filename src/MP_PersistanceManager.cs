@@ -82,9 +82,7 @@ public class MP_PersistanceManager : MonoBehaviour {
             weaponInfo = MP_WeaponInfoManager.GetInstance().getSelectedWeapon()
         };
 
-        string saveString = JsonUtility.ToJson(saveData);
-
-        return saveString;
+        return JsonUtility.ToJson(saveData);
     }
 
     public virtual void Load(GetUserDataResult dataResult)
@@ -95,8 +93,7 @@ public class MP_PersistanceManager : MonoBehaviour {
             return;
         }
 
-        MP_SaveData restoredDat = JsonUtility.FromJson<MP_SaveData>(dataResult.Data[Dataname].Value);
-        ServerData = restoredDat;
+        ServerData = JsonUtility.FromJson<MP_SaveData>(dataResult.Data[Dataname].Value);
 
         MP_WeaponInfoManager.GetInstance().LoadWeaponData(ServerData.weaponData , ServerData.weaponInfo);
         MP_CharacterManager.GetInstance().LoadCharacterData(ServerData.characterData, ServerData.characterInfo);
@@ -136,9 +133,7 @@ public class MP_PersistanceManager : MonoBehaviour {
 
         Dictionary<string, string> listData = new Dictionary<string, string>();
 
-        string saveData = data;
-
-        listData.Add("PlayerStatData", saveData);
+        listData.Add("PlayerStatData", data);
 
         UpdateUserDataRequest request = new UpdateUserDataRequest
         {

@@ -54,7 +54,7 @@ public class MP_Selectable : MonoBehaviour
 
         if (lockSpriteGO != null)
         {
-            lockSpriteGO.SetActive((state) ? false : true);
+            lockSpriteGO.SetActive(!state);
         }
     }
 

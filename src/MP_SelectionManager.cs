@@ -173,13 +173,11 @@ public class MP_SelectionManager : MonoBehaviour {
 
 		for (int i = 0; i < imageLength; i++) {
 
-			Vector3 one = Vector3.one;
 			RectTransform rt = m_Characters [i].GetComponent<RectTransform> ();
-			Vector3 temp = rt.localScale - one;
 
 			// Scales within 0.1 of the target stop easing, so items do not keep lerping forever by
 			// tiny amounts.
-			if (i != selectedCharacter && Mathf.Abs (temp.magnitude) > 0.1f) {
+			if (i != selectedCharacter && Mathf.Abs ((rt.localScale - Vector3.one).magnitude) > 0.1f) {
 
 				rt.localScale = Vector3.Lerp (rt.localScale, Vector3.one, Time.deltaTime * 5f);
 			}
