@@ -29,7 +29,7 @@ public class MP_ResourceManager : MonoBehaviour {
         PlayFab.ClientModels.GetUserInventoryRequest request = new PlayFab.ClientModels.GetUserInventoryRequest();
 
         PlayFabClientAPI.GetUserInventory(request,  (PlayFab.ClientModels.GetUserInventoryResult result) => {
-            updateGoldOnLoad(result.VirtualCurrency["CO"]); updateGemOnLoad(result.VirtualCurrency["GM"]); 
+            updateGoldOnLoad(result.VirtualCurrency[VirtualCurrency.Gold]); updateGemOnLoad(result.VirtualCurrency[VirtualCurrency.GEM]); 
             AuthManager.Instance.LoadedResource();
         }, (PlayFabError error) => {
             if (error.HttpCode == 0)
