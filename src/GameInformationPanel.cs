@@ -54,10 +54,10 @@ public class GameInformationPanel : MonoBehaviour {
         playFabID.text = _playerID;
         MaxXP.text = maxXP.ToString();
 
-        int killsT = _data.Kills;
+        int kills = _data.Kills;
         int Heads = _data.HeadShot;
-        float kd_ratio = Mathf.Round((float)killsT / Mathf.Max(_data.death, 1) * 100) / 100 ;
-        KillText.text = killsT.ToString();
+        float kd_ratio = Mathf.Round((float)kills / Mathf.Max(_data.death, 1) * 100) / 100 ;
+        KillText.text = kills.ToString();
         HeadShotText.text = Heads.ToString();
         DeathsText.text = kd_ratio.ToString();
 
@@ -69,12 +69,12 @@ public class GameInformationPanel : MonoBehaviour {
    public void ShowInfoPanel()
     {
         gameObject.SetActive(true);
-        MP_GamePlayer MPGAMEPLAYERINSTANCE = MP_GamePlayer.GetInstance();
-        int Levels = MPGAMEPLAYERINSTANCE.Level;
-        int playerXp = MPGAMEPLAYERINSTANCE.player_Xp;
-        float progress = MPGAMEPLAYERINSTANCE.getProgress();
-        int maxXP = MPGAMEPLAYERINSTANCE.XpRequiredForNextLevel();
-        int upxp = MPGAMEPLAYERINSTANCE.getUpXP();
+        MP_GamePlayer player = MP_GamePlayer.GetInstance();
+        int Levels = player.Level;
+        int playerXp = player.player_Xp;
+        float progress = player.getProgress();
+        int maxXP = player.XpRequiredForNextLevel();
+        int upxp = player.getUpXP();
         savedXP = upxp;
         medalImage.sprite = Medals[ (Levels-1) / 3 ] ;
         LevelText.text = Levels.ToString();
@@ -83,12 +83,12 @@ public class GameInformationPanel : MonoBehaviour {
         MaxXP.text = maxXP.ToString();
         upXP.text = "+" + upxp.ToString();
 
-        int killsT = MPGAMEPLAYERINSTANCE.getStats(0);
-        int HeadShots = MPGAMEPLAYERINSTANCE.getStats(1);
-        int death = MPGAMEPLAYERINSTANCE.getStats(2);
-        int coins = MPGAMEPLAYERINSTANCE.getStats(3);
+        int kills = player.getStats(0);
+        int HeadShots = player.getStats(1);
+        int death = player.getStats(2);
+        int coins = player.getStats(3);
         savedCoin = coins;
-        KillText.text = "+" + killsT.ToString();
+        KillText.text = "+" + kills.ToString();
         HeadShotText.text = "+" + HeadShots.ToString();
         DeathsText.text = "+" + death.ToString();
         CoinsText.text = "+" + coins.ToString();
@@ -165,10 +165,10 @@ public class GameInformationPanel : MonoBehaviour {
         userName.text = AuthManager.AccountInfo.TitleInfo.DisplayName;
         playFabID.text = AuthManager.AccountInfo.PlayFabId;
 
-        int killsT = MP_GamePlayer.GetInstance().player_Kills;
+        int kills = MP_GamePlayer.GetInstance().player_Kills;
         int HeadShots = MP_GamePlayer.GetInstance().player_HeadShot;
         int death = MP_GamePlayer.GetInstance().player_Deaths;
-        KillText.text = killsT.ToString();
+        KillText.text = kills.ToString();
         HeadShotText.text = HeadShots.ToString();
         DeathsText.text = death.ToString();
     }

@@ -234,12 +234,12 @@ public class AuthManager : MonoBehaviour
 
     private void RegisterSuccess(RegisterPlayFabUserResult registerResult)
     {
-        string GUID_ = (platformType == PlatformType.Editor) ? _CustomGuid : NewAccountSecret();
+        string customId = (platformType == PlatformType.Editor) ? _CustomGuid : NewAccountSecret();
 
-        var requestCustomID = new LinkCustomIDRequest { CustomId = GUID_ };
+        var requestCustomID = new LinkCustomIDRequest { CustomId = customId };
         PlayFabClientAPI.LinkCustomID(requestCustomID, (result) => {
-            PlayerPrefs.SetString("Player_GUID", GUID_);
-            player_GUID = GUID_;
+            PlayerPrefs.SetString("Player_GUID", customId);
+            player_GUID = customId;
             HandleRegisterLogin(registerResult.PlayFabId);
             
         }, (errorLink) => {

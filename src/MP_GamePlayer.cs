@@ -190,7 +190,7 @@ public class MP_GamePlayer : MonoBehaviour
     }
 
     //used to get Stat data (values dont matter)
-    public List<StatisticUpdate> getStatList(bool val)
+    public List<StatisticUpdate> getStatList(bool zeroed)
     {
 
         List<StatisticUpdate> stat = new List<StatisticUpdate>();
@@ -200,7 +200,7 @@ public class MP_GamePlayer : MonoBehaviour
         xpvalue = xpUp + player_Xp;
 
 
-        StatisticUpdate xpStat = new StatisticUpdate { StatisticName = XP_name, Value = (val) ? 0 : xpvalue };
+        StatisticUpdate xpStat = new StatisticUpdate { StatisticName = XP_name, Value = (zeroed) ? 0 : xpvalue };
 
         stat.Add(xpStat);
 
@@ -208,7 +208,7 @@ public class MP_GamePlayer : MonoBehaviour
 
         killValue = killsUP + player_Kills;
 
-        StatisticUpdate killStat = new StatisticUpdate { StatisticName = KILL_name, Value = (val) ? 0 : killValue };
+        StatisticUpdate killStat = new StatisticUpdate { StatisticName = KILL_name, Value = (zeroed) ? 0 : killValue };
 
         stat.Add(killStat);
 
@@ -216,7 +216,7 @@ public class MP_GamePlayer : MonoBehaviour
 
         deathValue = deathsUP + player_Deaths;
 
-        StatisticUpdate deathStat = new StatisticUpdate { StatisticName = DEATH_name, Value = (val) ? 0 : deathValue };
+        StatisticUpdate deathStat = new StatisticUpdate { StatisticName = DEATH_name, Value = (zeroed) ? 0 : deathValue };
 
         stat.Add(deathStat);
 
@@ -224,7 +224,7 @@ public class MP_GamePlayer : MonoBehaviour
 
         headValue = headShotUP + player_HeadShot;
 
-        StatisticUpdate headShotStat = new StatisticUpdate { StatisticName = HEADSHOT_name, Value = (val) ? 0 : headValue };
+        StatisticUpdate headShotStat = new StatisticUpdate { StatisticName = HEADSHOT_name, Value = (zeroed) ? 0 : headValue };
 
         stat.Add(headShotStat);
 
@@ -445,19 +445,19 @@ public class MP_GamePlayer : MonoBehaviour
     {
         RemoveFriendRequest request = new RemoveFriendRequest { FriendPlayFabId = userID };
 
-        int Index = -1;
+        int index = -1;
 
         for (int i = 0; i < playerFriends.Count; i++)
         {
             if (playerFriends[i].playFabID == request.FriendPlayFabId)
             {
-                Index = i;
+                index = i;
             }
         }
 
-        if (Index != -1)
+        if (index != -1)
         {
-            playerFriends.RemoveAt(Index);
+            playerFriends.RemoveAt(index);
         }
 
         PlayFabClientAPI.RemoveFriend(request,
@@ -496,14 +496,14 @@ public class MP_GamePlayer : MonoBehaviour
 
     public string[] getFriends()
     {
-        string[] fID = new string[playerFriends.Count];
+        string[] friendIds = new string[playerFriends.Count];
 
         for (int i = 0; i < playerFriends.Count; i++)
         {
-            fID[i] = playerFriends[i].playFabID;
+            friendIds[i] = playerFriends[i].playFabID;
         }
 
-        return fID;
+        return friendIds;
     }
 
     /*

@@ -61,11 +61,11 @@ public class MP_MainSceneManager : MonoBehaviour
     public void defaultInitialization()
     {
         string character = MP_CharacterManager.GetInstance().defaultCharacter.characterName;
-        string weapon = MP_WeaponInfoManager.GetInstance().defaultWeapon.primaryWeapon;
-        string weapon2 = MP_WeaponInfoManager.GetInstance().defaultWeapon.secondaryWeapon;
+        string primaryWeapon = MP_WeaponInfoManager.GetInstance().defaultWeapon.primaryWeapon;
+        string secondaryWeapon = MP_WeaponInfoManager.GetInstance().defaultWeapon.secondaryWeapon;
         MP_CharacterManager.GetInstance().setCharacter(character);
-        MP_WeaponInfoManager.GetInstance().setPrimaryWeapon(weapon);
-        MP_WeaponInfoManager.GetInstance().setSecondaryWeapon(weapon2);
+        MP_WeaponInfoManager.GetInstance().setPrimaryWeapon(primaryWeapon);
+        MP_WeaponInfoManager.GetInstance().setSecondaryWeapon(secondaryWeapon);
     }
 
     void Update()
@@ -222,12 +222,12 @@ public class MP_MainSceneManager : MonoBehaviour
         }              
     }
 
-    public void UpdateWeapon(string _wepName)
+    public void UpdateWeapon(string weaponName)
     {
         // If the same name is both primary and secondary, the primary wins.
-        string _weapName = _wepName == pWeapon ? pWeapon : sWeapon;
-        WepAttachmentComponent weaponAtt = _wepName == pWeapon ? current_p_Weapon.GetComponent<WepAttachmentComponent>() : current_s_Weapon.GetComponent<WepAttachmentComponent>();
-        List<MP_WeaponAttachmentInfo> attachmentData = MP_WeaponInfoManager.GetInstance().getAttachmentInfo(_weapName);
+        string mountedName = weaponName == pWeapon ? pWeapon : sWeapon;
+        WepAttachmentComponent weaponAtt = weaponName == pWeapon ? current_p_Weapon.GetComponent<WepAttachmentComponent>() : current_s_Weapon.GetComponent<WepAttachmentComponent>();
+        List<MP_WeaponAttachmentInfo> attachmentData = MP_WeaponInfoManager.GetInstance().getAttachmentInfo(mountedName);
         // Only attachment slots the weapon actually has are toggled; the rest stay as the prefab
         // shows them.
         for (int x = 0; x < attachmentData.Count; x++)
@@ -238,15 +238,15 @@ public class MP_MainSceneManager : MonoBehaviour
             }
         }
 
-        if(_weapName == pWeapon)
+        if(mountedName == pWeapon)
         {
             RephressHandPosition();
         }
     }
 
-    public void SetUIName(UIName _index, string name)
+    public void SetUIName(UIName uiName, string name)
     {
-        switch (_index)
+        switch (uiName)
         {
             case UIName.characterName:
                 characterName.text = name;

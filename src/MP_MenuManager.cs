@@ -129,9 +129,9 @@ public class MP_MenuManager : MonoBehaviour {
         mIsAppLeft = inIsPause;
     }
 
-    void OnApplicationFocus(bool pause)
+    void OnApplicationFocus(bool hasFocus)
     {
-        mIsAppLeft = !pause;
+        mIsAppLeft = !hasFocus;
     }
     #endregion
 
@@ -469,9 +469,9 @@ public class MP_MenuManager : MonoBehaviour {
     /// <summary>
     /// Settings values are reloaded whether the panel is opened or closed.
     /// </summary>
-    public void OpenSettings(bool val)
+    public void OpenSettings(bool open)
     {
-        settingsGameobject.SetActive(val);
+        settingsGameobject.SetActive(open);
         m_Helper.Set_SettingsVal();
     }
 

@@ -29,9 +29,9 @@ public class MP_PersistanceManager : MonoBehaviour {
         }
     }
 
-    public void enableSave(bool val)
+    public void enableSave(bool enable)
     {
-        canSave = val;
+        canSave = enable;
     }
 
     public virtual bool SaveGameExists()

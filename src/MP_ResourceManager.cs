@@ -41,9 +41,9 @@ public class MP_ResourceManager : MonoBehaviour {
         });
     }
 
-    public void EnableVirtualCurrency(bool val)
+    public void EnableVirtualCurrency(bool enable)
     {
-        this.virtualCurrencyEnabled = val;
+        this.virtualCurrencyEnabled = enable;
     }
     
 
