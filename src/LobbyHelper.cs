@@ -206,9 +206,9 @@ public class LobbyHelper : MonoBehaviour
         PhotonConnection.GetInstance().ChangeMap(plus);
     }
 
-    public void ChangeRoomName(string t)
+    public void ChangeRoomName(string roomName)
     {
-        PhotonConnection.GetInstance().ChangeRoomName(t);
+        PhotonConnection.GetInstance().ChangeRoomName(roomName);
     }
 
     public void ChangeMaxPlayer(bool plus)
@@ -255,9 +255,9 @@ public class LobbyHelper : MonoBehaviour
         // refreshes. Destroy is deferred to the end of the frame.
         if (CachePlayerList.Count > 0)
         {
-            foreach (var rl in CachePlayerList)
+            foreach (var row in CachePlayerList)
             {
-                Destroy(rl);
+                Destroy(row);
             }
             CachePlayerList.Clear();
         }
@@ -271,39 +271,39 @@ public class LobbyHelper : MonoBehaviour
 
         for (int i = 0; i < playerFriends.Count; i++)
         {
-            GameObject PSinfo = Instantiate(playerInfoPrefab);
-            CachePlayerList.Add(PSinfo);
-            PSinfo.GetComponent<MP_RoomInfo>().GetInfo(playerFriends[i]);
+            GameObject friendRow = Instantiate(playerInfoPrefab);
+            CachePlayerList.Add(friendRow);
+            friendRow.GetComponent<MP_RoomInfo>().GetInfo(playerFriends[i]);
             // Passing false keeps the prefab's local layout under the panel instead of preserving
             // its world position.
-            PSinfo.transform.SetParent(playerListPanel, false);
+            friendRow.transform.SetParent(playerListPanel, false);
         }
     }
 
-    public void DisplayServerList(List<RoomInfo> ri)
+    public void DisplayServerList(List<RoomInfo> rooms)
     {
         if (CacheRoomList.Count > 0)
         {
-            foreach (var rl in CacheRoomList)
+            foreach (var row in CacheRoomList)
             {
-                Destroy(rl);
+                Destroy(row);
             }
             CacheRoomList.Clear();
         }
 
         // Unlike the friend list, an empty room list shows no placeholder and the panel is simply
         // left empty.
-        if (ri.Count < 1)
+        if (rooms.Count < 1)
         {
             return;
         }
 
-        for (int i = 0; i < ri.Count; i++)
+        for (int i = 0; i < rooms.Count; i++)
         {
-            GameObject RIinfo = Instantiate(RoomInfoPrefab);
-            CacheRoomList.Add(RIinfo);
-            RIinfo.GetComponent<MP_RoomInfo>().GetInfo(ri[i]);
-            RIinfo.transform.SetParent(RoomListPanel, false);
+            GameObject roomRow = Instantiate(RoomInfoPrefab);
+            CacheRoomList.Add(roomRow);
+            roomRow.GetComponent<MP_RoomInfo>().GetInfo(rooms[i]);
+            roomRow.transform.SetParent(RoomListPanel, false);
         }
     }
 

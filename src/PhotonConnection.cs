@@ -42,7 +42,7 @@ public class PhotonConnection : Photon.MonoBehaviour
     public GameMode currentGameMode = GameMode.TDM;
     public List<GameModeUI> allGameMode;
     int range;
-    RoomInfo[] currentRoom;
+    RoomInfo[] modeRooms;
     public int currentIndex;
     public int maxListAmount;
     public int maxIndex;
@@ -176,11 +176,11 @@ public class PhotonConnection : Photon.MonoBehaviour
 
     public void RandomGame()
     {               
-        Hashtable h = new Hashtable();
-        h["GameMode"] = (int)currentGameMode;
+        Hashtable roomProperties = new Hashtable();
+        roomProperties["GameMode"] = (int)currentGameMode;
         // Matches only rooms whose lobby-visible "GameMode" equals the current mode. The 0 means
         // any max player count.
-        PhotonNetwork.JoinRandomRoom(h, 0);
+        PhotonNetwork.JoinRandomRoom(roomProperties, 0);
         
         MP_MenuManager.GetInstance().blackFade ();
     }
@@ -194,11 +194,11 @@ public class PhotonConnection : Photon.MonoBehaviour
     public void GetServerList ()
     {
         // Only the rooms of the current mode are paged, so every page but the last is full.
-        currentRoom = System.Array.FindAll(PhotonNetwork.GetRoomList(), r => (int)r.customProperties["GameMode"] == (int)currentGameMode);
+        modeRooms = System.Array.FindAll(PhotonNetwork.GetRoomList(), r => (int)r.customProperties["GameMode"] == (int)currentGameMode);
         currentIndex = 0;
         // Ceiling division: e.g. 11 rooms with 5 per page gives 3 pages, while 0 rooms gives 0.
         // maxListAmount must be above 0 or this divides by zero.
-        maxIndex = (currentRoom.Length + maxListAmount - 1)/maxListAmount; 
+        maxIndex = (modeRooms.Length + maxListAmount - 1)/maxListAmount; 
 
         showServerList ();
         l_Helper.showIndexSwitcher(maxIndex > 1);
@@ -209,14 +209,14 @@ public class PhotonConnection : Photon.MonoBehaviour
     {
         List <RoomInfo> newRoomList = new List <RoomInfo>();
         
-        if (currentRoom.Length > 0)
+        if (modeRooms.Length > 0)
         {  
             int start = currentIndex* (maxListAmount);
-            int end = Mathf.Min(((currentIndex+1)* (maxListAmount)), currentRoom.Length);
+            int end = Mathf.Min(((currentIndex+1)* (maxListAmount)), modeRooms.Length);
             
             for (int i = start; i < end; i++)
             {
-                newRoomList.Add (currentRoom[i]);
+                newRoomList.Add (modeRooms[i]);
             }
         }
 
@@ -312,22 +312,22 @@ public class PhotonConnection : Photon.MonoBehaviour
         l_Helper.MaxPlayerText.text = allGameMode[currentMode].maxPlayers[allGameMode[currentMode].playersAmount] + " Players";
     }
 
-    public void ChangeRoomName (string t)
+    public void ChangeRoomName (string roomName)
     {
-        hostName = t;
+        hostName = roomName;
     }
 
     public void CreateRoom ()
     {
-        Hashtable h = new Hashtable();
-        h["GameMode"] = (int)currentGameMode;
-        h["LevelName"] = allGameMode[currentMode].allMaps[allGameMode[currentMode].currentMap];
+        Hashtable roomProperties = new Hashtable();
+        roomProperties["GameMode"] = (int)currentGameMode;
+        roomProperties["LevelName"] = allGameMode[currentMode].allMaps[allGameMode[currentMode].currentMap];
         
         // Only these keys are listed in the lobby, which is what lets JoinRandomRoom filters and
         // room-list mode checks see "GameMode".
         string[] roomPropsInLobby = { "GameMode", "LevelName" };
         PhotonNetwork.CreateRoom(hostName, new RoomOptions()
-                                 { customRoomProperties = h, maxPlayers = (byte) allGameMode[currentMode].maxPlayers[allGameMode[currentMode].playersAmount],  isOpen = true, isVisible = true, cleanupCacheOnLeave = true, customRoomPropertiesForLobby = roomPropsInLobby }, null);
+                                 { customRoomProperties = roomProperties, maxPlayers = (byte) allGameMode[currentMode].maxPlayers[allGameMode[currentMode].playersAmount],  isOpen = true, isVisible = true, cleanupCacheOnLeave = true, customRoomPropertiesForLobby = roomPropsInLobby }, null);
         
         MP_MenuManager.GetInstance().blackFade ();
     }
@@ -444,7 +444,7 @@ public class PhotonConnection : Photon.MonoBehaviour
         // PhotonNetwork.Friends reflects the last FindFriends reply, so right after
         // GetFriendList_Photon it may still hold older status.
         List<FriendInfo> friendList = PhotonNetwork.Friends;
-        RoomInfo[] ri = PhotonNetwork.GetRoomList();
+        RoomInfo[] rooms = PhotonNetwork.GetRoomList();
 
         for (int i = 0; i < friendList.Count; i++)
         {
@@ -452,15 +452,15 @@ public class PhotonConnection : Photon.MonoBehaviour
             {
                 if (friendList[i].IsOnline)
                 {
-                    for (int j = 0; j < ri.Length; j++)
+                    for (int j = 0; j < rooms.Length; j++)
                     {
-                        if (friendList[i].Room == ri[j].name)
+                        if (friendList[i].Room == rooms[j].name)
                         {
-                            if ((int)ri[j].customProperties["GameMode"]== (int)currentGameMode)
+                            if ((int)rooms[j].customProperties["GameMode"]== (int)currentGameMode)
                             {
-                                if (ri[j].playerCount < ri[j].maxPlayers)
+                                if (rooms[j].playerCount < rooms[j].maxPlayers)
                                 {
-                                    _friendsRoom = ri[j];
+                                    _friendsRoom = rooms[j];
                                     return true;
                                 }                            
                             }
@@ -483,9 +483,9 @@ public class PhotonConnection : Photon.MonoBehaviour
 
     void cleanUpPlayer ()
     {
-        Hashtable ph = new Hashtable();
-        ph["Team"] = (string.Empty);
-        PhotonNetwork.player.SetCustomProperties(ph);
+        Hashtable playerProperties = new Hashtable();
+        playerProperties["Team"] = (string.Empty);
+        PhotonNetwork.player.SetCustomProperties(playerProperties);
     }
 
     void OnJoinedLobby()
@@ -574,16 +574,16 @@ public class PhotonConnection : Photon.MonoBehaviour
         int rooms = 0;
         int players = 0;
         
-        RoomInfo[] currentRoomz = PhotonNetwork.GetRoomList();
+        RoomInfo[] allRooms = PhotonNetwork.GetRoomList();
         
-        if (currentRoomz.Length > 0)
+        if (allRooms.Length > 0)
         {
-            for (int i = 0; i < currentRoomz.Length; i++)
+            for (int i = 0; i < allRooms.Length; i++)
             {
-				if ((int)currentRoomz[i].customProperties["GameMode"] == (int)currentGameMode)
+				if ((int)allRooms[i].customProperties["GameMode"] == (int)currentGameMode)
                 {
                     rooms++;
-                    players += currentRoomz[i].playerCount;
+                    players += allRooms[i].playerCount;
                 }
             }
         }
@@ -596,16 +596,16 @@ public class PhotonConnection : Photon.MonoBehaviour
         int rooms = 0;
         int players = 0;
         
-        RoomInfo[] currentRoomz = PhotonNetwork.GetRoomList();
+        RoomInfo[] allRooms = PhotonNetwork.GetRoomList();
         
-        if (currentRoomz.Length > 0)
+        if (allRooms.Length > 0)
         {
-            for (int i = 0; i < currentRoomz.Length; i++)
+            for (int i = 0; i < allRooms.Length; i++)
             {
-                if ((int)currentRoomz[i].customProperties["GameMode"] == (int)currentGameMode)
+                if ((int)allRooms[i].customProperties["GameMode"] == (int)currentGameMode)
                 {
                     rooms++;
-                    players += currentRoomz[i].playerCount;
+                    players += allRooms[i].playerCount;
                 }
             }
         }
