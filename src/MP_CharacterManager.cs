@@ -79,10 +79,10 @@ public class MP_CharacterManager : MonoBehaviour {
 
         for(int i =0; i < _man.allCharacters.Count; i++){
 
-            MP_Character tempChar = new MP_Character();
-            tempChar.name = _man.allCharacters[i].name;
-            tempChar.isUnlocked = true;
-            allCharacters.Add(tempChar);
+            MP_Character character = new MP_Character();
+            character.name = _man.allCharacters[i].name;
+            character.isUnlocked = true;
+            allCharacters.Add(character);
         }
         
     }

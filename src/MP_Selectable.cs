@@ -21,9 +21,9 @@ public class MP_Selectable : MonoBehaviour
     [InspectAttribute]
     public void getMaterail()
     {
-        Selectable Item = GetComponent<Selectable>();
+        Selectable selectable = GetComponent<Selectable>();
         allMaterial = new List<Material>();
-        allMaterial = Item.allMaterial;
+        allMaterial = selectable.allMaterial;
     }
 
     [InspectAttribute]
@@ -42,19 +42,19 @@ public class MP_Selectable : MonoBehaviour
         lockSpriteGO.GetComponent<SpriteRenderer>().sortingOrder = 1;
     }
 
-    public void processLockState(Shader defaultS, Shader greyS, bool state)
+    public void processLockState(Shader defaultShader, Shader greyShader, bool unlocked)
     {
 
-        Shader _shader = (state) ? defaultS : greyS;
+        Shader shader = (unlocked) ? defaultShader : greyShader;
 
         for (int i = 0; i < allMaterial.Count; i++)
         {
-            allMaterial[i].shader = _shader;
+            allMaterial[i].shader = shader;
         }
 
         if (lockSpriteGO != null)
         {
-            lockSpriteGO.SetActive(!state);
+            lockSpriteGO.SetActive(!unlocked);
         }
     }
 

@@ -186,10 +186,10 @@ public class MP_SelectionManager : MonoBehaviour {
 		// Every other item shrinks back toward 1 while the selected one grows toward resizeWeight;
 		// with the default of 2 it ends about twice normal size.
 		Vector3 resize = Vector3.one * resizeWeight;
-		RectTransform rt1 = m_Characters[selectedCharacter].GetComponent<RectTransform> ();
+		RectTransform selectedRect = m_Characters[selectedCharacter].GetComponent<RectTransform> ();
 
-		if (Mathf.Abs ((rt1.localScale - resize).magnitude) > 0.1f) {
-			rt1.localScale = Vector3.Lerp (rt1.localScale, resize, Time.deltaTime * 5f);
+		if (Mathf.Abs ((selectedRect.localScale - resize).magnitude) > 0.1f) {
+			selectedRect.localScale = Vector3.Lerp (selectedRect.localScale, resize, Time.deltaTime * 5f);
 		}
 	}
 
@@ -326,10 +326,10 @@ public class MP_SelectionManager : MonoBehaviour {
 	}
 
 	//returns a bool list with the index representing the attachment type
-	private List<bool> getAttachmentBool(int k){
+	private List<bool> getAttachmentBool(int index){
 		
 		List<bool> returnableAtts = new List<bool> ();
-		List<MP_WeaponAttachmentInfo> weaponAtts = MP_WeaponInfoManager.GetInstance ().getAttachmentInfo (m_Characters [k].selectionName);
+		List<MP_WeaponAttachmentInfo> weaponAtts = MP_WeaponInfoManager.GetInstance ().getAttachmentInfo (m_Characters [index].selectionName);
 		// One flag for each attachment type value 0 to 4; a type cast outside that range is
 		// ignored.
 		int total = 5;

@@ -59,7 +59,7 @@ public class MP_Weapon {
 
     public List<MP_WeaponAttachmentInfo> getAttachmentList()
     {
-        List<MP_WeaponAttachmentInfo> list = new List<MP_WeaponAttachmentInfo>();
+        List<MP_WeaponAttachmentInfo> attachments = new List<MP_WeaponAttachmentInfo>();
 
         MP_WeaponAttachmentInfo newAttachment;
         for (int i = 0; i < 5; i++)
@@ -77,10 +77,10 @@ public class MP_Weapon {
                     break;
                 }
             }
-            list.Add(newAttachment);
+            attachments.Add(newAttachment);
         }
 
-        return list;
+        return attachments;
     }
 
     public int getSelectedAttachmentAmount()
