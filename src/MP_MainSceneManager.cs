@@ -108,7 +108,7 @@ public class MP_MainSceneManager : MonoBehaviour
         SetUIName(UIName.characterName, _characterName);
         // The hand and holster mount points are re-parented to bones of the new model; without
         // this they would still hang off the destroyed one.
-        SetPrimaryWeapon();
+        setupHandPoint();
         setupHolsterPoint();
     }
 
@@ -172,7 +172,7 @@ public class MP_MainSceneManager : MonoBehaviour
         SetUIName(UIName.SecondaryWeapon, weaponName);
     }
 
-    void SetPrimaryWeapon()
+    void setupHandPoint()
     {
         // If the bone is not found the search returns null and the mount point is left unparented
         // at world level.
