@@ -40,14 +40,14 @@ public class GameInformationPanel : MonoBehaviour {
 
     public void ShowInfoPanel(PlayerStatData _data, string _playerName, string _playerID, bool _Online)
     {
-        int Levels = _data.Level;
+        int level = _data.Level;
         int playerXp = _data.XP;
       
-        float progress = MP_GamePlayer.GetInstance().getProgress(playerXp, Levels);
-        int maxXP = MP_GamePlayer.GetInstance().XpRequiredForNextLevel(Levels);
+        float progress = MP_GamePlayer.GetInstance().getProgress(playerXp, level);
+        int maxXP = MP_GamePlayer.GetInstance().XpRequiredForNextLevel(level);
 
-        medalImage.sprite = Medals[(Levels - 1) / 3];
-        LevelText.text = Levels.ToString();
+        medalImage.sprite = Medals[(level - 1) / 3];
+        LevelText.text = level.ToString();
         currentXP.text = playerXp.ToString();
         xpSlider.value = progress;
         userName.text = _playerName;
@@ -55,10 +55,10 @@ public class GameInformationPanel : MonoBehaviour {
         MaxXP.text = maxXP.ToString();
 
         int kills = _data.Kills;
-        int Heads = _data.HeadShot;
+        int headShots = _data.HeadShot;
         float kd_ratio = Mathf.Round((float)kills / Mathf.Max(_data.death, 1) * 100) / 100 ;
         KillText.text = kills.ToString();
-        HeadShotText.text = Heads.ToString();
+        HeadShotText.text = headShots.ToString();
         DeathsText.text = kd_ratio.ToString();
 
         joinButton.SetActive(_Online);
@@ -70,14 +70,14 @@ public class GameInformationPanel : MonoBehaviour {
     {
         gameObject.SetActive(true);
         MP_GamePlayer player = MP_GamePlayer.GetInstance();
-        int Levels = player.Level;
+        int level = player.Level;
         int playerXp = player.player_Xp;
         float progress = player.getProgress();
         int maxXP = player.XpRequiredForNextLevel();
         int upxp = player.getUpXP();
         savedXP = upxp;
-        medalImage.sprite = Medals[ (Levels-1) / 3 ] ;
-        LevelText.text = Levels.ToString();
+        medalImage.sprite = Medals[ (level-1) / 3 ] ;
+        LevelText.text = level.ToString();
         currentXP.text = playerXp.ToString();
         xpSlider.value = progress;
         MaxXP.text = maxXP.ToString();
@@ -153,12 +153,12 @@ public class GameInformationPanel : MonoBehaviour {
     public  void ShowPlayerInfoPanel()
     {
         holder.SetActive(true);
-        int Levels = MP_GamePlayer.GetInstance().Level ;
+        int level = MP_GamePlayer.GetInstance().Level ;
         int playerXp = MP_GamePlayer.GetInstance().player_Xp;
         float progress = MP_GamePlayer.GetInstance().getProgress();
         int maxXP = MP_GamePlayer.GetInstance().XpRequiredForNextLevel();
-        medalImage.sprite = Medals[(Levels - 1) / 3];
-        LevelText.text = Levels.ToString();
+        medalImage.sprite = Medals[(level - 1) / 3];
+        LevelText.text = level.ToString();
         currentXP.text = playerXp.ToString();
         xpSlider.value = progress;
         MaxXP.text = maxXP.ToString();

@@ -430,10 +430,10 @@ public class MP_GamePlayer : MonoBehaviour
                 // service's list gives it.
                 LoadFriends();
             },
-      (Error) =>
+      (error) =>
       {
           LoadFriends();
-          Debug.Log(Error.ErrorMessage);
+          Debug.Log(error.ErrorMessage);
       });
     }
 
@@ -464,10 +464,10 @@ public class MP_GamePlayer : MonoBehaviour
             (result) =>
             {
             },
-        (Error) =>
+        (error) =>
         {
             LoadFriends();
-            Debug.Log(Error.ErrorMessage);
+            Debug.Log(error.ErrorMessage);
         });
     }
 
