@@ -159,8 +159,8 @@ public class AuthManager : MonoBehaviour
                 }
 
                 else if (entry.Key == "WeaponData") {
-                    weaponData propInfoList = JsonUtility.FromJson<weaponData>(entry.Value);
-                    MP_WeaponInfoManager.GetInstance().LoadWeaponGameData(propInfoList.allWeaponData);
+                    weaponData titleWeaponData = JsonUtility.FromJson<weaponData>(entry.Value);
+                    MP_WeaponInfoManager.GetInstance().LoadWeaponGameData(titleWeaponData.allWeaponData);
                 }
             }
             MP_PersistanceManager.GetInstance().enableSave(true);
