@@ -40,25 +40,25 @@ public class GameInformationPanel : MonoBehaviour {
 
     public void ShowInfoPanel(PlayerStatData _data, string _playerName, string _playerID, bool _Online)
     {
-        int Levels = _data.Level;
+        int level = _data.Level;
         int playerXp = _data.XP;
       
-        float progress = MP_GamePlayer.GetInstance().getProgress(playerXp, Levels);
-        int maxXP = MP_GamePlayer.GetInstance().XpRequiredForNextLevel(Levels);
+        float progress = MP_GamePlayer.GetInstance().getProgress(playerXp, level);
+        int maxXP = MP_GamePlayer.GetInstance().XpRequiredForNextLevel(level);
 
-        medalImage.sprite = Medals[(Levels - 1) / 3];
-        LevelText.text = Levels.ToString();
+        medalImage.sprite = Medals[(level - 1) / 3];
+        LevelText.text = level.ToString();
         currentXP.text = playerXp.ToString();
         xpSlider.value = progress;
         userName.text = _playerName;
         playFabID.text = _playerID;
         MaxXP.text = maxXP.ToString();
 
-        int killsT = _data.Kills;
-        int Heads = _data.HeadShot;
-        float kd_ratio = Mathf.Round((float)killsT / (float)Mathf.Max(_data.death, 1) * 100) / 100 ;
-        KillText.text = killsT.ToString();
-        HeadShotText.text = Heads.ToString();
+        int kills = _data.Kills;
+        int headShots = _data.HeadShot;
+        float kd_ratio = Mathf.Round((float)kills / Mathf.Max(_data.death, 1) * 100) / 100 ;
+        KillText.text = kills.ToString();
+        HeadShotText.text = headShots.ToString();
         DeathsText.text = kd_ratio.ToString();
 
         joinButton.SetActive(_Online);
@@ -69,26 +69,26 @@ public class GameInformationPanel : MonoBehaviour {
    public void ShowInfoPanel()
     {
         gameObject.SetActive(true);
-        MP_GamePlayer MPGAMEPLAYERINSTANCE = MP_GamePlayer.GetInstance();
-        int Levels = MPGAMEPLAYERINSTANCE.Level;
-        int playerXp = MPGAMEPLAYERINSTANCE.player_Xp;
-        float progress = MPGAMEPLAYERINSTANCE.getProgress();
-        int maxXP = MPGAMEPLAYERINSTANCE.XpRequiredForNextLevel();
-        int upxp = MPGAMEPLAYERINSTANCE.getUpXP();
+        MP_GamePlayer player = MP_GamePlayer.GetInstance();
+        int level = player.Level;
+        int playerXp = player.player_Xp;
+        float progress = player.getProgress();
+        int maxXP = player.XpRequiredForNextLevel();
+        int upxp = player.getUpXP();
         savedXP = upxp;
-        medalImage.sprite = Medals[ (Levels-1) / 3 ] ;
-        LevelText.text = Levels.ToString();
+        medalImage.sprite = Medals[ (level-1) / 3 ] ;
+        LevelText.text = level.ToString();
         currentXP.text = playerXp.ToString();
         xpSlider.value = progress;
         MaxXP.text = maxXP.ToString();
         upXP.text = "+" + upxp.ToString();
 
-        int killsT = MPGAMEPLAYERINSTANCE.getStats(0);
-        int HeadShots = MPGAMEPLAYERINSTANCE.getStats(1);
-        int death = MPGAMEPLAYERINSTANCE.getStats(2);
-        int coins = MPGAMEPLAYERINSTANCE.getStats(3);
+        int kills = player.getStats(0);
+        int HeadShots = player.getStats(1);
+        int death = player.getStats(2);
+        int coins = player.getStats(3);
         savedCoin = coins;
-        KillText.text = "+" + killsT.ToString();
+        KillText.text = "+" + kills.ToString();
         HeadShotText.text = "+" + HeadShots.ToString();
         DeathsText.text = "+" + death.ToString();
         CoinsText.text = "+" + coins.ToString();
@@ -153,22 +153,22 @@ public class GameInformationPanel : MonoBehaviour {
     public  void ShowPlayerInfoPanel()
     {
         holder.SetActive(true);
-        int Levels = MP_GamePlayer.GetInstance().Level ;
+        int level = MP_GamePlayer.GetInstance().Level ;
         int playerXp = MP_GamePlayer.GetInstance().player_Xp;
         float progress = MP_GamePlayer.GetInstance().getProgress();
         int maxXP = MP_GamePlayer.GetInstance().XpRequiredForNextLevel();
-        medalImage.sprite = Medals[(Levels - 1) / 3];
-        LevelText.text = Levels.ToString();
+        medalImage.sprite = Medals[(level - 1) / 3];
+        LevelText.text = level.ToString();
         currentXP.text = playerXp.ToString();
         xpSlider.value = progress;
         MaxXP.text = maxXP.ToString();
         userName.text = AuthManager.AccountInfo.TitleInfo.DisplayName;
         playFabID.text = AuthManager.AccountInfo.PlayFabId;
 
-        int killsT = MP_GamePlayer.GetInstance().player_Kills;
+        int kills = MP_GamePlayer.GetInstance().player_Kills;
         int HeadShots = MP_GamePlayer.GetInstance().player_HeadShot;
         int death = MP_GamePlayer.GetInstance().player_Deaths;
-        KillText.text = killsT.ToString();
+        KillText.text = kills.ToString();
         HeadShotText.text = HeadShots.ToString();
         DeathsText.text = death.ToString();
     }

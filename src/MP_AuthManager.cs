@@ -159,8 +159,8 @@ public class AuthManager : MonoBehaviour
                 }
 
                 else if (entry.Key == "WeaponData") {
-                    weaponData propInfoList = JsonUtility.FromJson<weaponData>(entry.Value);
-                    MP_WeaponInfoManager.GetInstance().LoadWeaponGameData(propInfoList.allWeaponData);
+                    weaponData titleWeaponData = JsonUtility.FromJson<weaponData>(entry.Value);
+                    MP_WeaponInfoManager.GetInstance().LoadWeaponGameData(titleWeaponData.allWeaponData);
                 }
             }
             MP_PersistanceManager.GetInstance().enableSave(true);
@@ -234,12 +234,12 @@ public class AuthManager : MonoBehaviour
 
     private void RegisterSuccess(RegisterPlayFabUserResult registerResult)
     {
-        string GUID_ = (platformType == PlatformType.Editor) ? _CustomGuid.ToString() : NewAccountSecret();
+        string customId = (platformType == PlatformType.Editor) ? _CustomGuid : NewAccountSecret();
 
-        var requestCustomID = new LinkCustomIDRequest { CustomId = GUID_ };
+        var requestCustomID = new LinkCustomIDRequest { CustomId = customId };
         PlayFabClientAPI.LinkCustomID(requestCustomID, (result) => {
-            PlayerPrefs.SetString("Player_GUID", GUID_);
-            player_GUID = GUID_;
+            PlayerPrefs.SetString("Player_GUID", customId);
+            player_GUID = customId;
             HandleRegisterLogin(registerResult.PlayFabId);
             
         }, (errorLink) => {

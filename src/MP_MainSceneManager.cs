@@ -61,11 +61,11 @@ public class MP_MainSceneManager : MonoBehaviour
     public void defaultInitialization()
     {
         string character = MP_CharacterManager.GetInstance().defaultCharacter.characterName;
-        string weapon = MP_WeaponInfoManager.GetInstance().defaultWeapon.primaryWeapon;
-        string weapon2 = MP_WeaponInfoManager.GetInstance().defaultWeapon.secondaryWeapon;
+        string primaryWeapon = MP_WeaponInfoManager.GetInstance().defaultWeapon.primaryWeapon;
+        string secondaryWeapon = MP_WeaponInfoManager.GetInstance().defaultWeapon.secondaryWeapon;
         MP_CharacterManager.GetInstance().setCharacter(character);
-        MP_WeaponInfoManager.GetInstance().setPrimaryWeapon(weapon);
-        MP_WeaponInfoManager.GetInstance().setSecondaryWeapon(weapon2);
+        MP_WeaponInfoManager.GetInstance().setPrimaryWeapon(primaryWeapon);
+        MP_WeaponInfoManager.GetInstance().setSecondaryWeapon(secondaryWeapon);
     }
 
     void Update()
@@ -91,7 +91,7 @@ public class MP_MainSceneManager : MonoBehaviour
         if (currentCharacter != null)
             DestroyObject(currentCharacter);
 
-        currentCharacter = (GameObject)Instantiate(ObjectManager.getCharacter(_characterName, true));
+        currentCharacter = Instantiate(ObjectManager.getCharacter(_characterName, true));
         playerTransform = currentCharacter.transform;
         playerTransform.parent = characterHolder;
         playerTransform.localPosition = Vector3.zero;
@@ -108,7 +108,7 @@ public class MP_MainSceneManager : MonoBehaviour
         SetUIName(UIName.characterName, _characterName);
         // The hand and holster mount points are re-parented to bones of the new model; without
         // this they would still hang off the destroyed one.
-        SetPrimaryWeapon();
+        setupHandPoint();
         setupHolsterPoint();
     }
 
@@ -122,7 +122,7 @@ public class MP_MainSceneManager : MonoBehaviour
             DestroyObject(current_p_Weapon);
 
         pWeapon = weaponName;
-        current_p_Weapon = (GameObject)Instantiate(ObjectManager.getWeapon(weaponName, false));
+        current_p_Weapon = Instantiate(ObjectManager.getWeapon(weaponName, false));
         Transform tPriWeapon = current_p_Weapon.transform;
         tPriWeapon.parent = weaponHand;
         tPriWeapon.localPosition = new Vector3(-0.06837382f, -0.06272207f, -0.008903471f);
@@ -159,7 +159,7 @@ public class MP_MainSceneManager : MonoBehaviour
             DestroyObject(current_s_Weapon);
 
         sWeapon = weaponName;
-        current_s_Weapon = (GameObject)Instantiate(ObjectManager.getWeapon(weaponName, false));
+        current_s_Weapon = Instantiate(ObjectManager.getWeapon(weaponName, false));
         Transform tSecWeapon = current_s_Weapon.transform;
         tSecWeapon.parent = legHolster;
         tSecWeapon.localPosition = new Vector3(0.167f, 0.173f, 0.246f);
@@ -172,7 +172,7 @@ public class MP_MainSceneManager : MonoBehaviour
         SetUIName(UIName.SecondaryWeapon, weaponName);
     }
 
-    void SetPrimaryWeapon()
+    void setupHandPoint()
     {
         // If the bone is not found the search returns null and the mount point is left unparented
         // at world level.
@@ -222,12 +222,12 @@ public class MP_MainSceneManager : MonoBehaviour
         }              
     }
 
-    public void UpdateWeapon(string _wepName)
+    public void UpdateWeapon(string weaponName)
     {
         // If the same name is both primary and secondary, the primary wins.
-        string _weapName = _wepName == pWeapon ? pWeapon : sWeapon;
-        WepAttachmentComponent weaponAtt = _wepName == pWeapon ? current_p_Weapon.GetComponent<WepAttachmentComponent>() : current_s_Weapon.GetComponent<WepAttachmentComponent>();
-        List<MP_WeaponAttachmentInfo> attachmentData = MP_WeaponInfoManager.GetInstance().getAttachmentInfo(_weapName);
+        string mountedName = weaponName == pWeapon ? pWeapon : sWeapon;
+        WepAttachmentComponent weaponAtt = weaponName == pWeapon ? current_p_Weapon.GetComponent<WepAttachmentComponent>() : current_s_Weapon.GetComponent<WepAttachmentComponent>();
+        List<MP_WeaponAttachmentInfo> attachmentData = MP_WeaponInfoManager.GetInstance().getAttachmentInfo(mountedName);
         // Only attachment slots the weapon actually has are toggled; the rest stay as the prefab
         // shows them.
         for (int x = 0; x < attachmentData.Count; x++)
@@ -238,15 +238,15 @@ public class MP_MainSceneManager : MonoBehaviour
             }
         }
 
-        if(_weapName == pWeapon)
+        if(mountedName == pWeapon)
         {
             RephressHandPosition();
         }
     }
 
-    public void SetUIName(UIName _index, string name)
+    public void SetUIName(UIName uiName, string name)
     {
-        switch (_index)
+        switch (uiName)
         {
             case UIName.characterName:
                 characterName.text = name;
