@@ -8,12 +8,12 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The multiplayer match (J33-J37) on the Photon stand-in: Ann (the master) and remote players in a
+/// The multiplayer match on the Photon stand-in: Ann (the master) and remote players in a
 /// room, the map scene of MatchScene, entry points from the scene load, buttons, RPCs and hits.
 /// </summary>
 public class MatchTests : MatchScene
 {
-    // J33: TDM puts Ann in the smaller team, the room gets mode, max score and her reset stats, and
+    // TDM puts Ann in the smaller team, the room gets mode, max score and her reset stats, and
     // SpawnPlayer puts her at the free spawn group of her team and announces her in the kill feed.
     [Fact]
     public void JoiningATeamMatchBalancesTeamsAndSpawnsAtAFreeGroup()
@@ -41,7 +41,7 @@ public class MatchTests : MatchScene
         Assert.Empty(Exceptions);
     }
 
-    // J33: with every point of her team's groups blocked Ann spawns at everyone's group; with every
+    // With every point of her team's groups blocked Ann spawns at everyone's group; with every
     // point of that one blocked too, at the origin.
     [Theory]
     [InlineData(GameMode.TDM, Team.Recon, 1)]
@@ -60,7 +60,7 @@ public class MatchTests : MatchScene
         Assert.Empty(Exceptions);
     }
 
-    // J34: Ann's player publishes her loadout and builds her fighter; the copy Bob's process holds
+    // Ann's player publishes her loadout and builds her fighter; the copy Bob's process holds
     // builds from those properties and follows her walk and turn through OnPhotonSerializeView; a
     // double tap sprints and drains the stamina the HUD shows.
     [Fact]
@@ -109,7 +109,7 @@ public class MatchTests : MatchScene
         Assert.Empty(Exceptions);
     }
 
-    // J35: Ann fires the AK (FireSync goes to the others), reloads it, switches to the burst pistol and
+    // Ann fires the AK (FireSync goes to the others), reloads it, switches to the burst pistol and
     // throws a grenade.
     [Fact]
     public void TheOwnerFiresReloadsSwitchesAndThrows()
@@ -144,7 +144,7 @@ public class MatchTests : MatchScene
         Assert.Empty(Exceptions);
     }
 
-    // J36: Ann's hits lower Bob's health property; the second one kills him: the master counts the
+    // Ann's hits lower Bob's health property; the second one kills him: the master counts the
     // kill and the lead, and Bob's answer shows Ann the kill popup (hidden 2 s later), stats and XP.
     [Fact]
     public void HitsLowerHealthAndAKillScoresWithThePopup()
@@ -172,7 +172,7 @@ public class MatchTests : MatchScene
         Assert.Empty(Exceptions);
     }
 
-    // J36: Bob's KillPlayer reaches Ann's player: death screen with killer, weapon and level, kill
+    // Bob's KillPlayer reaches Ann's player: death screen with killer, weapon and level, kill
     // feed, death stat, death cam; 5 s later she respawns with full health.
     [Fact]
     public void AKilledPlayerSeesTheKillerAndRespawns()
@@ -202,7 +202,7 @@ public class MatchTests : MatchScene
         Assert.Empty(Exceptions);
     }
 
-    // J36/J37: two kills, or two chat lines, in one frame leave their feed together 10 s later: no
+    // Two kills, or two chat lines, in one frame leave their feed together 10 s later: no
     // slot stays on.
     [Fact]
     public void FeedEntriesThatExpireTogetherAllLeave()
@@ -225,7 +225,7 @@ public class MatchTests : MatchScene
         Assert.False(Feed.chatFeedUI[0].GetGameObject().activeSelf || Feed.chatFeedUI[1].GetGameObject().activeSelf);
     }
 
-    // J37: the chat goes to Ann's team's feed; in TDM each kill adds to the killer's team score and the
+    // The chat goes to Ann's team's feed; in TDM each kill adds to the killer's team score and the
     // kill that reaches the max score ends the match: game-over window with the scoreboard, room scores
     // reset, the player goes 2 s later and the next map loads 5 s later.
     [Fact]
@@ -333,7 +333,7 @@ public class MatchTests : MatchScene
         Assert.Empty(Exceptions);
     }
 
-    // J37: players without a kill count yet (just joined) sort as 0 kills, so the one with kills
+    // Players without a kill count yet (just joined) sort as 0 kills, so the one with kills
     // tops the scoreboard.
     [Fact]
     public void PlayersWithoutKillsYetSortBelowOnesWithKills()
@@ -347,7 +347,7 @@ public class MatchTests : MatchScene
         Assert.Equal("Dan", Ui.all_FFA_PlayerList[0].playerName.text);
     }
 
-    // J37: a win that arrives before Ann has spawned still ends the match and loads the next map.
+    // A win that arrives before Ann has spawned still ends the match and loads the next map.
     [Fact]
     public void AWinBeforeSpawningStillEndsTheMatch()
     {
