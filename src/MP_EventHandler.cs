@@ -1,7 +1,7 @@
 public class MP_EventHandler
 {
-    public delegate void KillFeedEvent(string kl, string kd, string hw, string m_team, float t);
-    public delegate void ChatFeedEvent(string pN, string c, string team);
+    public delegate void KillFeedEvent(string killer, string killed, string howKill, string team, float timer);
+    public delegate void ChatFeedEvent(string playerName, string chatMessage, string team);
 
     public static KillFeedEvent OnKillFeed;
     public static ChatFeedEvent OnChatFeed;
@@ -10,16 +10,16 @@ public class MP_EventHandler
     /// The null check avoids a NullReferenceException when nothing is subscribed. MP_KillFeed
     /// subscribes only while it is enabled.
     /// </summary>
-    public static void ChatEvent(string pN, string c, string _team)
+    public static void ChatEvent(string playerName, string chatMessage, string team)
     {
         if (OnChatFeed != null)
-            OnChatFeed(pN, c, _team);
+            OnChatFeed(playerName, chatMessage, team);
     }
 
-    public static void KillEvent(string kl, string kd, string hw, string t_team, float t)
+    public static void KillEvent(string killer, string killed, string howKill, string team, float timer)
     {
         if (OnKillFeed != null)
-            OnKillFeed(kl, kd, hw, t_team, t);
+            OnKillFeed(killer, killed, howKill, team, timer);
     }
 
 
