@@ -66,11 +66,11 @@ public class MP_CharacterSystem : Photon.MonoBehaviour
         wepManager.setAnimHelper(playerIK, characterTransform);
 
         wepHolder.CreateWeapon(weaponNames);
-        Transform holsterSpine1 = SearchHierarchyForBone(characterTransform, "Character_Spine");
-        wepHolder.SetHolsterPosition(0, holsterSpine1, new Vector3(0, 0.626f, -0.275f));
+        Transform holsterSpine = SearchHierarchyForBone(characterTransform, "Character_Spine");
+        wepHolder.SetHolsterPosition(0, holsterSpine, new Vector3(0, 0.626f, -0.275f));
 
-        Transform holsterSpine2 = SearchHierarchyForBone(characterTransform, "Character_RightUpLeg");
-        wepHolder.SetHolsterPosition(1, holsterSpine2, new Vector3(0.22f, -0.085f, 0));
+        Transform holsterUpLeg = SearchHierarchyForBone(characterTransform, "Character_RightUpLeg");
+        wepHolder.SetHolsterPosition(1, holsterUpLeg, new Vector3(0.22f, -0.085f, 0));
         Transform hand = SearchHierarchyForBone(characterTransform, "Character_RightHand");
 
         wepHolder.setHand(hand);
@@ -100,9 +100,9 @@ public class MP_CharacterSystem : Photon.MonoBehaviour
 
     void FirstWeaponSelect(int index)
     {
-        ExitGames.Client.Photon.Hashtable currentVehicle = new ExitGames.Client.Photon.Hashtable();
-        currentVehicle.Add("weaponIdex", index);
-        photonView.owner.SetCustomProperties(currentVehicle);
+        ExitGames.Client.Photon.Hashtable weaponProp = new ExitGames.Client.Photon.Hashtable();
+        weaponProp.Add("weaponIdex", index);
+        photonView.owner.SetCustomProperties(weaponProp);
         MP_Gun newWep = null;
         newWep = wepHolder.SetWeapon(index);
         wepManager.SelectWeapon(newWep);
@@ -183,10 +183,10 @@ public class MP_CharacterSystem : Photon.MonoBehaviour
         wepManager.setAnimHelper(playerIK, characterTransform);
 
         wepHolder.CreateWeapon(wepName);
-        Transform holsterSpine1 = SearchHierarchyForBone(characterTransform, "Character_Spine");
-        wepHolder.SetHolsterPosition(0, holsterSpine1, new Vector3(0, 0.626f, -0.275f));
-        Transform holsterSpine2 = SearchHierarchyForBone(characterTransform, "Character_RightUpLeg");
-        wepHolder.SetHolsterPosition(1, holsterSpine2, new Vector3(0.22f, -0.085f, 0));
+        Transform holsterSpine = SearchHierarchyForBone(characterTransform, "Character_Spine");
+        wepHolder.SetHolsterPosition(0, holsterSpine, new Vector3(0, 0.626f, -0.275f));
+        Transform holsterUpLeg = SearchHierarchyForBone(characterTransform, "Character_RightUpLeg");
+        wepHolder.SetHolsterPosition(1, holsterUpLeg, new Vector3(0.22f, -0.085f, 0));
         Transform hand = SearchHierarchyForBone(characterTransform, "Character_RightHand");
 
         wepHolder.setHand(hand);
@@ -229,9 +229,9 @@ public class MP_CharacterSystem : Photon.MonoBehaviour
 
     public void SelectWeapon(int index)
     {
-        ExitGames.Client.Photon.Hashtable currentVehicle = new ExitGames.Client.Photon.Hashtable();
-        currentVehicle.Add("weaponIdex", index);
-        photonView.owner.SetCustomProperties(currentVehicle);
+        ExitGames.Client.Photon.Hashtable weaponProp = new ExitGames.Client.Photon.Hashtable();
+        weaponProp.Add("weaponIdex", index);
+        photonView.owner.SetCustomProperties(weaponProp);
         MP_Gun newWep = null;
         newWep = wepHolder.SetWeapon(index);
         wepManager.SelectWeapon(newWep);
