@@ -103,8 +103,7 @@ public class MP_CharacterSystem : Photon.MonoBehaviour
         ExitGames.Client.Photon.Hashtable weaponProp = new ExitGames.Client.Photon.Hashtable();
         weaponProp.Add("weaponIdex", index);
         photonView.owner.SetCustomProperties(weaponProp);
-        MP_Gun newWep = null;
-        newWep = wepHolder.SetWeapon(index);
+        MP_Gun newWep = wepHolder.SetWeapon(index);
         wepManager.SelectWeapon(newWep);
         currentWeaponIndex = index;
         currentGun = newWep; 
@@ -232,8 +231,7 @@ public class MP_CharacterSystem : Photon.MonoBehaviour
         ExitGames.Client.Photon.Hashtable weaponProp = new ExitGames.Client.Photon.Hashtable();
         weaponProp.Add("weaponIdex", index);
         photonView.owner.SetCustomProperties(weaponProp);
-        MP_Gun newWep = null;
-        newWep = wepHolder.SetWeapon(index);
+        MP_Gun newWep = wepHolder.SetWeapon(index);
         wepManager.SelectWeapon(newWep);
         currentWeaponIndex = index;
         currentGun = newWep; 
@@ -251,8 +249,7 @@ public class MP_CharacterSystem : Photon.MonoBehaviour
             return;
 
         currentWeaponIndex = index;
-        MP_Gun newWep = null;
-        newWep = wepHolder.SetWeapon(currentWeaponIndex);
+        MP_Gun newWep = wepHolder.SetWeapon(currentWeaponIndex);
         wepManager.ProxySelectWeapon(newWep);
         charAnimator.ChangeAnimator(wepHolder.getAnimatorController());
     }
