@@ -182,7 +182,7 @@ public class MP_GameManager : bl_PhotonHelper
 		
 		if(gameOver)return;
 
-		var team1Scoer = 0;
+		var killerTeamScore = 0;
 
 		PlayerProperties.PostKill(Killer,1);
 		PlayerProperties.PostDeaths(deadPlayer,1);
@@ -194,24 +194,24 @@ public class MP_GameManager : bl_PhotonHelper
 
 		if(killerTeam == Team.Delta)
 		{
-			team1Scoer = (int)PhotonNetwork.room.customProperties["Team1Score"];
-			team1Scoer ++;
-			t1Score = team1Scoer;
+			killerTeamScore = (int)PhotonNetwork.room.customProperties["Team1Score"];
+			killerTeamScore ++;
+			t1Score = killerTeamScore;
 			t2Score = (int)PhotonNetwork.room.customProperties["Team2Score"];
-			var winningTeam = new ExitGames.Client.Photon.Hashtable();
-			winningTeam.Add("Team1Score",team1Scoer);
-			PhotonNetwork.room.SetCustomProperties(winningTeam);
+			var teamScore = new ExitGames.Client.Photon.Hashtable();
+			teamScore.Add("Team1Score",killerTeamScore);
+			PhotonNetwork.room.SetCustomProperties(teamScore);
 			
 		}
 		else if(killerTeam == Team.Recon)
 		{
-			team1Scoer = (int)PhotonNetwork.room.customProperties["Team2Score"];
-			team1Scoer ++;
-			t2Score = team1Scoer;
+			killerTeamScore = (int)PhotonNetwork.room.customProperties["Team2Score"];
+			killerTeamScore ++;
+			t2Score = killerTeamScore;
 			t1Score = (int)PhotonNetwork.room.customProperties["Team1Score"];
-			var winningTeam = new ExitGames.Client.Photon.Hashtable();
-			winningTeam.Add("Team2Score",team1Scoer);
-			PhotonNetwork.room.SetCustomProperties(winningTeam);
+			var teamScore = new ExitGames.Client.Photon.Hashtable();
+			teamScore.Add("Team2Score",killerTeamScore);
+			PhotonNetwork.room.SetCustomProperties(teamScore);
 		}
 		
 
@@ -228,15 +228,15 @@ public class MP_GameManager : bl_PhotonHelper
 			PhotonNetwork.room.SetCustomProperties(winningTeam);
 		}
 
-		photonView.RPC("CheckForWin",PhotonTargets.Others,team1Scoer,(int)killerTeam);
-		CheckForWin(team1Scoer,(int)killerTeam);
+		photonView.RPC("CheckForWin",PhotonTargets.Others,killerTeamScore,(int)killerTeam);
+		CheckForWin(killerTeamScore,(int)killerTeam);
 
 	}
 
 	[PunRPC]
 	void  CheckForWin(int playerScore,int teamID)
 	{
-		Team Team = (Team)teamID;
+		Team scoringTeam = (Team)teamID;
 
 		if(playerScore >= maxScore)
 		{
@@ -250,7 +250,7 @@ public class MP_GameManager : bl_PhotonHelper
 
 			if (moveController != null)
 				moveController.DisablePlayer();
-			if(PlayerProperties.GetPlayerTeam(PhotonNetwork.player) == Team)
+			if(PlayerProperties.GetPlayerTeam(PhotonNetwork.player) == scoringTeam)
 			{
 				gmRoomManager.GameOver(true);
 			}
