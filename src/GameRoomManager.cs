@@ -277,8 +277,7 @@ public class GameRoomManager :bl_PhotonHelper
 	{
 
 		EnablePlayerControl(false);
-		var playerList = new List<PhotonPlayer>();
-		playerList = GetPlayerList;
+		var playerList = GetPlayerList;
 		
 		playerList.Sort(GetSortPlayerByKills);
 		
@@ -302,8 +301,7 @@ public class GameRoomManager :bl_PhotonHelper
 	}
 	void UpdateScoreBoard()
 	{
-		var playerList = new List<PhotonPlayer>();
-		playerList = GetPlayerList;
+		var playerList = GetPlayerList;
 
 		playerList.Sort(GetSortPlayerByKills);
 		
@@ -465,8 +463,7 @@ public class GameRoomManager :bl_PhotonHelper
 		
 		EnablePlayerControl(false);
 
-		var playerList = new List<PhotonPlayer>();
-		playerList = GetPlayerList;
+		var playerList = GetPlayerList;
 
 		playerList.Sort(GetSortPlayerByKills);
 

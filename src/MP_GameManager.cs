@@ -154,8 +154,7 @@ public class MP_GameManager : bl_PhotonHelper
 	[PunRPC]
 	public void UpdateJoinList()
 	{
-		var t = gmRoomManager.mode == GameMode.TDM ? true:false;
-		gmRoomManager.DisplayJoinPlayerList(t);
+		gmRoomManager.DisplayJoinPlayerList(gmRoomManager.mode == GameMode.TDM);
 	}
 
 	public override void OnPhotonPlayerConnected(PhotonPlayer player)

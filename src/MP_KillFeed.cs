@@ -238,12 +238,7 @@ public class MP_KillFeed : bl_PhotonHelper
     /// </summary>
     bool isMy(string n)
     {
-        bool i = false;
-        if (n == LocalName)
-        {
-            i = true;
-        }
-        return i;
+        return n == LocalName;
     }
 }
 
