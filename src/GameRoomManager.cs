@@ -30,29 +30,29 @@ public class GameRoomManager :bl_PhotonHelper
 	public int GetPlayerInDeltaCount
 	{
 			get{
-			var list = 0;
+			var count = 0;
 			foreach(PhotonPlayer p in PhotonNetwork.playerList)
 			{
 			if ((string)p.customProperties["Team"] == Team.Delta.ToString())
 				{
-				list++;
+				count++;
 				}
 			}
-			return list;
+			return count;
 			}
 	}
 	public int GetPlayerInReconCount
 	{
 			get{
-			var list = 0;
+			var count = 0;
 			foreach(PhotonPlayer p in PhotonNetwork.playerList)
 			{
 			if ((string)p.customProperties["Team"] == Team.Recon.ToString())
 				{
-				list++;
+				count++;
 				}
 			}
-			return list;
+			return count;
 			}
 	}
 	#endregion
@@ -156,8 +156,8 @@ public class GameRoomManager :bl_PhotonHelper
 			{playerTeam = GM.setPlayerTeam(Team.Delta);}
 			else if(deltaTeamCount == reconTeamCount)
 			{
-				var tm = Random.Range(0,2);
-				if(tm == 0)
+				var teamPick = Random.Range(0,2);
+				if(teamPick == 0)
 				{playerTeam = GM.setPlayerTeam(Team.Delta);}
 				else
 				{playerTeam = GM.setPlayerTeam(Team.Recon);}
@@ -205,8 +205,8 @@ public class GameRoomManager :bl_PhotonHelper
 			{photonView.RPC("setTeam",player,Team.Delta);}
 			else if(deltaTeamCount == reconTeamCount)
 			{
-				var tm = Random.Range(0,2);
-				if(tm == 0)
+				var teamPick = Random.Range(0,2);
+				if(teamPick == 0)
 				{photonView.RPC("setTeam",player,Team.Delta);}
 				else
 				{photonView.RPC("setTeam",player,Team.Recon);}
@@ -486,9 +486,9 @@ public class GameRoomManager :bl_PhotonHelper
 	}
 	public void setPlayerHealth(int _amount,PhotonView _view)
 	{
-		var tPro = new ExitGames.Client.Photon.Hashtable();
-		tPro.Add("PlayerHP", _amount);
-		_view.owner.SetCustomProperties(tPro);
+		var healthProp = new ExitGames.Client.Photon.Hashtable();
+		healthProp.Add("PlayerHP", _amount);
+		_view.owner.SetCustomProperties(healthProp);
 	}
 	#endregion
 	#region PUBLIC API
