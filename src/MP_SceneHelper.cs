@@ -35,8 +35,8 @@ public class MP_SceneHelper : MonoBehaviour
 
         beginingEffect = CameraEffect;
 
-        float localVal = Mathf.Round(camSlider.normalizedValue * 100f) / 100f;
-        sensitivityText.text = localVal.ToString();
+        float shownSensitivity = Mathf.Round(camSlider.normalizedValue * 100f) / 100f;
+        sensitivityText.text = shownSensitivity.ToString();
 
 
         if (CameraEffect == 0)
@@ -51,46 +51,46 @@ public class MP_SceneHelper : MonoBehaviour
         MP_GamePlayer.GetInstance().setCamSensitivity(1);
         camSlider.value = 1;
         camSensitivity = camSlider.value;
-        float localVal = Mathf.Round(camSlider.normalizedValue * 100f) / 100f;
-        sensitivityText.text = localVal.ToString();
+        float shownSensitivity = Mathf.Round(camSlider.normalizedValue * 100f) / 100f;
+        sensitivityText.text = shownSensitivity.ToString();
     }
 
     public void ToggleMusic()
     {
         SoundManager.GetInstance().ToggleMusic();
-        bool val = SoundManager.GetInstance().getMusicOn();
-        musicText.text = (val) ? "ON" : "OFF";
+        bool musicOn = SoundManager.GetInstance().getMusicOn();
+        musicText.text = (musicOn) ? "ON" : "OFF";
     }
 
     public void ToggleSound()
     {
         SoundManager.GetInstance().ToggleSound();
-        bool val = SoundManager.GetInstance().getSoundOn();
-        soundtext.text = (val) ? "ON" : "OFF";
+        bool soundOn = SoundManager.GetInstance().getSoundOn();
+        soundtext.text = (soundOn) ? "ON" : "OFF";
     }
 
     public void SetCamSensitivity()
     {
         MP_GamePlayer.GetInstance().setCamSensitivity(camSlider.value);
         camSensitivity = camSlider.value;
-        float localVal = Mathf.Round(camSlider.normalizedValue * 100f) / 100f;
-        sensitivityText.text = localVal.ToString();
+        float shownSensitivity = Mathf.Round(camSlider.normalizedValue * 100f) / 100f;
+        sensitivityText.text = shownSensitivity.ToString();
     }
 
     public void Initialize()
     {
         camControl.setEffect(beginingEffect);
-        bool val = SoundManager.GetInstance().getMusicOn();
-        musicText.text = (val) ? "ON" : "OFF";
+        bool musicOn = SoundManager.GetInstance().getMusicOn();
+        musicText.text = (musicOn) ? "ON" : "OFF";
 
-        bool val1 = SoundManager.GetInstance().getSoundOn();
-        soundtext.text = (val1) ? "ON" : "OFF";
+        bool soundOn = SoundManager.GetInstance().getSoundOn();
+        soundtext.text = (soundOn) ? "ON" : "OFF";
 
         camSlider.value = MP_GamePlayer.GetInstance().camSensitivity;
         camSensitivity = camSlider.value;
 
-        float localVal = Mathf.Round(camSlider.normalizedValue * 100f) / 100f;
-        sensitivityText.text = localVal.ToString();
+        float shownSensitivity = Mathf.Round(camSlider.normalizedValue * 100f) / 100f;
+        sensitivityText.text = shownSensitivity.ToString();
     }
 
     public void CamEffectToggle()
