@@ -133,7 +133,7 @@ public class MP_SettingProperties : MonoBehaviour
     /// </summary>
     void GetRoomInfo ()
     {
-        if ((int)PhotonNetwork.room.customProperties ["GameMode"] == 1) 
+        if ((int)PhotonNetwork.room.customProperties ["GameMode"] == (int)GameMode.FFA) 
         {
             m_GameMode = GameMode.FFA;
             UI.DisableAll ();
@@ -142,7 +142,7 @@ public class MP_SettingProperties : MonoBehaviour
             UI.top_player_Score_UI.gameObject.SetActive (true);
             UI.player_Score_UI.gameObject.SetActive (true);
         }
-        else if((int)PhotonNetwork.room.customProperties ["GameMode"] == 0) 
+        else if((int)PhotonNetwork.room.customProperties ["GameMode"] == (int)GameMode.TDM) 
         {
             m_GameMode = GameMode.TDM;
             UI.DisableAll ();
@@ -151,7 +151,7 @@ public class MP_SettingProperties : MonoBehaviour
             UI.team_1_Score_UI.gameObject.SetActive (true);
             UI.team_2_Score_UI.gameObject.SetActive (true);
         } 
-        else if ((int)PhotonNetwork.room.customProperties ["GameMode"] == 2) 
+        else if ((int)PhotonNetwork.room.customProperties ["GameMode"] == (int)GameMode.Coop) 
         {
             m_GameMode = GameMode.Coop;
             UI.DisableAll ();
