@@ -109,10 +109,10 @@ public class MP_SettingProperties : MonoBehaviour
 		if (PhotonNetwork.isMasterClient)
 		{ 
 			int gamemode = (int)PhotonConnection.GetInstance().currentMode;
-			// Random.Range with int arguments excludes the upper bound, so idone is always a valid
+			// Random.Range with int arguments excludes the upper bound, so mapIndex is always a valid
 			// index; an empty allMaps list makes the next line throw.
-			int idone = UnityEngine.Random.Range(0, PhotonConnection.GetInstance().allGameMode[gamemode].allMaps.Count);
-			string mapname = PhotonConnection.GetInstance().allGameMode[gamemode].allMaps[idone];
+			int mapIndex = UnityEngine.Random.Range(0, PhotonConnection.GetInstance().allGameMode[gamemode].allMaps.Count);
+			string mapname = PhotonConnection.GetInstance().allGameMode[gamemode].allMaps[mapIndex];
 	        Hashtable Prop = new Hashtable { { "NextScene",  mapname} };
 	        PhotonNetwork.room.SetCustomProperties(Prop);
 		}
