@@ -78,8 +78,8 @@ public class MP_Gun_Physical : MP_Gun
     // Pitch and yaw offsets in degrees; a currentSpread of 20 gives at most 3 degrees each way.
     Vector3 SprayDirection()
     {
-        Vector2 value = Random.insideUnitSphere;
-        return new Vector3(value.x, value.y) * CrosshairController.Instance.currentSpread * 0.15f;
+        Vector2 spray = Random.insideUnitSphere;
+        return new Vector3(spray.x, spray.y) * CrosshairController.Instance.currentSpread * 0.15f;
     }
 
     void Shoot(Vector3 origin, Vector3 direction, bool isOwner)

@@ -106,10 +106,10 @@ public class MP_MovementController : Photon.MonoBehaviour
 	{
         if(isDead || !isEnabled) 
 			return;
-		float count = cam.eulerAngles.y; 	
+		float camYaw = cam.eulerAngles.y; 	
 		// Only yaw follows the camera; pitch and roll of the body stay as they are. Higher
 		// rotateSpeed closes the gap faster per frame.
-		myTransform.rotation = Quaternion.Lerp(myTransform.rotation, Quaternion.Euler(myTransform.rotation.eulerAngles.x, count, myTransform.rotation.eulerAngles.z),Time.deltaTime * rotateSpeed);
+		myTransform.rotation = Quaternion.Lerp(myTransform.rotation, Quaternion.Euler(myTransform.rotation.eulerAngles.x, camYaw, myTransform.rotation.eulerAngles.z),Time.deltaTime * rotateSpeed);
 	}
     void OnControllerColliderHit(ControllerColliderHit hit)
     {

@@ -171,15 +171,15 @@ public class MP_NetworkPlayer : Photon.MonoBehaviour
 	int[] getAttachmentInt(string weaponName)
 	{
 		List<MP_WeaponAttachmentInfo> attInfo = MP_WeaponInfoManager.GetInstance().getAttachmentInfo(weaponName);
-		List<int> val = new List<int>();
+		List<int> selectedTypes = new List<int>();
 		for(int i=0;i<attInfo.Count;i++)
 		{
 			if(attInfo[i].selected)
 			{
-				val.Add((int)attInfo[i].attachmentType);
+				selectedTypes.Add((int)attInfo[i].attachmentType);
 			}
 		}
-		return val.ToArray();
+		return selectedTypes.ToArray();
 	}
 
 	void OwnerCharacterSetup()
