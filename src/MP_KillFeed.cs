@@ -141,16 +141,16 @@ public class MP_KillFeed : bl_PhotonHelper
     [PunRPC]
     void AddNewChatFeed(string playerName, string _chatMessage, string m_team)
     {
-        string _Killer = string.Empty, _Killed = _chatMessage;
+        string namePrefix = string.Empty;
 
         // Own messages are green and others orange, decided by comparing player names.
         if (playerName != PhotonNetwork.player.name)
         {
-            _Killer = "<color=orange>" + playerName + ": </color>";
+            namePrefix = "<color=orange>" + playerName + ": </color>";
         }
         else
         {
-            _Killer = "<color=green>" + playerName + ": </color>";
+            namePrefix = "<color=green>" + playerName + ": </color>";
         }
 
         // In TDM a client drops messages whose team string differs from its own team's ToString.
@@ -165,7 +165,7 @@ public class MP_KillFeed : bl_PhotonHelper
         c_Rephresh = true;
         // Chat entries last 10 seconds. m_HowKill is left empty, so the display reads as the name
         // prefix followed by the message.
-        m_chatFeed.Insert(0, new KillFeed(_Killer, _Killed, string.Empty, 10f));
+        m_chatFeed.Insert(0, new KillFeed(namePrefix, _chatMessage, string.Empty, 10f));
 
         // Drops the oldest entry so at most MaxNotify remain. Slot 0 is hidden, so the next Update
         // re-enables it with the newest text.
