@@ -43,21 +43,21 @@ public class MP_DrawName : MonoBehaviour {
             downArrowSprite = downArrowGO.GetComponent<SpriteRenderer>();
         }
         nameText.text = pName;
-        Color c = textGO.GetComponent<MeshRenderer>().material.GetColor("_Color");
+        Color textColor = textGO.GetComponent<MeshRenderer>().material.GetColor("_Color");
         if (sameTeam)
         {
             nameText.color = teamColor;
             downArrowSprite.color = teamColor;
-            c = teamColor;
+            textColor = teamColor;
         }
         else
         {
             nameText.color = enemyColor;
             downArrowSprite.color = enemyColor;
-            c = enemyColor;
+            textColor = enemyColor;
         }
 
-        textGO.GetComponent<MeshRenderer>().material.SetColor("_Color" , c);
+        textGO.GetComponent<MeshRenderer>().material.SetColor("_Color" , textColor);
 
         if(Camera.main != null)
         {

@@ -85,7 +85,7 @@ public class MP_GameManager : bl_PhotonHelper
 	}
 
 
-	void OnApplicationFocus(bool pauseState)
+	void OnApplicationFocus(bool hasFocus)
 	{
 	}
 	void OnApplicationPause(bool pauseState)
