@@ -219,11 +219,11 @@ public class GameRoomHelper : MonoBehaviour
             Debug.LogError("Menu Does not exist");
         }
     }
-    void SetObjectAtive(List<GameObject> _go, bool open)
+    void SetObjectAtive(List<GameObject> panelObjects, bool open)
     {
-        for (int j = 0; j < _go.Count; j++)
+        for (int j = 0; j < panelObjects.Count; j++)
         {
-            _go[j].SetActive(open);
+            panelObjects[j].SetActive(open);
         }
     }
 

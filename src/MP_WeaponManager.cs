@@ -124,10 +124,10 @@ public class MP_WeaponManager : Photon.MonoBehaviour
     /// The 0.65 second wait lets the throw animation reach the release point before the grenade
     /// appears at the left hand.
     /// </summary>
-    private IEnumerator throwGrenadeGO(GameObject _go) {
+    private IEnumerator throwGrenadeGO(GameObject grenadePrefab) {
         yield return new WaitForSeconds(0.65f);
 
-        GameObject grenade = Instantiate(_go, grenadePoint.position, Quaternion.identity) as GameObject;
+        GameObject grenade = Instantiate(grenadePrefab, grenadePoint.position, Quaternion.identity) as GameObject;
 
         grenade.transform.position = grenadePoint.position;
         grenade.transform.rotation = Quaternion.identity;
