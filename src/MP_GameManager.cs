@@ -85,7 +85,7 @@ public class MP_GameManager : bl_PhotonHelper
 	}
 
 
-	void OnApplicationFocus(bool pauseState)
+	void OnApplicationFocus(bool hasFocus)
 	{
 	}
 	void OnApplicationPause(bool pauseState)
@@ -154,8 +154,7 @@ public class MP_GameManager : bl_PhotonHelper
 	[PunRPC]
 	public void UpdateJoinList()
 	{
-		var t = gmRoomManager.mode == GameMode.TDM ? true:false;
-		gmRoomManager.DisplayJoinPlayerList(t);
+		gmRoomManager.DisplayJoinPlayerList(gmRoomManager.mode == GameMode.TDM);
 	}
 
 	public override void OnPhotonPlayerConnected(PhotonPlayer player)
@@ -182,7 +181,7 @@ public class MP_GameManager : bl_PhotonHelper
 		
 		if(gameOver)return;
 
-		var team1Scoer = 0;
+		var killerTeamScore = 0;
 
 		PlayerProperties.PostKill(Killer,1);
 		PlayerProperties.PostDeaths(deadPlayer,1);
@@ -194,24 +193,24 @@ public class MP_GameManager : bl_PhotonHelper
 
 		if(killerTeam == Team.Delta)
 		{
-			team1Scoer = (int)PhotonNetwork.room.customProperties["Team1Score"];
-			team1Scoer ++;
-			t1Score = team1Scoer;
+			killerTeamScore = (int)PhotonNetwork.room.customProperties["Team1Score"];
+			killerTeamScore ++;
+			t1Score = killerTeamScore;
 			t2Score = (int)PhotonNetwork.room.customProperties["Team2Score"];
-			var winningTeam = new ExitGames.Client.Photon.Hashtable();
-			winningTeam.Add("Team1Score",team1Scoer);
-			PhotonNetwork.room.SetCustomProperties(winningTeam);
+			var teamScore = new ExitGames.Client.Photon.Hashtable();
+			teamScore.Add("Team1Score",killerTeamScore);
+			PhotonNetwork.room.SetCustomProperties(teamScore);
 			
 		}
 		else if(killerTeam == Team.Recon)
 		{
-			team1Scoer = (int)PhotonNetwork.room.customProperties["Team2Score"];
-			team1Scoer ++;
-			t2Score = team1Scoer;
+			killerTeamScore = (int)PhotonNetwork.room.customProperties["Team2Score"];
+			killerTeamScore ++;
+			t2Score = killerTeamScore;
 			t1Score = (int)PhotonNetwork.room.customProperties["Team1Score"];
-			var winningTeam = new ExitGames.Client.Photon.Hashtable();
-			winningTeam.Add("Team2Score",team1Scoer);
-			PhotonNetwork.room.SetCustomProperties(winningTeam);
+			var teamScore = new ExitGames.Client.Photon.Hashtable();
+			teamScore.Add("Team2Score",killerTeamScore);
+			PhotonNetwork.room.SetCustomProperties(teamScore);
 		}
 		
 
@@ -228,15 +227,15 @@ public class MP_GameManager : bl_PhotonHelper
 			PhotonNetwork.room.SetCustomProperties(winningTeam);
 		}
 
-		photonView.RPC("CheckForWin",PhotonTargets.Others,team1Scoer,(int)killerTeam);
-		CheckForWin(team1Scoer,(int)killerTeam);
+		photonView.RPC("CheckForWin",PhotonTargets.Others,killerTeamScore,(int)killerTeam);
+		CheckForWin(killerTeamScore,(int)killerTeam);
 
 	}
 
 	[PunRPC]
 	void  CheckForWin(int playerScore,int teamID)
 	{
-		Team Team = (Team)teamID;
+		Team scoringTeam = (Team)teamID;
 
 		if(playerScore >= maxScore)
 		{
@@ -250,7 +249,7 @@ public class MP_GameManager : bl_PhotonHelper
 
 			if (moveController != null)
 				moveController.DisablePlayer();
-			if(PlayerProperties.GetPlayerTeam(PhotonNetwork.player) == Team)
+			if(PlayerProperties.GetPlayerTeam(PhotonNetwork.player) == scoringTeam)
 			{
 				gmRoomManager.GameOver(true);
 			}
